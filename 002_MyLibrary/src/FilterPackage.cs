@@ -1,0 +1,87 @@
+namespace MyLibrary
+{
+    /// <summary>
+    /// Handlers get the bitmap itself; disposing or editing it affects every other holder of the
+    /// same reference.
+    /// </summary>
+    public delegate void ImageUpdateDelg(System.Drawing.Bitmap b);
+
+    /// <summary>
+    /// Members take implicit values from zero in the order listed, so reordering or inserting
+    /// changes any stored numeric value.
+    /// </summary>
+    public enum Sharpness { VerySharpXtra, VerySharp, SharpXtra, Sharp, MediumXtra, Medium, SoftXtra, Soft, 
+                            RepairingXtra, Repairing }
+
+    /// <summary>
+    /// StepTypes is used in enumerating the type of step performed on page edits within a job step.
+    /// </summary>
+    public enum StepType : int
+    {
+        Undefined = 0,
+        SaveImage,
+        LoadImage,
+        Resample,
+        NoiseReduction,
+        GaussianBlur,
+        Median,
+        TouchOnly,
+        Repair,
+        Mean,
+        Smooth,
+        ConservativeSmooth,
+        OrthNoiseRedux,
+        Deinterlace3x3,
+        LightDeinterlace,
+        Deinterlace5x5Intense,
+        Deinterlace5x5,
+        GaussianMonsterD,
+        Blur,
+        MixedDeinterlace,
+        DumbSharp,
+        SharpenStd,
+        UnSharp,
+        SharpLight,
+        Orthogonal,
+        ChineeseBoxSharp,
+        SmartSharp,
+        Jitter,
+        Paint,
+        ZEdgeEdgeDetect,
+        Blend,
+        CompositeToClipBoard,
+        CompositeToOriginal,
+        SetClipBoard,
+        Minimum,
+        Maximum,
+        DeBrighten,
+        SaturationAdjust,
+        ContrastAdjust,
+        GammaAdjust,
+        RGBAdjust,
+        BrightnessAdjust,
+        HueAdjust,
+        ToGrayScale,
+        SwapColors,
+        AutoContrast,
+        WhiteBalance,
+        StretchColors,
+        Normalize,
+        Dilate,
+        Erode,
+        ImageAnalytics,
+        EnhanceColors,
+        AdjustLightness,
+        HighLowAdjust,
+        CopytoClipboard,
+        FrameImage,
+        NoOp,
+        UserDefinedConvolution,
+        Rotate90L,
+        Rotate90R,
+        Mirror,
+        Flip180,
+        RotateN
+    }; // enum StepType
+
+}

@@ -1,0 +1,359 @@
+using System;
+using System.Drawing;
+using MyLibrary;
+
+namespace MyLibrary
+{
+        // error messages..
+        class ErrorMessages
+        {
+            /// <summary>
+            /// MINIMUM_KERNEL_SIZE matches the floor of 3 that KernelBase forces on every size.
+            /// </summary>
+            public const string KernelSizeImpossibleStr = "Oopps...: improper input here, filter size needs to be >= 3";
+        }
+
+        public class KernelConstants
+        {
+            public const int MAX_KERNEL_SIZE = 1000;
+            public const int MINIMUM_KERNEL_SIZE = 3;
+        }
+
+        #region Kernerls
+
+
+        // all-ones kernel with an optional middle value
+        public class MeanKernel : KernelBase
+        {
+            private MeanKernel() : base() { }
+            /// <summary>
+            /// Every cell is 1, so the kernel is a box average. A nonzero middle_cell_val replaces
+            /// the centre; for example, size 3 with middle 5 has RenormFactor 13.
+            /// </summary>
+            public MeanKernel(int size, int middle_cell_val) : base(size)
+            {
+                this._kernel = new int[this._size, this._size];
+                Fill();
+                if (middle_cell_val != 0)
+                    MiddleCell = middle_cell_val;
+            }
+            // Here's where we make this class KernelSpecific
+            public override void Fill()
+            {
+                for (int i = 0, j = this._size; i < j; i++)
+                {
+                    for (int k = 0; k < j; k++)
+                        this._kernel[i,k] = 1;
+     
+                }
+            }
+        }
+
+        public class OrthogonalKernel : KernelBase
+        {
+
+            private OrthogonalKernel() : base() { }
+            /// <summary>
+            /// The size is fixed at 7 because Fill writes an explicit 7x7 pattern. The base
+            /// constructor keeps 7 as it is.
+            /// </summary>
+            public OrthogonalKernel(int middle_cell_val) : base(7)
+            {
+                this._kernel = new int[this._size, this._size];
+                Fill();
+                if (middle_cell_val != 0)
+                    MiddleCell = middle_cell_val;
+            }
+            // Here's where we make this class KernelSpecific
+            public override void Fill()
+            {
+                int m_ksize = this._size;
+
+                // Cells are addressed as (x, y) and go into _kernel[x, y]. The pattern is
+                // symmetric, so transposing it gives the same kernel.
+                SetCell(new Point(0,0),0);
+                SetCell(new Point(1,0),0);
+                SetCell(new Point(2,0),-1);
+                SetCell(new Point(3,0),-1);
+                SetCell(new Point(4,0),-1);
+                SetCell(new Point(5,0),0);
+                SetCell(new Point(6,0),0);
+                SetCell(new Point(0,1),0);
+                SetCell(new Point(1,1),-1);
+                SetCell(new Point(2,1),-1);
+                SetCell(new Point(3,1),-1);
+                SetCell(new Point(4,1),-1);
+                SetCell(new Point(5,1),-1);
+                SetCell(new Point(6,1),0);
+                SetCell(new Point(0,2),-1);
+                SetCell(new Point(1,2),-1);
+                SetCell(new Point(2,2),1);
+                SetCell(new Point(3,2),2);
+                SetCell(new Point(4,2),1);
+                SetCell(new Point(5,2),-1);
+                SetCell(new Point(6,2),-1);
+                SetCell(new Point(0,3),-1);
+                SetCell(new Point(1,3),1);
+                SetCell(new Point(2,3),2);
+                // The large centre weight is what the RenormFactor division mainly rests on. A
+                // nonzero middle_cell_val in the constructor overwrites it.
+                SetCell(new Point(3,3),70);
+                SetCell(new Point(4,3),2);
+                SetCell(new Point(5,3),1);
+                SetCell(new Point(6,3),-1);
+                SetCell(new Point(0,4),-1);
+                SetCell(new Point(1,4),-1);
+                SetCell(new Point(2,4),1);
+                SetCell(new Point(3,4),2);
+                SetCell(new Point(4,4),1);
+                SetCell(new Point(5,4),-1);
+                SetCell(new Point(6,4),-1);
+                SetCell(new Point(0,5),0);
+                SetCell(new Point(1,5),-1);
+                SetCell(new Point(2,5),-1);
+                SetCell(new Point(3,5),-1);
+                SetCell(new Point(4,5),-1);
+                SetCell(new Point(5,5),-1);
+                SetCell(new Point(6,5),0);
+                SetCell(new Point(0,6),0);
+                SetCell(new Point(1,6),0);
+                SetCell(new Point(2,6),-1);
+                SetCell(new Point(3,6),-1);
+                SetCell(new Point(4,6),-1);
+                SetCell(new Point(5,6),0);
+                SetCell(new Point(6,6),0);
+
+
+            }
+        }      
+
+        // 2D:
+        public abstract class KernelBase : IKernel
+        {
+            protected int[,] _kernel;           // planar
+            protected float[] _kernel1D;        // 1D
+
+            // valid for 1D and 2D
+            protected int _size; // set the value first
+            // valid for 1D and 2D
+            protected int _middleCell;
+
+            // valid only for 1D
+            protected float _middleCell1D;
+
+
+            protected KernelBase() { }
+
+            /// <summary>
+            /// Sizes are forced to be odd and at least 3, so a true centre exists. For example, 2
+            /// becomes 3, 4 becomes 5, and 5 stays 5 with middle index 2.
+            /// </summary>
+            public KernelBase(int size)
+            {
+                this._size = size;
+
+                if (_size < 3) _size = 3;
+
+                // the OR ensures an odd numbered kernel size
+                _size |= 1;
+
+                _middleCell = this._size >> 1; // ...not 2, just truncated...
+            }
+
+            // plnr 
+            public int[,] Kernel
+            {
+                get { return _kernel; }   
+            }
+            // accessor for 1D implm'ing entries....
+            public float[] Kernel1D
+            {
+                get { return _kernel1D; }
+            }
+
+            public static bool IsValidSize(int kSize)
+            {
+                if (kSize <= 0) return false;
+                if (kSize > KernelConstants.MAX_KERNEL_SIZE) return false;
+                return true;
+            }
+
+            // populating our little kernels...this should be implementation specific
+            public abstract void Fill();
+
+            // applies to both planar and 1D
+            public virtual int Size1D
+            {
+                get { return _size; }
+
+                set
+                {
+                    // error checking..
+                    if (value <= 0) return;
+                    if (value > KernelConstants.MAX_KERNEL_SIZE) return;
+
+                    // save our last middlecell value while it's available
+                    float lastMiddleCell = _kernel1D[_middleCell];
+
+                    _size = value; // then assign the 'this'
+                    if (_size < 3) _size = 3;
+                    _size |= 1; // force odd numbered - normalize
+
+                    Fill();
+
+                    MiddleCell1D = lastMiddleCell;
+                }
+            }
+
+
+            // Accessor for planar:
+            public virtual int Size
+            {
+                get
+                {
+                    return _size;
+                }
+
+                set
+                {
+                    // error checking..
+                    if (value <= 0) return;
+                    if (value > KernelConstants.MAX_KERNEL_SIZE) return;
+
+                    // save our last middlecell value while it's available
+                    int lastMiddleCell = _kernel[_middleCell,_middleCell];
+
+                    _size = value; // then assign the 'this'
+                    if (_size < 3) _size = 3;
+                    _size |= 1; // force odd numbered - normalize
+
+                    Fill();
+
+                    MiddleCell = lastMiddleCell;
+                }
+            }
+
+            // accessor sums everything in the planar array
+            public int RenormFactor
+            {
+                get
+                {
+                    // This is the sum of all cells, used as the divisor after a convolution. A sum
+                    // of 0 is replaced by 1 so that dividing never faults. Negative sums are
+                    // returned as they are.
+                    int renormSum = 0;
+
+                    if (Size <= 0) return 1;
+
+                    for (int i = 0; i < _size; i++)
+                    {
+                        for (int j = 0; j < _size; j++)
+                        {
+                            renormSum += _kernel[i, j];
+                        }
+                    }
+
+                    if (renormSum == 0) renormSum = 1;
+
+                    return renormSum;
+                }
+            }
+
+            /// <summary>
+            /// 1D kernels are taken as already normalised, so their divisor is always 1.
+            /// </summary>
+            public float RenormFactor1D
+            {
+                get
+                {
+                    return 1.0F;
+                }
+            }
+
+            // applys to 2D/planar set/get
+            public int MiddleCell
+            {
+                get
+                {
+                    // ">> 1" for a 0 based index..
+                    int center = (_size >> 1);
+
+                    return _kernel[center,center];
+                }
+
+                set
+                {
+                    int center = (_size >> 1);
+                    _kernel[center,center] = value;
+                }
+            }
+
+            // For 1D
+            public float MiddleCell1D
+            {
+                get
+                {
+                    // ">> 1" for a 0 based index..
+                    int center = (_size >> 1);
+
+                    return _kernel1D[center];
+                }
+
+                set
+                {
+                    int center = (_size >> 1);
+                    _kernel1D[center] = value;
+                }
+            }
+
+
+            public void SetCell(int mx, int my, int entry)
+            {
+                if (_size <= mx || _size <= my || mx < 0 || my < 0) return;
+                // The entry is limited to Int32.MaxValue/256, so multiplying it by one byte value
+                // cannot overflow an int.
+                if (Math.Abs(entry) > Int32.MaxValue / 256) return;
+                this._kernel[mx, my] = entry; // array start at 0!
+            }
+
+            public void SetCell1D(int mx, int my, int entry)
+            {
+                if (_size <= mx || _size <= my || mx < 0 || my < 0) return;
+                // 1D entries must lie within -1..1. The my argument is only bounds-checked and is
+                // never used as an index.
+                if (Math.Abs(entry) > 1.0F) return;
+                this._kernel1D[mx] = entry; //  array starts at 0!..
+            }
+
+            /// <summary>
+            /// Unlike SetCell(int, int, int), this has no bounds or magnitude check. An index
+            /// outside the kernel throws.
+            /// </summary>
+            public void SetCell(Point ptXY_indexer, int entry)
+            {
+                this._kernel[ptXY_indexer.X, ptXY_indexer.Y] = entry;
+            }
+
+            public void SetCell1D(int index, int entry)
+            {
+                this._kernel1D[index] = entry;
+            }
+
+            public float GetCell1D(int mx)
+            {
+                return this._kernel1D[mx];
+            }
+
+            public int GetCell(int mx, int my)
+            {
+                return this._kernel[mx, my];
+            }
+
+            public int GetCell(Point ptXY_indexer)
+            {
+                return this._kernel[ptXY_indexer.X, ptXY_indexer.Y];
+            }
+
+        }
+        #endregion
+}
