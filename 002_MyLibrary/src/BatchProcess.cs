@@ -1592,9 +1592,9 @@ namespace MyLibrary {
                 /// </summary>
                 protected void DoLuminaShift(BatchStep s) {
                     ProcessState pstate = new ProcessState();
-                    LuminaShiftDirection op = LuminaShiftDirection.ADD;
+                    LuminaShiftDirection op = LuminaShiftDirection.Dilate;
                     if (s.Function == StepType.Erode)
-                        op = LuminaShiftDirection.SUBTRACT;
+                        op = LuminaShiftDirection.Erode;
                     int size;
                     if (s.FilterSize == 0)
                         size = 3;

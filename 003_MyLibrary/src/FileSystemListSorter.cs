@@ -28,7 +28,7 @@ namespace MyLibrary
 		private String gFileFolderPath;
 		private int gFilteredFileListSize;
 		/// <summary>
-		/// This flag is not read by any comparer shown.
+		/// Read by the file name comparer.
 		/// </summary>
 		private bool gCaseSenstiveCompare = true;
 		private bool gSearchSubs;
@@ -115,6 +115,17 @@ namespace MyLibrary
 		public bool UseCaseSensitiveCompare { get { return gCaseSenstiveCompare; } set { gCaseSenstiveCompare = value; } }
 
 
+		// names compare as text, with digit runs compared by value ("img2" before "img10")
+		private unsafe int CompareFileInfoFileNames (FileInfoDataClass fi1, FileInfoDataClass fi2)
+		{
+			String n1 = gCaseSenstiveCompare ? fi1.gFileName : fi1.gFileName.ToLower ();
+			String n2 = gCaseSenstiveCompare ? fi2.gFileName : fi2.gFileName.ToLower ();
+			fixed (char* s1 = StringToCharArrConvert.ConvertToNullTermArray (n1))
+			fixed (char* s2 = StringToCharArrConvert.ConvertToNullTermArray (n2))
+			{
+				return AlphaNumericCompareClass.AlphaNumericCompare (s1, s2);
+			}
+		}
 		private int CompareFileInfoDates (FileInfoDataClass fi1, FileInfoDataClass fi2)
 		{
 			return DateTime.Compare (fi1.gDateModified, fi2.gDateModified);

@@ -329,9 +329,8 @@ namespace MyLibrary
 			{
 				updatedPath = updatedPath.Replace (extension, "");
 				lastMangleLoc = updatedPath.LastIndexOf ("_");
-				// Removes as many characters after the last '_' as the next counter has digits;
-				// e.g. "_9" becomes "_10".
-				updatedPath = updatedPath.Remove (lastMangleLoc + 1, (nameSize + 1).ToString ().Length);
+				// Removes the current counter after the last '_'; e.g. "_9" becomes "_10".
+				updatedPath = updatedPath.Remove (lastMangleLoc + 1, nameSize.ToString ().Length);
 				nameSize++;
 				npName = new StringBuilder ();
 				npName.Append (updatedPath);

@@ -3,7 +3,6 @@ using System.Windows.Forms;
 
 namespace MyLibrary
 {
-	public enum SortingOrder { Ascending, Descending };
 	public class QuickSort<T>
 	{
 		public QuickSort ()

@@ -694,9 +694,8 @@ namespace MyLibrary
       do
       {
         p = pxyPtr(col,row);
-        // This maps col to 2 × cntMid - col - 1. Example: width 6 maps 0 to 5 and 5 to 0. Targets
-        // below 0 are not copied.
-        newCol = cntMid + (cntMid - (col + 1)); //mirroring algorithm
+        // This maps col to width - col - 1. Example: width 5 maps 0 to 4 and 4 to 0.
+        newCol = oldW - (col + 1); //mirroring algorithm
         np = bmpSameSize.pxyPtr(newCol, row);
         if (newCol >= 0 && newCol <= wdth) // test that we are contained
         {
@@ -736,8 +735,8 @@ namespace MyLibrary
       do
       {
         p = pxyPtr(col, row);
-        // Same mapping for rows. Example: height 4 maps 0 to 3 and 3 to 0.
-        newRow = halfHeight + (halfHeight - (row + 1)); //mirroring algorithm
+        // Same mapping for rows. Example: height 5 maps 0 to 4 and 4 to 0.
+        newRow = oldH - (row + 1); //mirroring algorithm
         np = bmpSameSize.pxyPtr(col, newRow);
         if (newRow >= 0 && newRow < hght) // test that we are contained
         {

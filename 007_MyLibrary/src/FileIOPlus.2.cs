@@ -575,7 +575,7 @@ namespace MyLibrary
                         // compare the files based on length
                         FileInfo dest = new FileInfo(destFileName.ToString());
                         long destLen = dest.Length;
-                        if (dest.Length == dest.Length) {
+                        if (destLen == new FileInfo(filePath).Length) {
                             if ((dest.Attributes & FileAttributes.ReadOnly) == FileAttributes.ReadOnly) {
                                 // assure that further file operations can occur...
                                 dest.Attributes = FileAttributes.Archive;
@@ -785,7 +785,7 @@ namespace MyLibrary
                     // compare the files based on length
                     FileInfo dest = new FileInfo(destFilePath.ToString());
                     long destLen = dest.Length;
-                    if (dest.Length == dest.Length) {
+                    if (destLen == new FileInfo(srcPath).Length) {
                         if ((dest.Attributes & FileAttributes.ReadOnly) == FileAttributes.ReadOnly) {
                             // assure that further file operations can occur...
                             dest.Attributes = FileAttributes.Archive;
@@ -909,8 +909,7 @@ namespace MyLibrary
                 return false;
             }
             Utility.ImageFileType fileType = Utility.DetermineFileType(extension);
-            if (fileType == Utility.ImageFileType.ANIMATED_GIF ||
-                fileType == Utility.ImageFileType.GIF)
+            if (fileType == Utility.ImageFileType.Gif)
             {
                 return false;
             }

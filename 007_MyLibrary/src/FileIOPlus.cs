@@ -1,5 +1,5 @@
 using System;
-using Utility;
+using static MyLibrary.Utility;
 
 namespace MyLibrary
 {

@@ -1,5 +1,5 @@
 using System.Drawing.Imaging;
-using ColorSpace;
+using static MyLibrary.ColorSpace;
 
 namespace MyLibrary
 {
@@ -9,7 +9,7 @@ namespace MyLibrary
 	/// </summary>
 	public class AdjustLightness:ModelProcessor
 	{
-		private ColorSpace.ColorSpace _cs;
+		private ColorSpace _cs;
 
 		/// <summary>
 		/// This amount is added directly to Y; with negative values it darkens the image.
@@ -25,7 +25,7 @@ namespace MyLibrary
 		public AdjustLightness(BitmapPlusRGB srcBitmapWraper,
 			int lightnessAdjAmt, ProcessState state):base(srcBitmapWraper, state )
 		{
-			_cs = new ColorSpace.ColorSpace();
+			_cs = new ColorSpace();
 			lightnessAdj = lightnessAdjAmt;
 		}
 

@@ -127,6 +127,15 @@ namespace MyLibrary
             }
         }      
 
+        // what every kernel offers its applicators
+        public interface IKernel
+        {
+            int[,] Kernel { get; }
+            int Size { get; set; }
+            int RenormFactor { get; }
+            void Fill();
+        }
+
         // 2D:
         public abstract class KernelBase : IKernel
         {

@@ -1,6 +1,6 @@
 using System;
 using System.Drawing;
-using ColorSpace;
+using static MyLibrary.ColorSpace;
 
 namespace MyLibrary
 {

@@ -1,7 +1,5 @@
 using System;
 using System.Drawing;
-using MyLibrary.TypeExtensions;
-using Reiterator;
 
 
 namespace MyLibrary

@@ -1,10 +1,7 @@
 using System;
 using System.Drawing;
 using System.Drawing.Imaging;
-using ColorSpace;
-using BitmapRGB;
-using Reiterator;
-using ImageDataElement;
+using static MyLibrary.ColorSpace;
 
 namespace MyLibrary {
 /// <summary>

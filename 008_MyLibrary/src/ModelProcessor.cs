@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Threading;
 using System.Drawing.Imaging;
-using ColorSpace;
+using static MyLibrary.ColorSpace;
 
 
 namespace MyLibrary

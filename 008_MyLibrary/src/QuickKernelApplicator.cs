@@ -1,5 +1,4 @@
 using System;
-using MyLibrary.TypeExtensions;
 
 
 namespace MyLibrary

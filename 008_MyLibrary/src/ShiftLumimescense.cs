@@ -2,12 +2,12 @@ using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 
-using ImageDataElement;
-using ColorSpace;
-using BitmapRGB;
-using Reiterator;
+using static MyLibrary.ColorSpace;
 
 namespace MyLibrary {
+    // Dilate adds luminance (window maximum), Erode subtracts it (window minimum)
+    public enum LuminaShiftDirection { Dilate, Erode }
+
     /// <summary>
     /// Morphological brightness filter: each output pixel takes the per-channel maximum (Dilate) or
     /// minimum (otherwise) over a kSize by kSize window of the input. Output is a new bitmap of the
@@ -74,9 +74,9 @@ namespace MyLibrary {
             // rPWN holds the luma extreme in the alternate colour space; gPWN/bPWN hold the centre
             // pixel's chroma, copied through unchanged.
             int rPWN, gPWN, bPWN;
-            // rPWN starts at 0 for both directions on the first pixel only; the reset after each
-            // pixel sets it to 255 for erode.
-            rPWN = gPWN = bPWN = 0;
+            // rPWN starts at the same extreme as rMax; gPWN/bPWN at 0.
+            gPWN = bPWN = 0;
+            rPWN = rMax;
 
             byte* p = null, pOut;
             // Output and input pointers assume 3 bytes per pixel regardless of nBytes.

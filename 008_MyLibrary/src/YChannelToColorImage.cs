@@ -1,6 +1,6 @@
 using System.Drawing;
 using System.Drawing.Imaging;
-using ColorSpace;
+using static MyLibrary.ColorSpace;
 
 namespace MyLibrary
 {
@@ -16,7 +16,7 @@ namespace MyLibrary
 		ColorSpace.YUVStruct yuvClr;
 		ColorSpace.RGBStruct rgbClr;
 		// local colorspace object
-		ColorSpace.ColorSpace cs;
+		ColorSpace cs;
 		// local source pixel values
 		byte r, g, b;
 
@@ -38,7 +38,7 @@ namespace MyLibrary
 			grayMatrix = GrayChannel;
 			// The output bitmap is allocated again here after the base constructor has already
 			// allocated one.
-			cs = new ColorSpace.ColorSpace();
+			cs = new ColorSpace();
 			yuvClr = new ColorSpace.YUVStruct();
 			rgbClr = new ColorSpace.RGBStruct();
 
