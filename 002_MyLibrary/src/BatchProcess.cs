@@ -776,12 +776,12 @@ namespace MyLibrary {
             dir2snd2spl = ioExtend.MakeNonOverwritingFName(dir2snd2spl);
             Utility.ImageFileType imageFormat;
             if (ifmt == ImageFormat.Jpeg)
-                imageFormat = Utility.ImageFileType.JPeg;
+                imageFormat = Utility.ImageFileType.Jpg;
             else if (ifmt == ImageFormat.Tiff)
-                imageFormat = Utility.ImageFileType.TIFF;
+                imageFormat = Utility.ImageFileType.Tif;
             else if (ifmt == ImageFormat.Bmp)
-                imageFormat = Utility.ImageFileType.BMP;
-            else imageFormat = Utility.ImageFileType.PNG;
+                imageFormat = Utility.ImageFileType.Bmp;
+            else imageFormat = Utility.ImageFileType.Png;
 
             ioExtend.SaveImage(img, dir2snd2spl, imageFormat, 91);
             return dir2snd2spl;
@@ -1101,7 +1101,7 @@ namespace MyLibrary {
                      string fileName = gSourceImgFullPathName;
                      if (s.SearchDiskPrimaryOriginal) {
                          OrigInfo info = IOExtend.GetInfoOnOriginalFile(fileName);
-                         if (info == OrigInfo.OnDisk_MinorTypeDiff) {
+                         if (info == OrigInfo.OriginalExists) {
                              fileName = IOExtend.GetOriginalFileName(fileName);
                          }
                      }
@@ -1661,7 +1661,7 @@ namespace MyLibrary {
                     greyedArr = kernelApp.FinishedArr;
                     pstate = new ProcessState();
                     LogMixer oAdder = new LogMixer(greyedArr, original, s.fFilterPower, pstate);
-                    oAdder.LogicalOp = LogMixer.LogicApplication.SUBTRACTOR;
+                    oAdder.LogicalOp = LogMixer.LogicApplication.Subtract;
                     i = new Reiterator(
                         new OneIteration(oAdder.ProcessScanLine), s.CyclesPerTimeSlice,
                         pstate, new AbortProc(oAdder.Abort));
@@ -1729,7 +1729,7 @@ namespace MyLibrary {
                     byte[] grrGrBrBtArr = oR.ToGrayScaleArr();
                     ProcessState pstate = new ProcessState();
                     LogMixer sbtractr = new LogMixer(grrGrBrBtArr, oR, s.fFilterPower, pstate);
-                    sbtractr.LogicalOp = LogMixer.LogicApplication.ADD;
+                    sbtractr.LogicalOp = LogMixer.LogicApplication.Add;
                     Reiterator i = new Reiterator(
                           new OneIteration(sbtractr.ProcessScanLine), s.CyclesPerTimeSlice,
                           pstate, new AbortProc(sbtractr.Abort));
@@ -2060,7 +2060,7 @@ namespace MyLibrary {
                         else if ((this.gSourceImgFullPathName !=null) && File.Exists(this.gSourceImgFullPathName))
                             locator = this.gSourceImgFullPathName;
                         info = IOExtend.GetInfoOnOriginalFile(locator);
-                        if (info == OrigInfo.OnDisk_MinorTypeDiff) {
+                        if (info == OrigInfo.OriginalExists) {
                             fName = IOExtend.GetOriginalFileName(locator);
                             temp = (Bitmap)System.Drawing.Bitmap.FromFile(fName);
                             referenceImage = new BitmapPlusRGB(temp);

@@ -11,7 +11,11 @@ namespace MyLibrary
     /// changes any stored numeric value.
     /// </summary>
     public enum Sharpness { VerySharpXtra, VerySharp, SharpXtra, Sharp, MediumXtra, Medium, SoftXtra, Soft, 
-                            RepairingXtra, Repairing }
+                            RepairingXtra, Repairing,
+                            // the names the scripts switch on, strongest first, on the same values
+                            SubPixel = VerySharpXtra, SubPixelLight = VerySharp, SubPixelPlusPullLight = SharpXtra,
+                            SubPixelNoFX = Sharp, Once = MediumXtra, OnceLight = Medium, OncePlusPullLight = SoftXtra,
+                            OnceNoFX = Soft, Repair = RepairingXtra, RepairLight = Repairing }
 
     /// <summary>
     /// StepTypes is used in enumerating the type of step performed on page edits within a job step.
@@ -81,7 +85,18 @@ namespace MyLibrary
         Rotate90R,
         Mirror,
         Flip180,
-        RotateN
+        RotateN,
+        // steps the scripts name that have no handler yet; appended so stored values keep
+        Bilateral,
+        Emboss,
+        ColorEmboss,
+        DeRing,
+        BrightJuicyFX,
+        FxAMPRExchangeL,
+        DeepColorGlow,
+        ShatterX,
+        UnsharpMask,
+        ApplyBadPixelsMask
     }; // enum StepType
 
 }

@@ -238,7 +238,7 @@ namespace MyLibrary
 			}
 			else
 			{
-				sb.Append (@"\");
+				sb.Append (Path.DirectorySeparatorChar);
 				sb.Append (tempName);
 			}
 

@@ -364,5 +364,199 @@ namespace MyLibrary
             }
 
         }
+
+        // Kernels named by the filters that use them. A power is the centre weight over what the
+        // surrounding cells take away or add, so a smaller power gives a stronger effect.
+
+        // 3x3 sharpen: -1 around, centre 8 + power, sum = power
+        public class Sharpen : KernelBase
+        {
+            private readonly int _power;
+            public Sharpen(int power) : base(3)
+            {
+                _power = power;
+                this._kernel = new int[this._size, this._size];
+                Fill();
+            }
+            public override void Fill()
+            {
+                for (int i = 0; i < _size; i++)
+                    for (int k = 0; k < _size; k++)
+                        this._kernel[i, k] = -1;
+                MiddleCell = _size * _size - 1 + _power;
+            }
+        }
+
+        // the edge mask of the smart sharpen: -1 around, 8 in the centre at power 0
+        public class EdgeDetector : Sharpen
+        {
+            public EdgeDetector(int power) : base(power) { }
+        }
+
+        // 3x3 with Gaussian-shaped surround: corners -1, sides -2, centre 12 + power
+        public class CGaussSharpen : KernelBase
+        {
+            private readonly int _power;
+            public CGaussSharpen(int power) : base(3)
+            {
+                _power = power;
+                this._kernel = new int[this._size, this._size];
+                Fill();
+            }
+            public override void Fill()
+            {
+                for (int i = 0; i < _size; i++)
+                    for (int k = 0; k < _size; k++)
+                        this._kernel[i, k] = (i == 1 || k == 1) ? -2 : -1;
+                MiddleCell = 12 + _power;
+            }
+        }
+
+        // a touch of sharpening: the four side neighbours -1, centre 4 + power
+        public class SoftTouch : KernelBase
+        {
+            private readonly int _power;
+            public SoftTouch(int power) : base(3)
+            {
+                _power = power;
+                this._kernel = new int[this._size, this._size];
+                Fill();
+            }
+            public override void Fill()
+            {
+                for (int i = 0; i < _size; i++)
+                    for (int k = 0; k < _size; k++)
+                        this._kernel[i, k] = (i == 1 || k == 1) ? -1 : 0;
+                MiddleCell = 4 + _power;
+            }
+        }
+
+        // 5x5 box of -1 around a centre of 24 + power
+        public class ChineeseBoxSharp : KernelBase
+        {
+            private readonly int _power;
+            public ChineeseBoxSharp(int power) : base(5)
+            {
+                _power = power;
+                this._kernel = new int[this._size, this._size];
+                Fill();
+            }
+            public override void Fill()
+            {
+                for (int i = 0; i < _size; i++)
+                    for (int k = 0; k < _size; k++)
+                        this._kernel[i, k] = -1;
+                MiddleCell = _size * _size - 1 + _power;
+            }
+        }
+
+        // Gaussian weights scaled to whole numbers, 256 in the centre
+        public class GaussianBlur : KernelBase
+        {
+            protected readonly double _sigma;
+            public GaussianBlur(int size, double sigma) : base(size)
+            {
+                _sigma = sigma;
+                this._kernel = new int[this._size, this._size];
+                Fill();
+            }
+            public override void Fill()
+            {
+                int r = _size >> 1;
+                for (int i = 0; i < _size; i++)
+                    for (int k = 0; k < _size; k++)
+                    {
+                        double d2 = (i - r) * (i - r) + (k - r) * (k - r);
+                        this._kernel[i, k] = (int)Math.Round(256 * Math.Exp(-d2 / (2 * _sigma * _sigma)));
+                    }
+            }
+        }
+
+        // subtractive unsharp: twice the image less its Gaussian blur, sum = the blur's sum
+        public class UnSharp : GaussianBlur
+        {
+            public UnSharp(int size, double sigma) : base(size, sigma) { }
+            public override void Fill()
+            {
+                base.Fill();
+                int sum = 0;
+                for (int i = 0; i < _size; i++)
+                    for (int k = 0; k < _size; k++)
+                    {
+                        sum += this._kernel[i, k];
+                        this._kernel[i, k] = -this._kernel[i, k];
+                    }
+                MiddleCell = MiddleCell + 2 * sum;
+            }
+        }
+
+        public class Smooth : MeanKernel
+        {
+            public Smooth(int power) : base(3, power) { }
+        }
+
+        public class Blur5x5 : MeanKernel
+        {
+            public Blur5x5() : base(5, 0) { }
+        }
+
+        public class OrthNoiseRedux : OrthogonalKernel
+        {
+            public OrthNoiseRedux(int power) : base(power) { }
+        }
+
+        // Deinterlace kernels mix each line with the lines above and below: k[row, col], the first
+        // index vertical. The centre line keeps only the centre pixel, weighted by the power.
+        public class Deinterlace3x3 : KernelBase
+        {
+            private readonly int _power;
+            protected int[][] _rows;    // the weights of the rows above and below the centre line
+            public Deinterlace3x3(int power) : this(3, power, new[] { new[] { 1, 2, 1 } }) { }
+            protected Deinterlace3x3(int size, int power, int[][] rows) : base(size)
+            {
+                _power = power;
+                _rows = rows;
+                this._kernel = new int[this._size, this._size];
+                Fill();
+            }
+            public override void Fill()
+            {
+                int r = _size >> 1;
+                for (int d = 1; d <= r; d++)
+                    for (int k = 0; k < _size; k++)
+                        this._kernel[r - d, k] = this._kernel[r + d, k] = _rows[d - 1][k];
+                for (int k = 0; k < _size; k++)
+                    this._kernel[r, k] = 0;
+                MiddleCell = _power;
+            }
+        }
+
+        public class LightDeinterlace : Deinterlace3x3
+        {
+            public LightDeinterlace(int power) : base(3, power, new[] { new[] { 0, 1, 0 } }) { }
+        }
+
+        public class Deinterlace5x5 : Deinterlace3x3
+        {
+            public Deinterlace5x5(int power)
+                : base(5, power, new[] { new[] { 1, 2, 2, 2, 1 }, new[] { 0, 1, 1, 1, 0 } }) { }
+        }
+
+        public class Deinterlace5x5Classic : Deinterlace3x3
+        {
+            public Deinterlace5x5Classic(int power)
+                : base(5, power, new[] { new[] { 2, 2, 2, 2, 2 }, new[] { 1, 1, 1, 1, 1 } }) { }
+        }
+
+        // vertical mix with a little of the centre line's neighbours
+        public class MixedDeinterlace : Deinterlace3x3
+        {
+            public MixedDeinterlace() : base(3, 4, new[] { new[] { 1, 2, 1 } }) { }
+            public override void Fill()
+            {
+                base.Fill();
+                this._kernel[1, 0] = this._kernel[1, 2] = 1;
+            }
+        }
         #endregion
 }

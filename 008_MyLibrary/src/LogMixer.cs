@@ -15,7 +15,9 @@ namespace MyLibrary
             FilterOnly,
             SourceOnly,
             undefined,
-            Invert
+            Invert,
+            Subtract,
+            Add
         };
 
         private LogicApplication _logicApp = LogicApplication.undefined;
@@ -122,6 +124,13 @@ namespace MyLibrary
                 // Invert ignores the screen and flips the source, so 200 becomes 55.
                 case LogicApplication.Invert:
                     b = (byte)(255 - byte1);
+                    break;
+                // Subtract takes the screen from the source and Add puts it on, clipped to 0..255.
+                case LogicApplication.Subtract:
+                    b = (byte)System.Math.Max(0, byte1 - byte2);
+                    break;
+                case LogicApplication.Add:
+                    b = (byte)System.Math.Min(255, byte1 + byte2);
                     break;
                 case LogicApplication.SourceOnly:
                 default:

@@ -653,7 +653,7 @@ namespace PhotoProjectApp
 
             SetupScriptItems(im);
 
-            gIScripts.PlanEMay25(gBatchProcess, true, Sharpness.Gentle);
+            gIScripts.PlanEMay25(gBatchProcess, true, Sharpness.RepairLight);
 
             PrepareUIForScriptRun();
 
@@ -960,26 +960,26 @@ namespace PhotoProjectApp
 
             SetupScriptItems(im);
 
-            Sharpness sPower = Sharpness.Soft;
+            Sharpness sPower = Sharpness.Repair;
             switch (SharpnessTB.Value)
             {
                 case 1:
-                    sPower = Sharpness.Massive;
+                    sPower = Sharpness.SubPixel;
                     break;
                 case 2:
-                    sPower = Sharpness.Heavy;
+                    sPower = Sharpness.SubPixelLight;
                     break;
                 case 3:
-                    sPower = Sharpness.Medium;
+                    sPower = Sharpness.Once;
                     break;
                 case 4:
-                    sPower = Sharpness.Soft;
+                    sPower = Sharpness.Repair;
                     break;
                 case 5:
-                    sPower = Sharpness.Gentle;
+                    sPower = Sharpness.RepairLight;
                     break;
                 default:
-                    sPower = Sharpness.Soft;
+                    sPower = Sharpness.Repair;
                     break;
             }
             gIScripts.PlanE(gBatchProcess, false, sPower, 0.85);

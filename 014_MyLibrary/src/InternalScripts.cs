@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using BatchProcess;
 using Drawing2D = System.Drawing.Drawing2D;
 using Math=System.Math;
 
@@ -15,16 +14,16 @@ namespace MyLibrary
 
         }
 
-        public void OilPaint(BatchProcess.BatchProcess batch, int brushThickness)
+        public void OilPaint(BatchProcess batch, int brushThickness)
         {
             // Set before any step is added, so the flag is already on when the batch runs the
             // steps below. The Composite steps here still search the primary original explicitly.
             batch.NoCompositingToOriginalsInScripts = true;
-            var step = new BatchStep(BatchProcess.BatchStep.StepType.OilPaint);
+            var step = new BatchStep(StepType.Paint);
             step.iFilterPower = brushThickness;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchProcess.BatchStep.StepType.Composite);
+            step = new BatchStep(StepType.CompositeToOriginal);
             step.fFilterPower = 0.33f;
             step.SearchDiskPrimaryOriginal = true;
             step.KeepOutput = true;
@@ -34,13 +33,13 @@ namespace MyLibrary
             step.StepPetName = guidOne;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchProcess.BatchStep.StepType.Erode);
+            step = new BatchStep(StepType.Erode);
             // Truncates toward zero. For example, brushThickness 8 gives 6 and 3 gives 2. A
             // thickness of 1 gives a FilterSize of 0.
             step.FilterSize = (int)(brushThickness * 0.75);
             batch.AddStep(step);
 
-            step = new BatchStep(BatchProcess.BatchStep.StepType.Blend);
+            step = new BatchStep(StepType.Blend);
             step.fFilterPower = 0.6f;
             // Blends with the output kept under guidOne. ReleaseImage is set because nothing later
             // reads that name again.
@@ -48,11 +47,11 @@ namespace MyLibrary
             step.ReleaseImage = true;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchProcess.BatchStep.StepType.OilPaint);
+            step = new BatchStep(StepType.Paint);
             step.iFilterPower = brushThickness;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchProcess.BatchStep.StepType.Composite);
+            step = new BatchStep(StepType.CompositeToOriginal);
             step.fFilterPower = 0.6666f;
             step.SearchDiskPrimaryOriginal = true;
             step.KeepOutput = true;
@@ -62,11 +61,11 @@ namespace MyLibrary
             step.StepPetName = guid2;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchProcess.BatchStep.StepType.Erode);
+            step = new BatchStep(StepType.Erode);
             step.FilterSize = (int)(brushThickness * 0.75);
             batch.AddStep(step);
 
-            step = new BatchStep(BatchProcess.BatchStep.StepType.Blend);
+            step = new BatchStep(StepType.Blend);
             step.PriorStepPetName = guid2;
             // Only 5% of the kept composite is blended back here, against 60% in the first pass.
             // This second round stays closer to the eroded result.
@@ -75,7 +74,7 @@ namespace MyLibrary
             batch.AddStep(step);
         }
 
-        public void PlanDMay25(BatchProcess.BatchProcess batch, bool relightImage, Sharpness sharpLevel)
+        public void PlanDMay25(BatchProcess batch, bool relightImage, Sharpness sharpLevel)
         {
 
             BatchStep step;
@@ -97,7 +96,7 @@ namespace MyLibrary
                 nSizeX = 4500;
             }
             int nInitSize = 4500;
-            step = new BatchStep(BatchStep.StepType.Resize);
+            step = new BatchStep(StepType.Resample);
             step.NewSize = new Size(nInitSize, nInitSize);
             // attemptNoDownSample is set on every Resize in the sized plans. The 2048 and 2400
             // resizes in the repair filters leave it at its default.
@@ -112,7 +111,7 @@ namespace MyLibrary
                 case Sharpness.SubPixelLight:
                     break;
                 default:
-                    step = new BatchStep(BatchStep.StepType.Sharpen);
+                    step = new BatchStep(StepType.UnSharp);
                     step.Passes = 2;
                     if (sharpLevel == Sharpness.Repair) {
                         step.Passes = 3;
@@ -125,17 +124,17 @@ namespace MyLibrary
                     break;
             }
 
-            step = new BatchStep(BatchStep.StepType.Composite);
+            step = new BatchStep(StepType.CompositeToOriginal);
             step.SearchDiskPrimaryOriginal = true;
             step.fFilterPower = 0.780f;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Erode);
+            step = new BatchStep(StepType.Erode);
             step.FilterSize = 2;
             batch.AddStep(step);
 
 
-            step = new BatchStep(BatchStep.StepType.Simplify);
+            step = new BatchStep(StepType.Median);
             step.FilterSize = 5;
             step.OptimizeForSpeed = true;
             if (sharpLevel == Sharpness.RepairLight) {
@@ -143,12 +142,12 @@ namespace MyLibrary
             }
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Composite);
+            step = new BatchStep(StepType.CompositeToOriginal);
             step.SearchDiskPrimaryOriginal = true;
             step.fFilterPower = 0.66f;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Sobel);
+            step = new BatchStep(StepType.SmartSharp);
             step.FilterSize = 5;
             step.fFilterPower = 1.25f;
             step.Use_YUV_ColorSpace = true;
@@ -161,7 +160,7 @@ namespace MyLibrary
             batch.AddStep(step);
 
 
-            step = new BatchStep(BatchStep.StepType.Resize);
+            step = new BatchStep(StepType.Resample);
             step.attemptNoDownSample = true;
             // Both width and height come from nSizeX here. The final resize likewise uses nSizeY
             // for both.
@@ -173,7 +172,7 @@ namespace MyLibrary
             }
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Unsharp);
+            step = new BatchStep(StepType.UnSharp);
             step.FilterSize = 3;
             step.fFilterPower = 0.75f;
             step.Use_YUV_ColorSpace = true;
@@ -183,14 +182,14 @@ namespace MyLibrary
             batch.AddStep(step);
 
 
-            step = new BatchStep(BatchStep.StepType.Sobel);
+            step = new BatchStep(StepType.SmartSharp);
             step.FilterSize = 3;
             step.fFilterPower = 0.75f;
             batch.AddStep(step);
 
 
 
-            step = new BatchStep(BatchStep.StepType.Sharpen);
+            step = new BatchStep(StepType.UnSharp);
             step.fFilterPower = 0.25f;
             if (sharpLevel == Sharpness.SubPixel || sharpLevel == Sharpness.SubPixelLight) {
                 step.fFilterPower = 0.2f;
@@ -207,7 +206,7 @@ namespace MyLibrary
             }
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Composite);
+            step = new BatchStep(StepType.CompositeToOriginal);
             step.SearchDiskPrimaryOriginal = true;
             step.fFilterPower = 0.78f;
             batch.AddStep(step);
@@ -219,7 +218,7 @@ namespace MyLibrary
                 case Sharpness.SubPixel:
                 case Sharpness.SubPixelLight:
                 case Sharpness.SubPixelPlusPullLight:
-                    step = new BatchStep(BatchStep.StepType.Edges);
+                    step = new BatchStep(StepType.ChineeseBoxSharp);
                     step.iFilterPower = 32;
                     step.OptimizeForSpeed = true;
                     step.FilterSize = 5;
@@ -227,7 +226,7 @@ namespace MyLibrary
                         step.iFilterPower = 24;
                     }
                     batch.AddStep(step);
-                    step = new BatchStep(BatchStep.StepType.Unsharp);
+                    step = new BatchStep(StepType.UnSharp);
                     step.FilterSize = 3;
                     step.fFilterPower = 0.75f;
                     step.Use_YUV_ColorSpace = true;
@@ -235,7 +234,7 @@ namespace MyLibrary
                     step.ThresholdValue = 10;
                     step.ThesholdIsLimit = true;
                     batch.AddStep(step);
-                    step = new BatchStep(BatchStep.StepType.Edges);
+                    step = new BatchStep(StepType.ChineeseBoxSharp);
                     step.iFilterPower = 16;
                     step.OptimizeForSpeed = true;
                     step.FilterSize = 5;
@@ -246,19 +245,19 @@ namespace MyLibrary
             // This condition must match the one that set KeepOutput on the sharpen step. If it did
             // not, the Blend would look up a name that was never stored.
             if (sharpLevel == Sharpness.SubPixelPlusPullLight) {
-                step = new BatchStep(BatchStep.StepType.Blend);
+                step = new BatchStep(StepType.Blend);
                 step.PriorStepPetName = guidA;
                 step.ReleaseImage = true;
                 step.fFilterPower = 0.5f;
                 batch.AddStep(step);
             }
 
-            step = new BatchStep(BatchStep.StepType.Composite);
+            step = new BatchStep(StepType.CompositeToOriginal);
             step.SearchDiskPrimaryOriginal = true;
             step.fFilterPower = 0.78f;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Resize);
+            step = new BatchStep(StepType.Resample);
             step.attemptNoDownSample = true;
             step.NewSize = new Size(nSizeY, nSizeY);
             step.Interpolation = Drawing2D.InterpolationMode.HighQualityBilinear;
@@ -270,7 +269,7 @@ namespace MyLibrary
         }
 
 
-        public void PlanEMay25(BatchProcess.BatchProcess batch, bool relightImage, Sharpness sharpLevel)
+        public void PlanEMay25(BatchProcess batch, bool relightImage, Sharpness sharpLevel)
         {
             BatchStep step;
             int nSizeX = 3600;
@@ -286,20 +285,20 @@ namespace MyLibrary
             // SubPixel skips the bad-pixel search and the masking. Every other level, including
             // the Repair levels, runs both before any upscale.
             if (sharpLevel != Sharpness.SubPixel) {
-                step = new BatchStep(BatchStep.StepType.FindBadPixels);
+                step = new BatchStep(StepType.SmartSharp);
                 step.FilterSize = 3;
                 step.iFilterPower = 8;
                 step.fFilterPower = 1.0f;
                 step.Use_YUV_ColorSpace = true;
                 batch.AddStep(step);
 
-                step = new BatchStep(BatchStep.StepType.ApplyBadPixelsMask);
+                step = new BatchStep(StepType.ApplyBadPixelsMask);
                 // The mask step uses the FindBadPixels step just before it, so the two must stay
                 // adjacent and in this order.
                 step.iFilterPower = 10;//intensity
                 batch.AddStep(step);
             }
-            step = new BatchStep(BatchStep.StepType.Resize);
+            step = new BatchStep(StepType.Resample);
             step.NewSize = new Size(nInitSize, nInitSize);
             step.attemptNoDownSample = true;
             step.Interpolation = Drawing2D.InterpolationMode.HighQualityBicubic;
@@ -311,7 +310,7 @@ namespace MyLibrary
                 case Sharpness.SubPixelLight:
                     break;
                 default:
-                    step = new BatchStep(BatchStep.StepType.Sharpen);
+                    step = new BatchStep(StepType.UnSharp);
                     step.Passes = 2;
                     if (sharpLevel == Sharpness.Repair) {
                         step.Passes = 3;
@@ -324,17 +323,17 @@ namespace MyLibrary
                     break;
             }
 
-            step = new BatchStep(BatchStep.StepType.Composite);
+            step = new BatchStep(StepType.CompositeToOriginal);
             step.SearchDiskPrimaryOriginal = true;
             step.fFilterPower = 0.85f;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Erode);
+            step = new BatchStep(StepType.Erode);
             step.FilterSize = 2;
             batch.AddStep(step);
 
 
-            step = new BatchStep(BatchStep.StepType.Simplify);
+            step = new BatchStep(StepType.Median);
             step.FilterSize = 5;
             step.OptimizeForSpeed = true;
             if (sharpLevel == Sharpness.RepairLight) {
@@ -342,12 +341,12 @@ namespace MyLibrary
             }
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Composite);
+            step = new BatchStep(StepType.CompositeToOriginal);
             step.SearchDiskPrimaryOriginal = true;
             step.fFilterPower = 0.66f;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.FindBadPixels);
+            step = new BatchStep(StepType.SmartSharp);
             step.FilterSize = 9;
             step.fFilterPower = 2.2f;
             // A larger window and sigma than the first search, with fFilterPower raised to 3.0 for
@@ -360,7 +359,7 @@ namespace MyLibrary
             batch.AddStep(step);
 
 
-            step = new BatchStep(BatchStep.StepType.Resize);
+            step = new BatchStep(StepType.Resample);
             step.attemptNoDownSample = true;
             step.NewSize = new Size(nSizeX, nSizeX);
             if (sharpLevel == Sharpness.SubPixel) {
@@ -370,7 +369,7 @@ namespace MyLibrary
             }
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Unsharp);
+            step = new BatchStep(StepType.UnSharp);
             step.FilterSize = 3;//2,3
             step.fFilterPower = 0.75f;
             step.Use_YUV_ColorSpace = true;
@@ -379,14 +378,14 @@ namespace MyLibrary
             step.ThesholdIsLimit = true;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.FindBadPixels);
+            step = new BatchStep(StepType.SmartSharp);
             step.FilterSize = 5;
             step.fFilterPower = 1.25f;
             step.iFilterPower = 12;//tweak g
             step.Use_YUV_ColorSpace = true;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Sharpen);
+            step = new BatchStep(StepType.UnSharp);
             step.fFilterPower = 0.25f;
             if (sharpLevel == Sharpness.SubPixel || sharpLevel == Sharpness.SubPixelLight) {
                 step.fFilterPower = 0.2f;
@@ -399,7 +398,7 @@ namespace MyLibrary
             }
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Composite);
+            step = new BatchStep(StepType.CompositeToOriginal);
             step.SearchDiskPrimaryOriginal = true;
             step.fFilterPower = 0.85f;
             batch.AddStep(step);
@@ -409,7 +408,7 @@ namespace MyLibrary
                 case Sharpness.SubPixel:
                 case Sharpness.SubPixelLight:
                 case Sharpness.SubPixelPlusPullLight:
-                    step = new BatchStep(BatchStep.StepType.FindBadPixels);
+                    step = new BatchStep(StepType.SmartSharp);
                     step.iFilterPower = 16;//tweak g
                     step.OptimizeForSpeed = true;
                     step.FilterSize = 7;
@@ -420,7 +419,7 @@ namespace MyLibrary
                     // applies to all three SubPixel levels.
                     step.fFilterPower = 1.77f;//sigma
                     batch.AddStep(step);
-                    step = new BatchStep(BatchStep.StepType.Unsharp);
+                    step = new BatchStep(StepType.UnSharp);
                     step.FilterSize = 3;
                     step.fFilterPower = 0.75f;
                     step.Use_YUV_ColorSpace = true;
@@ -428,7 +427,7 @@ namespace MyLibrary
                     step.ThresholdValue = 10;
                     step.ThesholdIsLimit = true;
                     batch.AddStep(step);
-                    step = new BatchStep(BatchStep.StepType.Edges);
+                    step = new BatchStep(StepType.ChineeseBoxSharp);
                     step.iFilterPower = 16;
                     step.OptimizeForSpeed = true;
                     step.FilterSize = 5;
@@ -437,19 +436,19 @@ namespace MyLibrary
             }
 
             if (sharpLevel == Sharpness.SubPixelPlusPullLight) {
-                step = new BatchStep(BatchStep.StepType.Blend);
+                step = new BatchStep(StepType.Blend);
                 step.PriorStepPetName = guidA;
                 step.ReleaseImage = true;
                 step.fFilterPower = 0.5f;
                 batch.AddStep(step);
             }
 
-            step = new BatchStep(BatchStep.StepType.Composite);
+            step = new BatchStep(StepType.CompositeToOriginal);
             step.SearchDiskPrimaryOriginal = true;
             step.fFilterPower = 0.85f;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Resize);
+            step = new BatchStep(StepType.Resample);
             step.attemptNoDownSample = true;
             step.NewSize = new Size(nSizeY, nSizeY);
             step.Interpolation = Drawing2D.InterpolationMode.HighQualityBilinear;
@@ -466,10 +465,10 @@ namespace MyLibrary
                 NewSharpScript(batch);
             }
             //light for both
-            step = new BatchStep(BatchStep.StepType.Rotate);
+            step = new BatchStep(StepType.RotateN);
             step.Param1 = 2;
             batch.AddStep(step);
-            step = new BatchStep(BatchStep.StepType.BrightJuicyFX);
+            step = new BatchStep(StepType.BrightJuicyFX);
             step.Param1 = 10;
             batch.AddStep(step);
         }
@@ -478,7 +477,7 @@ namespace MyLibrary
         /// Has no composite back to the original between steps, unlike PlanDMay25. relightImage
         /// appends ReLight at the end.
         /// </summary>
-        public void PlanCMay15(BatchProcess.BatchProcess batch, bool relightImage, Sharpness sharpLevel)
+        public void PlanCMay15(BatchProcess batch, bool relightImage, Sharpness sharpLevel)
         {
 
             BatchStep step;
@@ -491,7 +490,7 @@ namespace MyLibrary
                 nSizeX = 4500;
             }
             int nInitSize = 4500;
-            step = new BatchStep(BatchStep.StepType.Resize);
+            step = new BatchStep(StepType.Resample);
             step.NewSize = new Size(nInitSize, nInitSize);
             step.attemptNoDownSample = true;
             step.Interpolation = Drawing2D.InterpolationMode.HighQualityBicubic;
@@ -503,7 +502,7 @@ namespace MyLibrary
                 case Sharpness.SubPixelLight:
                     break;
                 default:
-                    step = new BatchStep(BatchStep.StepType.Sharpen);
+                    step = new BatchStep(StepType.UnSharp);
                     step.Passes = 2;
                     if (sharpLevel == Sharpness.Repair) {
                         step.Passes = 3;
@@ -515,12 +514,12 @@ namespace MyLibrary
                     batch.AddStep(step);
                     break;
             }
-            step = new BatchStep(BatchStep.StepType.Erode);
+            step = new BatchStep(StepType.Erode);
             step.FilterSize = 2;
             batch.AddStep(step);
 
 
-            step = new BatchStep(BatchStep.StepType.Simplify);
+            step = new BatchStep(StepType.Median);
             step.FilterSize = 5;
             step.OptimizeForSpeed = true;
             if(sharpLevel == Sharpness.RepairLight)
@@ -530,7 +529,7 @@ namespace MyLibrary
             batch.AddStep(step);
 
 
-            step = new BatchStep(BatchStep.StepType.Sobel);
+            step = new BatchStep(StepType.SmartSharp);
             step.FilterSize = 5;
             step.fFilterPower = 2.2f;
             step.OptimizeForSpeed = true;
@@ -541,7 +540,7 @@ namespace MyLibrary
             batch.AddStep(step);
 
 
-            step = new BatchStep(BatchStep.StepType.Resize);
+            step = new BatchStep(StepType.Resample);
             step.attemptNoDownSample = true;
             step.NewSize = new Size(nSizeX,nSizeX);
             if(sharpLevel == Sharpness.SubPixel)
@@ -554,20 +553,20 @@ namespace MyLibrary
             }
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Unsharp);
+            step = new BatchStep(StepType.UnSharp);
             step.FilterSize = 3;
             step.fFilterPower = 1.0f;
             batch.AddStep(step);
 
 
-            step = new BatchStep(BatchStep.StepType.Sobel);
+            step = new BatchStep(StepType.SmartSharp);
             step.FilterSize = 3;
             step.fFilterPower = 0.66f;
             batch.AddStep(step);
 
 
 
-            step = new BatchStep(BatchStep.StepType.Sharpen);
+            step = new BatchStep(StepType.UnSharp);
             step.fFilterPower = 0.25f;
             if(sharpLevel == Sharpness.SubPixel || sharpLevel == Sharpness.SubPixelLight)
             {
@@ -579,7 +578,7 @@ namespace MyLibrary
 
 
 
-            step = new BatchStep(BatchStep.StepType.Edges);
+            step = new BatchStep(StepType.ChineeseBoxSharp);
             step.iFilterPower = 32;
             step.OptimizeForSpeed = true;
             step.FilterSize = 5;
@@ -590,20 +589,20 @@ namespace MyLibrary
             batch.AddStep(step);
 
 
-            step = new BatchStep(BatchStep.StepType.Unsharp);
+            step = new BatchStep(StepType.UnSharp);
             step.FilterSize = 3;
             step.fFilterPower = 1.0f;
             batch.AddStep(step);
 
 
-            step = new BatchStep(BatchStep.StepType.Edges);
+            step = new BatchStep(StepType.ChineeseBoxSharp);
             step.iFilterPower = 16;
             step.OptimizeForSpeed = true;
             step.FilterSize = 5;
             batch.AddStep(step);
 
 
-            step = new BatchStep(BatchStep.StepType.Resize);
+            step = new BatchStep(StepType.Resample);
             step.attemptNoDownSample = true;
             step.NewSize = new Size(nSizeY,nSizeY);
             step.Interpolation = Drawing2D.InterpolationMode.HighQualityBilinear;
@@ -626,29 +625,29 @@ namespace MyLibrary
         /// Here all channels are 2 and BrightJuicyFX is 3, against blue 4 and BrightJuicyFX 4
         /// there.
         /// </summary>
-        public void ReLightMay15(BatchProcess.BatchProcess batch)
+        public void ReLightMay15(BatchProcess batch)
         {
-            BatchStep step = new BatchStep(BatchStep.StepType.AdaptiveThreshold);
+            BatchStep step = new BatchStep(StepType.RGBAdjust);
             step.Red = 2;
             step.Green = 2;
             step.Blue = 2;
             batch.AddStep(step);
 
 
-            step = new BatchStep(BatchStep.StepType.BrightJuicyFX);
+            step = new BatchStep(StepType.BrightJuicyFX);
             step.Param1 = 3;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Rotate);
+            step = new BatchStep(StepType.RotateN);
             step.Param1 = 2;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.DeRing);
+            step = new BatchStep(StepType.DeRing);
             step.Param1 = 2;
             batch.AddStep(step);
         }
 
-        public void PlanCMay11(BatchProcess.BatchProcess batch, bool relightImage, Sharpness sharpLevel)
+        public void PlanCMay11(BatchProcess batch, bool relightImage, Sharpness sharpLevel)
         {
 
             BatchStep step;
@@ -661,7 +660,7 @@ namespace MyLibrary
                 nSizeX = 4500;
             }
             int nInitSize = 4500;
-            step = new BatchStep(BatchStep.StepType.Resize);
+            step = new BatchStep(StepType.Resample);
             step.NewSize = new Size(nInitSize, nInitSize);
             step.attemptNoDownSample = true;
             step.Interpolation = Drawing2D.InterpolationMode.HighQualityBicubic;
@@ -673,7 +672,7 @@ namespace MyLibrary
                 case Sharpness.SubPixelLight:
                     break;
                 default:
-                    step = new BatchStep(BatchStep.StepType.Sharpen);
+                    step = new BatchStep(StepType.UnSharp);
                     step.Passes = 2;
                     if (sharpLevel == Sharpness.Repair) {
                         step.Passes = 3;
@@ -685,12 +684,12 @@ namespace MyLibrary
                     batch.AddStep(step);
                     break;
             }
-            step = new BatchStep(BatchStep.StepType.Erode);
+            step = new BatchStep(StepType.Erode);
             step.FilterSize = 2;
             batch.AddStep(step);
 
 
-            step = new BatchStep(BatchStep.StepType.Simplify);
+            step = new BatchStep(StepType.Median);
             step.FilterSize = 5;
             if (sharpLevel == Sharpness.RepairLight) {
                 step.FilterSize = 7;
@@ -698,7 +697,7 @@ namespace MyLibrary
             batch.AddStep(step);
 
 
-            step = new BatchStep(BatchStep.StepType.Sobel);
+            step = new BatchStep(StepType.SmartSharp);
             step.FilterSize = 5;
             step.fFilterPower = 2.2f;
             if(sharpLevel == Sharpness.SubPixel) {
@@ -707,7 +706,7 @@ namespace MyLibrary
             batch.AddStep(step);
 
 
-            step = new BatchStep(BatchStep.StepType.Resize);
+            step = new BatchStep(StepType.Resample);
             step.attemptNoDownSample = true;
             step.NewSize = new Size(nSizeX,nSizeX);
             if(sharpLevel == Sharpness.SubPixel) {
@@ -719,20 +718,20 @@ namespace MyLibrary
             }
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Unsharp);
+            step = new BatchStep(StepType.UnSharp);
             step.FilterSize = 3;
             step.fFilterPower = 1.0f;
             batch.AddStep(step);
 
 
-            step = new BatchStep(BatchStep.StepType.Sobel);
+            step = new BatchStep(StepType.SmartSharp);
             step.FilterSize = 3;
             step.fFilterPower = 0.66f;
             batch.AddStep(step);
 
 
 
-            step = new BatchStep(BatchStep.StepType.Sharpen);
+            step = new BatchStep(StepType.UnSharp);
             step.fFilterPower = 0.25f;
             if(sharpLevel == Sharpness.SubPixel || sharpLevel == Sharpness.SubPixelLight) {
                 step.fFilterPower = 0.2f;
@@ -743,7 +742,7 @@ namespace MyLibrary
 
 
 
-            step = new BatchStep(BatchStep.StepType.Edges);
+            step = new BatchStep(StepType.ChineeseBoxSharp);
             step.iFilterPower = 32;
             if(sharpLevel == Sharpness.SubPixel) {
                 step.iFilterPower = 24;
@@ -751,18 +750,18 @@ namespace MyLibrary
             batch.AddStep(step);
 
 
-            step = new BatchStep(BatchStep.StepType.Unsharp);
+            step = new BatchStep(StepType.UnSharp);
             step.FilterSize = 3;
             step.fFilterPower = 1.0f;
             batch.AddStep(step);
 
 
-            step = new BatchStep(BatchStep.StepType.Edges);
+            step = new BatchStep(StepType.ChineeseBoxSharp);
             step.iFilterPower = 16;
             batch.AddStep(step);
 
 
-            step = new BatchStep(BatchStep.StepType.Resize);
+            step = new BatchStep(StepType.Resample);
             step.attemptNoDownSample = true;
             step.NewSize = new Size(nSizeY,nSizeY);
             step.Interpolation = Drawing2D.InterpolationMode.HighQualityBilinear;
@@ -779,40 +778,40 @@ namespace MyLibrary
             }
         }
 
-        public void ReLightMay11(BatchProcess.BatchProcess batch)
+        public void ReLightMay11(BatchProcess batch)
         {
-            BatchStep step = new BatchStep(BatchStep.StepType.AdaptiveThreshold);
+            BatchStep step = new BatchStep(StepType.RGBAdjust);
             step.Red = 2;
             step.Green = 2;
             step.Blue = 4;
             batch.AddStep(step);
 
 
-            step = new BatchStep(BatchStep.StepType.BrightJuicyFX);
+            step = new BatchStep(StepType.BrightJuicyFX);
             step.Param1 = 4;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Rotate);
+            step = new BatchStep(StepType.RotateN);
             step.Param1 = 2;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.DeRing);
+            step = new BatchStep(StepType.DeRing);
             step.Param1 = 3;
             batch.AddStep(step);
         }
 
 
 
-        public void NewFilter(BatchProcess.BatchProcess batch, Sharpness sharpLevel, bool performComposite)
+        public void NewFilter(BatchProcess batch, Sharpness sharpLevel, bool performComposite)
         {
 
         }
 
-        public void NiceSharpen(BatchProcess.BatchProcess batch, int cBoxSharpSizePower, int smartSharpSize)
+        public void NiceSharpen(BatchProcess batch, int cBoxSharpSizePower, int smartSharpSize)
         {
             // A Clone of the unmodified input is kept under guid0. The closing Blend mixes half of
             // it back after ThreePartScript has run.
-            BatchStep step = new BatchStep(BatchStep.StepType.Clone);
+            BatchStep step = new BatchStep(StepType.NoOp);
             step.KeepOutput = true;
             string guid0 = Guid.NewGuid().ToString();
             step.StepPetName = guid0;
@@ -824,7 +823,7 @@ namespace MyLibrary
             batch.NoCompositingToOriginalsInScripts = true;
 
             // Step 1 Sharpen
-            step = new BatchStep(BatchStep.StepType.Edges);
+            step = new BatchStep(StepType.ChineeseBoxSharp);
             step.iFilterPower = cBoxSharpSizePower;
             // Lower bound of 22. Any cBoxSharpSizePower below that, including zero or negative
             // values, is raised to 22, and larger values pass through unchanged.
@@ -835,11 +834,11 @@ namespace MyLibrary
             batch.AddStep(step);
 
             //First Correction
-            step = new BatchStep(BatchStep.StepType.Median);
+            step = new BatchStep(StepType.Median);
             step.FilterSize = 3;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.FindBadPixels);
+            step = new BatchStep(StepType.SmartSharp);
             step.FilterSize = smartSharpSize;
             // Sigma scales with the window. For example, smartSharpSize 7 gives 2.31 and 5 gives
             // 1.65. A size of 0 gives a sigma of 0.
@@ -851,7 +850,7 @@ namespace MyLibrary
             // still held when the Blend below runs.
             ThreePartScript(batch);
 
-            step = new BatchStep(BatchStep.StepType.Blend);
+            step = new BatchStep(StepType.Blend);
             step.fFilterPower = 0.5f;
             step.PriorStepPetName = guid0;
             step.ReleaseImage = true;
@@ -867,25 +866,25 @@ namespace MyLibrary
         /// Uses the fixed pet names NoiseRedux1, NoiseRedux2 and Blend1, not GUIDs. Calling Cleaner
         /// twice on one batch reuses the same names.
         /// </summary>
-        public void Cleaner(BatchProcess.BatchProcess batch)
+        public void Cleaner(BatchProcess batch)
         {
 
             VerySubtleNR(batch);
 
-            BatchStep step = new BatchStep(BatchStep.StepType.Clone);
+            BatchStep step = new BatchStep(StepType.NoOp);
             step.KeepOutput = true;
             // Saves the lightly denoised image. The first SharpRepairLoop result is blended half
             // and half with it below.
             step.StepPetName = "NoiseRedux1";
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Composite);
+            step = new BatchStep(StepType.CompositeToOriginal);
             step.fFilterPower = 1.0f;
             batch.AddStep(step);
 
             SharpRepairLoop(batch);
 
-            step = new BatchStep(BatchStep.StepType.Blend);
+            step = new BatchStep(StepType.Blend);
             step.fFilterPower = 0.5f;
             step.PriorStepPetName = "NoiseRedux1";
             step.ReleaseImage = true;
@@ -895,23 +894,23 @@ namespace MyLibrary
             step.StepPetName = "Blend1";
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Composite);
+            step = new BatchStep(StepType.CompositeToOriginal);
             step.fFilterPower = 1.0f;
             batch.AddStep(step);
 
             UltraLightNR(batch);
-            step = new BatchStep(BatchStep.StepType.Clone);
+            step = new BatchStep(StepType.NoOp);
             step.KeepOutput = true;
             step.StepPetName = "NoiseRedux2";
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Composite);
+            step = new BatchStep(StepType.CompositeToOriginal);
             step.fFilterPower = 1.0f;
             batch.AddStep(step);
 
             SharpRepairLoop(batch);
 
-            step = new BatchStep(BatchStep.StepType.Blend);
+            step = new BatchStep(StepType.Blend);
             step.fFilterPower = 0.5f;
             step.PriorStepPetName = "NoiseRedux2";
             step.ReleaseImage = true;
@@ -919,7 +918,7 @@ namespace MyLibrary
 
             // Blend1 is released only here, at the last step, because it must survive the whole
             // second round.
-            step = new BatchStep(BatchStep.StepType.Blend);
+            step = new BatchStep(StepType.Blend);
             step.fFilterPower = 0.5f;
             step.PriorStepPetName = "Blend1";
             step.ReleaseImage = true;
@@ -928,27 +927,27 @@ namespace MyLibrary
 
         }
 
-        public void EnhanceColor(BatchProcess.BatchProcess Batch)
+        public void EnhanceColor(BatchProcess Batch)
         {
             // Colour recipe of five steps. None of them keeps output under a name, so it never
             // leaves a named image to release.
-            BatchStep step = new BatchStep(BatchStep.StepType.FxAMPRExchangeL);
+            BatchStep step = new BatchStep(StepType.FxAMPRExchangeL);
             Batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.DeepColorGlow);
+            step = new BatchStep(StepType.DeepColorGlow);
             step.Param1 = 5;
             Batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Rotate);
+            step = new BatchStep(StepType.RotateN);
             step.Param1 = 4;
             Batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.DeRing);
+            step = new BatchStep(StepType.DeRing);
             step.Param1 = 3;
             Batch.AddStep(step);
 
 
-            step = new BatchStep(BatchStep.StepType.TripleThreatComposite);
+            step = new BatchStep(StepType.HighLowAdjust);
             step.Param1 = 0;
             step.Param2 = 10;
             Batch.AddStep(step);
@@ -963,31 +962,31 @@ namespace MyLibrary
         /// Runs noise reduction on both sides of one unsharp-mask step. Each UltraLightNR call
         /// makes its own Clone and Blend pair.
         /// </summary>
-        public void NoiseReductionThenLightUnsharp(BatchProcess.BatchProcess batch)
+        public void NoiseReductionThenLightUnsharp(BatchProcess batch)
         {
             UltraLightNR(batch);
-            BatchProcess.BatchStep step = new BatchProcess.BatchStep(BatchProcess.BatchStep.StepType.UnsharpMask);
+            BatchStep step = new BatchStep(StepType.UnsharpMask);
             step.FilterSize = 5;
             step.iFilterPower = 16;
             batch.AddStep(step);
             UltraLightNR(batch);
         }
 
-        public void ThreePartScript(BatchProcess.BatchProcess batch)
+        public void ThreePartScript(BatchProcess batch)
         {
             UltraLightNR(batch);
 
 
             // Kept before SharpRepairLoop. The last Blend mixes half of the loop result back, so
             // the loop's effect is softened.
-            BatchProcess.BatchStep step = new BatchProcess.BatchStep(BatchProcess.BatchStep.StepType.Clone);
+            BatchStep step = new BatchStep(StepType.NoOp);
             step.KeepOutput = true;
             string guid1 = Guid.NewGuid().ToString();
             step.StepPetName = guid1;
             batch.AddStep(step);
 
 
-            step = new BatchProcess.BatchStep(BatchProcess.BatchStep.StepType.Composite);
+            step = new BatchStep(StepType.CompositeToOriginal);
             // A Composite at power 0.0 follows each Clone here, unlike the 1.0 used in Cleaner.
             step.fFilterPower = 0.0f;
             batch.AddStep(step);
@@ -997,39 +996,39 @@ namespace MyLibrary
 
             // The second snapshot is taken after SharpRepairLoop, so the ShatterX result below is
             // blended against the repaired image, not the input.
-            step = new BatchProcess.BatchStep(BatchProcess.BatchStep.StepType.Clone);
+            step = new BatchStep(StepType.NoOp);
             step.KeepOutput = true;
             string guid2 = Guid.NewGuid().ToString();
             step.StepPetName = guid2;
             batch.AddStep(step);
 
-            step = new BatchProcess.BatchStep(BatchProcess.BatchStep.StepType.Composite);
+            step = new BatchStep(StepType.CompositeToOriginal);
             step.fFilterPower = 0.0f;
             batch.AddStep(step);
 
 
 
 
-            step = new BatchProcess.BatchStep(BatchProcess.BatchStep.StepType.ShatterX);
+            step = new BatchStep(StepType.ShatterX);
             step.iFilterPower = 21;
             batch.AddStep(step);
 
 
             // guid2 is blended and released first, then guid1. This reverse order unwinds the two
             // snapshots innermost first.
-            step = new BatchProcess.BatchStep(BatchProcess.BatchStep.StepType.Blend);
+            step = new BatchStep(StepType.Blend);
             step.PriorStepPetName = guid2;
             step.fFilterPower = 0.5f;
             step.ReleaseImage = true;
             batch.AddStep(step);
 
-            step = new BatchProcess.BatchStep(BatchProcess.BatchStep.StepType.Blend);
+            step = new BatchStep(StepType.Blend);
             step.PriorStepPetName = guid1;
             step.fFilterPower = 0.5f;
             step.ReleaseImage = true;
             batch.AddStep(step);
 
-            step = new BatchProcess.BatchStep(BatchProcess.BatchStep.StepType.Composite);
+            step = new BatchStep(StepType.CompositeToOriginal);
             // The final composite at 0.72 runs after both snapshots are released.
             step.fFilterPower = 0.72f;
             batch.AddStep(step);
@@ -1041,7 +1040,7 @@ namespace MyLibrary
         /// Four recipes in a fixed order. SoftFocusFilter sets NoCompositingToOriginalsInScripts on
         /// the batch, and that stays set for the later recipes.
         /// </summary>
-        public void NewBruteForceScript(BatchProcess.BatchProcess batch)
+        public void NewBruteForceScript(BatchProcess batch)
         {
             SoftFocusFilter(batch, true);
             IntensiveRepairFilter(batch);
@@ -1051,28 +1050,28 @@ namespace MyLibrary
         }
 
 
-        public void NewSharpScript(BatchProcess.BatchProcess batch)
+        public void NewSharpScript(BatchProcess batch)
         {
-            BatchProcess.BatchStep step = new BatchProcess.BatchStep(BatchProcess.BatchStep.StepType.Sharpen);
+            BatchStep step = new BatchStep(StepType.UnSharp);
             step.fFilterPower = 0.10f;
             batch.AddStep(step);
 
-            step = new BatchProcess.BatchStep(BatchProcess.BatchStep.StepType.Edges);
+            step = new BatchStep(StepType.ChineeseBoxSharp);
             step.FilterSize = 5;
             step.iFilterPower = 20;
             batch.AddStep(step);
             UltraLightNR(batch);
-            step = new BatchStep(BatchStep.StepType.BrightJuicyFX);
+            step = new BatchStep(StepType.BrightJuicyFX);
             step.Param1 = 5;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.DeRing);
+            step = new BatchStep(StepType.DeRing);
             step.Param1 = 1;
             batch.AddStep(step);
 
         }
 
-        public void YetAnotherSharpScript(BatchProcess.BatchProcess batch, int smartFilterSize, float smartFilterSigma)
+        public void YetAnotherSharpScript(BatchProcess batch, int smartFilterSize, float smartFilterSigma)
         {
 
 
@@ -1080,12 +1079,12 @@ namespace MyLibrary
 
             // TripleThreatComposite uses Param1, Param2 and Param3 only. The values -5, 4 and 1
             // are shared with the overload below.
-            BatchStep step = new BatchStep(BatchStep.StepType.TripleThreatComposite);
+            BatchStep step = new BatchStep(StepType.HighLowAdjust);
             step.Param1 = -5;
             step.Param2 = 4;
             step.Param3 = 1;
             batch.AddStep(step);
-            step = new BatchStep(BatchStep.StepType.BrightJuicyFX);
+            step = new BatchStep(StepType.BrightJuicyFX);
             step.Param1 = 1;
             batch.AddStep(step);
             UltraLightNR(batch);
@@ -1093,7 +1092,7 @@ namespace MyLibrary
 
 
 
-            step = new BatchStep(BatchStep.StepType.FindBadPixels);
+            step = new BatchStep(StepType.SmartSharp);
             // The caller sets window and sigma. The trailing comment lists 5, 7 and 9 as the sizes
             // used.
             step.FilterSize = smartFilterSize; //5,7,9
@@ -1107,18 +1106,18 @@ namespace MyLibrary
         /// Same opening as the overload above, but it ends with an Edges step of the given power
         /// instead of a bad-pixel search.
         /// </summary>
-        public void YetAnotherSharpScript(BatchProcess.BatchProcess batch, int iFilterPower)
+        public void YetAnotherSharpScript(BatchProcess batch, int iFilterPower)
         {
 
 
 
 
-            BatchStep step = new BatchStep(BatchStep.StepType.TripleThreatComposite);
+            BatchStep step = new BatchStep(StepType.HighLowAdjust);
             step.Param1 = -5;
             step.Param2 = 4;
             step.Param3 = 1;
             batch.AddStep(step);
-            step = new BatchStep(BatchStep.StepType.BrightJuicyFX);
+            step = new BatchStep(StepType.BrightJuicyFX);
             step.Param1 = 1;
             batch.AddStep(step);
             UltraLightNR(batch);
@@ -1126,7 +1125,7 @@ namespace MyLibrary
 
 
 
-            step = new BatchStep(BatchStep.StepType.Edges);
+            step = new BatchStep(StepType.ChineeseBoxSharp);
             step.FilterSize = 5; //5,7,9
             step.iFilterPower = iFilterPower;//twteak g
             batch.AddStep(step);
@@ -1138,33 +1137,33 @@ namespace MyLibrary
         /// Ends with BrightJuicyFX 4 and DeRing 3, where NewSharpScript uses 5 and 1. The Edges
         /// power starts high at 50 before the second Edges at 24.
         /// </summary>
-        public void NewSharpScriptBack(BatchProcess.BatchProcess batch)
+        public void NewSharpScriptBack(BatchProcess batch)
         {
 
 
 
 
-            BatchProcess.BatchStep step = new BatchProcess.BatchStep(BatchProcess.BatchStep.StepType.Edges);
+            BatchStep step = new BatchStep(StepType.ChineeseBoxSharp);
             step.FilterSize = 5;
             step.iFilterPower = 50;
             batch.AddStep(step);
 
-            step = new BatchProcess.BatchStep(BatchProcess.BatchStep.StepType.Sharpen);
+            step = new BatchStep(StepType.UnSharp);
             step.fFilterPower = 0.18f;
             batch.AddStep(step);
             UltraLightNR(batch);
 
-            step = new BatchStep(BatchStep.StepType.Edges);
+            step = new BatchStep(StepType.ChineeseBoxSharp);
             step.FilterSize = 5;
             step.iFilterPower = 24;
             batch.AddStep(step);
 
             UltraLightNR(batch);
-            step = new BatchStep(BatchStep.StepType.BrightJuicyFX);
+            step = new BatchStep(StepType.BrightJuicyFX);
             step.Param1 = 4;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.DeRing);
+            step = new BatchStep(StepType.DeRing);
             step.Param1 = 3;
             batch.AddStep(step);
         }
@@ -1173,10 +1172,10 @@ namespace MyLibrary
         /// Keeps the input, sharpens, denoises and shatters, then mixes the result half and half
         /// with the kept input. The net change is about half of the filter chain.
         /// </summary>
-        public void UltraLightNR(BatchProcess.BatchProcess batch)
+        public void UltraLightNR(BatchProcess batch)
         {
 
-            BatchStep step = new BatchStep(BatchStep.StepType.Clone);
+            BatchStep step = new BatchStep(StepType.NoOp);
             step.Param1 = 0;
             step.KeepOutput = true;
             // A new GUID per call lets this recipe be nested or called back to back, as
@@ -1186,7 +1185,7 @@ namespace MyLibrary
             batch.AddStep(step);
 
 
-            step = new BatchStep(BatchStep.StepType.Sharpen);
+            step = new BatchStep(StepType.UnSharp);
             step.fFilterPower = 0.06f;
             step.Passes = 1;
             batch.AddStep(step);
@@ -1194,16 +1193,16 @@ namespace MyLibrary
 
 
 
-            step = new BatchStep(BatchStep.StepType.NoiseFilter);
+            step = new BatchStep(StepType.OrthNoiseRedux);
             step.iFilterPower = 120;
             batch.AddStep(step);
 
 
-            step = new BatchStep(BatchStep.StepType.ShatterX);
+            step = new BatchStep(StepType.ShatterX);
             step.iFilterPower = 32;
             batch.AddStep(step);
 
-            step = new BatchProcess.BatchStep(BatchProcess.BatchStep.StepType.Blend);
+            step = new BatchStep(StepType.Blend);
             step.PriorStepPetName = guid1;
             step.fFilterPower = 0.5f;
             // Released at once because no later step in this recipe reads the name.
@@ -1216,9 +1215,9 @@ namespace MyLibrary
         /// Has no Clone or Blend, so unlike UltraLightNR its sharpen and noise filter apply at full
         /// strength.
         /// </summary>
-        public void VerySubtleNR(BatchProcess.BatchProcess batch)
+        public void VerySubtleNR(BatchProcess batch)
         {
-            BatchStep step = new BatchStep(BatchStep.StepType.Sharpen);
+            BatchStep step = new BatchStep(StepType.UnSharp);
             step.fFilterPower = 0.25f;
             step.Passes = 1;
             batch.AddStep(step);
@@ -1226,7 +1225,7 @@ namespace MyLibrary
 
 
 
-            step = new BatchStep(BatchStep.StepType.NoiseFilter);
+            step = new BatchStep(StepType.OrthNoiseRedux);
             step.iFilterPower = 32;
             batch.AddStep(step);
 
@@ -1237,23 +1236,23 @@ namespace MyLibrary
         /// SharpRepairLoop adds five rounds of PrepScript plus sharpen before QuickSharpNShine
         /// runs.
         /// </summary>
-        public void GentleOptimizerWithSoften(BatchProcess.BatchProcess batch)
+        public void GentleOptimizerWithSoften(BatchProcess batch)
         {
             SharpRepairLoop(batch);
             QuickSharpNShine(batch);
 
             //Zoom In Softner
-            BatchStep step = new BatchStep(BatchStep.StepType.Sharpen);
+            BatchStep step = new BatchStep(StepType.UnSharp);
             step.Passes = 2;
             step.fFilterPower = 0.185f;
             batch.AddStep(step);
         }
 
 
-        public void QuickSharpNShine(BatchProcess.BatchProcess batch)
+        public void QuickSharpNShine(BatchProcess batch)
         {
 
-            BatchStep step = new BatchStep(BatchStep.StepType.FindBadPixels);
+            BatchStep step = new BatchStep(StepType.SmartSharp);
             step.FilterSize = 7;
             // Derived sigma: 7 × 0.28 = 1.96. Change FilterSize and the sigma follows.
             step.fFilterPower = step.FilterSize * 0.28f;
@@ -1261,18 +1260,18 @@ namespace MyLibrary
             step.iFilterPower = 24;//twteak g
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.DeRing);
+            step = new BatchStep(StepType.DeRing);
             step.Param1 = 3;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Rotate);
+            step = new BatchStep(StepType.RotateN);
             step.Param1 = 5;
             batch.AddStep(step);
 
 
 
 
-            step = new BatchStep(BatchStep.StepType.AdaptiveThreshold);
+            step = new BatchStep(StepType.RGBAdjust);
             step.Blue = 2;
             // Only Blue and Green are set. Red keeps whatever default BatchStep gives it.
             step.Green = -1;
@@ -1281,19 +1280,19 @@ namespace MyLibrary
 
 
 
-            step = new BatchStep(BatchStep.StepType.FxAMPRExchangeL);
+            step = new BatchStep(StepType.FxAMPRExchangeL);
             batch.AddStep(step);
 
 
-            step = new BatchStep(BatchStep.StepType.Normalize);
+            step = new BatchStep(StepType.Normalize);
             batch.AddStep(step);
 
 
-            step = new BatchStep(BatchStep.StepType.BrightJuicyFX);
+            step = new BatchStep(StepType.BrightJuicyFX);
             step.Param1 = 6;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Composite);
+            step = new BatchStep(StepType.CompositeToOriginal);
             step.fFilterPower = 0.8f;
             // Five passes of a 0.8 composite back to the primary original, the last step of the
             // recipe.
@@ -1312,17 +1311,17 @@ namespace MyLibrary
 
 
 
-        public void MultiWaySharpen(BatchProcess.BatchProcess batch)
+        public void MultiWaySharpen(BatchProcess batch)
         {
             PrepScript(batch);
 
 
-            BatchStep step = new BatchStep(BatchStep.StepType.Edges);
+            BatchStep step = new BatchStep(StepType.ChineeseBoxSharp);
             step.iFilterPower = 12;
             step.FilterSize = 5;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Composite);
+            step = new BatchStep(StepType.CompositeToOriginal);
             step.fFilterPower = 0.5f;
             // Composites with the current image rather than the original on disk. Its output is
             // kept so the Blend after IntensiveRepairFilter can mix it back.
@@ -1336,14 +1335,14 @@ namespace MyLibrary
             // already been through that resize.
             IntensiveRepairFilter(batch);
 
-            step = new BatchStep(BatchStep.StepType.FindBadPixels);
+            step = new BatchStep(StepType.SmartSharp);
             step.iFilterPower = 24;
             step.FilterSize = 9;
             step.fFilterPower = 2.25f;
             step.Use_YUV_ColorSpace = true;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Blend);
+            step = new BatchStep(StepType.Blend);
             step.fFilterPower = 0.66f;
             step.PriorStepPetName = guid1;
             step.ReleaseImage = true;
@@ -1358,19 +1357,19 @@ namespace MyLibrary
             HighEndPhoto_SharpenHard(batch);
 
 
-            step = new BatchStep(BatchStep.StepType.Blend);
+            step = new BatchStep(StepType.Blend);
             step.fFilterPower = 0.75f;
             step.PriorStepPetName = guid2;
             step.ReleaseImage = true;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.AdaptiveThreshold);
+            step = new BatchStep(StepType.RGBAdjust);
             step.Blue = 2;
             step.Green = -2;
             batch.AddStep(step);
 
 
-            step = new BatchStep(BatchStep.StepType.Composite);
+            step = new BatchStep(StepType.CompositeToOriginal);
             step.fFilterPower = 0.85f;
             step.SearchDiskPrimaryOriginal = true;
             batch.AddStep(step);
@@ -1380,13 +1379,13 @@ namespace MyLibrary
         /// PrepScript runs twice, once before SharpRepairLoop and once after the bad-pixel search.
         /// PlanE then runs at SubPixel with a final composite of 0.80.
         /// </summary>
-        public void HighEndPhoto_SharpenHard(BatchProcess.BatchProcess batch)
+        public void HighEndPhoto_SharpenHard(BatchProcess batch)
         {
             PrepScript(batch);
             SharpRepairLoop(batch);
 
             // Step 1 Sharpen
-            BatchStep step = new BatchStep(BatchStep.StepType.FindBadPixels);
+            BatchStep step = new BatchStep(StepType.SmartSharp);
             step.iFilterPower = 24;
             step.FilterSize = 3;
             step.fFilterPower = 1.4f;
@@ -1400,7 +1399,7 @@ namespace MyLibrary
             PlanE(batch, false, Sharpness.SubPixel, 0.80);
 
 
-            step = new BatchStep(BatchStep.StepType.Composite);
+            step = new BatchStep(StepType.CompositeToOriginal);
             step.SearchDiskPrimaryOriginal = true;
             step.fFilterPower = 0.8f;
             batch.AddStep(step);
@@ -1413,27 +1412,27 @@ namespace MyLibrary
         /// Runs the same five-filter block four times. The second to fourth blocks end with a 0.225
         /// composite and a 25% blend with the previous block's kept output.
         /// </summary>
-        public void RemoveCompArtifacts(BatchProcess.BatchProcess batch)
+        public void RemoveCompArtifacts(BatchProcess batch)
         {
 
-            BatchStep step = new BatchStep(BatchStep.StepType.Simplify);
+            BatchStep step = new BatchStep(StepType.Median);
             step.FilterSize = 11;
             step.OptimizeForSpeed = true;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Despeckle);
+            step = new BatchStep(StepType.ConservativeSmooth);
             step.FilterSize = 7;
             step.OptimizeForSpeed = true;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Unsharp);
+            step = new BatchStep(StepType.UnSharp);
             step.FilterSize = 11;
             step.iFilterPower = 3;
             step.OptimizeForSpeed = true;
             step.Use_YUV_ColorSpace = true;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Edges);
+            step = new BatchStep(StepType.ChineeseBoxSharp);
             step.OptimizeForSpeed = true;
             step.Use_YUV_ColorSpace = true;
             step.FilterSize = 5;
@@ -1441,7 +1440,7 @@ namespace MyLibrary
             batch.AddStep(step);
 
 
-            step = new BatchStep(BatchStep.StepType.Bilateral);
+            step = new BatchStep(StepType.Bilateral);
             step.iFilterPower = 9;
             step.FilterSize = 5;
             step.Passes = 2;
@@ -1454,7 +1453,7 @@ namespace MyLibrary
 
             // The first block keeps its composite at 0.725 under guid1. The next block's Blend
             // mixes it back.
-            step = new BatchStep(BatchStep.StepType.Composite);
+            step = new BatchStep(StepType.CompositeToOriginal);
             step.fFilterPower = 0.725f;
             step.KeepOutput = true;
             string guid1 = Guid.NewGuid().ToString();
@@ -1462,24 +1461,24 @@ namespace MyLibrary
             batch.AddStep(step);
 
 
-            step = new BatchStep(BatchStep.StepType.Simplify);
+            step = new BatchStep(StepType.Median);
             step.FilterSize = 11;
             step.OptimizeForSpeed = true;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Despeckle);
+            step = new BatchStep(StepType.ConservativeSmooth);
             step.FilterSize = 7;
             step.OptimizeForSpeed = true;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Unsharp);
+            step = new BatchStep(StepType.UnSharp);
             step.FilterSize = 11;
             step.iFilterPower = 3;
             step.OptimizeForSpeed = true;
             step.Use_YUV_ColorSpace = true;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Edges);
+            step = new BatchStep(StepType.ChineeseBoxSharp);
             step.OptimizeForSpeed = true;
             step.Use_YUV_ColorSpace = true;
             step.FilterSize = 5;
@@ -1487,18 +1486,18 @@ namespace MyLibrary
             batch.AddStep(step);
 
 
-            step = new BatchStep(BatchStep.StepType.Bilateral);
+            step = new BatchStep(StepType.Bilateral);
             step.iFilterPower = 9;
             step.FilterSize = 5;
             step.Passes = 2;
             step.OptimizeForSpeed = true;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Composite);
+            step = new BatchStep(StepType.CompositeToOriginal);
             step.fFilterPower = 0.225f;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Blend);
+            step = new BatchStep(StepType.Blend);
             step.PriorStepPetName = guid1;
             step.fFilterPower = 0.25f;
             step.KeepOutput = true;
@@ -1512,24 +1511,24 @@ namespace MyLibrary
 
 
 
-            step = new BatchStep(BatchStep.StepType.Simplify);
+            step = new BatchStep(StepType.Median);
             step.FilterSize = 11;
             step.OptimizeForSpeed = true;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Despeckle);
+            step = new BatchStep(StepType.ConservativeSmooth);
             step.FilterSize = 7;
             step.OptimizeForSpeed = true;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Unsharp);
+            step = new BatchStep(StepType.UnSharp);
             step.FilterSize = 11;
             step.iFilterPower = 3;
             step.OptimizeForSpeed = true;
             step.Use_YUV_ColorSpace = true;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Edges);
+            step = new BatchStep(StepType.ChineeseBoxSharp);
             step.OptimizeForSpeed = true;
             step.Use_YUV_ColorSpace = true;
             step.FilterSize = 5;
@@ -1537,18 +1536,18 @@ namespace MyLibrary
             batch.AddStep(step);
 
 
-            step = new BatchStep(BatchStep.StepType.Bilateral);
+            step = new BatchStep(StepType.Bilateral);
             step.iFilterPower = 9;
             step.FilterSize = 5;
             step.Passes = 2;
             step.OptimizeForSpeed = true;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Composite);
+            step = new BatchStep(StepType.CompositeToOriginal);
             step.fFilterPower = 0.225f;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Blend);
+            step = new BatchStep(StepType.Blend);
             step.PriorStepPetName = guid1;
             step.fFilterPower = 0.25f;
             step.KeepOutput = true;
@@ -1558,24 +1557,24 @@ namespace MyLibrary
             batch.AddStep(step);
 
 
-            step = new BatchStep(BatchStep.StepType.Simplify);
+            step = new BatchStep(StepType.Median);
             step.FilterSize = 11;
             step.OptimizeForSpeed = true;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Despeckle);
+            step = new BatchStep(StepType.ConservativeSmooth);
             step.FilterSize = 7;
             step.OptimizeForSpeed = true;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Unsharp);
+            step = new BatchStep(StepType.UnSharp);
             step.FilterSize = 11;
             step.iFilterPower = 3;
             step.OptimizeForSpeed = true;
             step.Use_YUV_ColorSpace = true;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Edges);
+            step = new BatchStep(StepType.ChineeseBoxSharp);
             step.OptimizeForSpeed = true;
             step.Use_YUV_ColorSpace = true;
             step.FilterSize = 5;
@@ -1583,18 +1582,18 @@ namespace MyLibrary
             batch.AddStep(step);
 
 
-            step = new BatchStep(BatchStep.StepType.Bilateral);
+            step = new BatchStep(StepType.Bilateral);
             step.iFilterPower = 9;
             step.FilterSize = 5;
             step.Passes = 2;
             step.OptimizeForSpeed = true;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Composite);
+            step = new BatchStep(StepType.CompositeToOriginal);
             step.fFilterPower = 0.225f;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Blend);
+            step = new BatchStep(StepType.Blend);
             step.PriorStepPetName = guid1;
             step.fFilterPower = 0.25f;
             step.KeepOutput = true;
@@ -1606,39 +1605,39 @@ namespace MyLibrary
 
             // The fourth block drops OptimizeForSpeed on its filters. Its Blend keeps no output,
             // which ends the chain of names.
-            step = new BatchStep(BatchStep.StepType.Simplify);
+            step = new BatchStep(StepType.Median);
             step.OptimizeForSpeed = true;
             step.FilterSize = 11;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Despeckle);
+            step = new BatchStep(StepType.ConservativeSmooth);
             step.FilterSize = 7;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Unsharp);
+            step = new BatchStep(StepType.UnSharp);
             step.FilterSize = 11;
             step.iFilterPower = 3;
             step.Use_YUV_ColorSpace = true;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Edges);
+            step = new BatchStep(StepType.ChineeseBoxSharp);
             step.Use_YUV_ColorSpace = true;
             step.FilterSize = 5;
             step.iFilterPower = 12;
             batch.AddStep(step);
 
 
-            step = new BatchStep(BatchStep.StepType.Bilateral);
+            step = new BatchStep(StepType.Bilateral);
             step.iFilterPower = 9;
             step.FilterSize = 5;
             step.Passes = 2;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Composite);
+            step = new BatchStep(StepType.CompositeToOriginal);
             step.fFilterPower = 0.225f;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Blend);
+            step = new BatchStep(StepType.Blend);
             step.PriorStepPetName = guid1;
             step.fFilterPower = 0.25f;
             step.ReleaseImage = true;
@@ -1649,16 +1648,16 @@ namespace MyLibrary
 
             // guid1 is given a fresh name again for this separate Clone and Blend pair around a
             // small Simplify.
-            step = new BatchStep(BatchStep.StepType.Clone);
+            step = new BatchStep(StepType.NoOp);
             step.KeepOutput = true;
             guid1 = Guid.NewGuid().ToString();
             step.StepPetName = guid1;
             batch.AddStep(step);
-            step = new BatchStep(BatchStep.StepType.Simplify);
+            step = new BatchStep(StepType.Median);
             step.FilterSize = 3;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Blend);
+            step = new BatchStep(StepType.Blend);
             step.PriorStepPetName = guid1;
             step.fFilterPower = 0.5f;
             step.ReleaseImage = true;
@@ -1667,16 +1666,16 @@ namespace MyLibrary
             SharpRepairLoop(batch);
 
 
-            step = new BatchStep(BatchStep.StepType.BrightJuicyFX);
+            step = new BatchStep(StepType.BrightJuicyFX);
             step.Param1 = 3;
             batch.AddStep(step);
 
 
 
-            step = new BatchStep(BatchStep.StepType.Normalize);
+            step = new BatchStep(StepType.Normalize);
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Rotate);
+            step = new BatchStep(StepType.RotateN);
             step.Param1 = 2;
             batch.AddStep(step);
         }
@@ -1687,9 +1686,9 @@ namespace MyLibrary
         /// Adds one Composite against the primary original at the given alpha. The alpha is passed
         /// through unchanged.
         /// </summary>
-        public void CompositeToPrimaryOriginal(BatchProcess.BatchProcess batch, float alpha)
+        public void CompositeToPrimaryOriginal(BatchProcess batch, float alpha)
         {
-            BatchStep step = new BatchStep(BatchStep.StepType.Composite);
+            BatchStep step = new BatchStep(StepType.CompositeToOriginal);
             step.SearchDiskPrimaryOriginal = true;
             step.fFilterPower = alpha;
             batch.AddStep(step);
@@ -1698,37 +1697,37 @@ namespace MyLibrary
         /// <summary>
         /// Adds two Composite steps at 0.5 in a row with no other step between them.
         /// </summary>
-        public void PrepScript(BatchProcess.BatchProcess batch)
+        public void PrepScript(BatchProcess batch)
         {
-            BatchStep step = new BatchStep(BatchStep.StepType.NoiseFilter);
+            BatchStep step = new BatchStep(StepType.OrthNoiseRedux);
             step.iFilterPower = 50;
             step.OptimizeForSpeed = false;
             step.Passes = 2;
             batch.AddStep(step);
-            step = new BatchStep(BatchStep.StepType.Edges);
+            step = new BatchStep(StepType.ChineeseBoxSharp);
             step.OptimizeForSpeed = false;
             step.iFilterPower = 8;
             step.FilterSize = 5;
             batch.AddStep(step);
-            step = new BatchStep(BatchStep.StepType.NoiseFilter);
+            step = new BatchStep(StepType.OrthNoiseRedux);
             step.iFilterPower = 50;
             step.Passes = 2;
             batch.AddStep(step);
-            step = new BatchStep(BatchStep.StepType.Composite);
+            step = new BatchStep(StepType.CompositeToOriginal);
             step.fFilterPower = 0.5f;
             batch.AddStep(step);
-            step = new BatchStep(BatchStep.StepType.Composite);
+            step = new BatchStep(StepType.CompositeToOriginal);
             step.fFilterPower = 0.5f;
             batch.AddStep(step);
         }
 
-        public void GausimerFilter(BatchProcess.BatchProcess batch, bool composite)
+        public void GausimerFilter(BatchProcess batch, bool composite)
         {
             // The sharpened output is kept under this name. The first MeltImage runs before the
             // Blend reads it back at 0.66.
             string guid = System.Guid.NewGuid().ToString();
 
-            BatchStep step = new BatchStep(BatchStep.StepType.Sharpen);
+            BatchStep step = new BatchStep(StepType.UnSharp);
             // 33 passes at 0.1333 make this the longest sharpen run in the recipes here.
             step.Passes = 33;
             step.fFilterPower = 0.1333f;
@@ -1736,7 +1735,7 @@ namespace MyLibrary
             step.StepPetName = guid;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Composite);
+            step = new BatchStep(StepType.CompositeToOriginal);
             step.fFilterPower = 0.99f;
             batch.AddStep(step);
 
@@ -1744,7 +1743,7 @@ namespace MyLibrary
             // has already been resized.
             MeltImage(batch, false);
 
-            step = new BatchStep(BatchStep.StepType.Blend);
+            step = new BatchStep(StepType.Blend);
             step.fFilterPower = 0.66f;
             step.PriorStepPetName = guid;
             step.ReleaseImage = true;
@@ -1752,7 +1751,7 @@ namespace MyLibrary
 
             MeltImage(batch, false);
 
-            step = new BatchStep(BatchStep.StepType.DeRing);
+            step = new BatchStep(StepType.DeRing);
             step.Param1 = 5;
             batch.AddStep(step);
 
@@ -1760,7 +1759,7 @@ namespace MyLibrary
             // recipe ends on DeRing.
             if (composite)
             {
-                step = new BatchStep(BatchStep.StepType.Composite);
+                step = new BatchStep(StepType.CompositeToOriginal);
                 step.fFilterPower = 0.166f;
                 batch.AddStep(step);
             }
@@ -1771,43 +1770,43 @@ namespace MyLibrary
         /// BlendedRepairFilter runs first. Its result is kept so PrepScript's output can be blended
         /// back with it at 0.35.
         /// </summary>
-        public void Repair(BatchProcess.BatchProcess batch)
+        public void Repair(BatchProcess batch)
         {
             BlendedRepairFilter(batch);
             string guid1 = Guid.NewGuid().ToString();
 
-            BatchStep step = new BatchStep(BatchStep.StepType.Clone);
+            BatchStep step = new BatchStep(StepType.NoOp);
             step.KeepOutput = true;
             step.StepPetName = guid1;
             batch.AddStep(step);
 
             PrepScript(batch);
 
-            step = new BatchStep(BatchStep.StepType.Blend);
+            step = new BatchStep(StepType.Blend);
             step.PriorStepPetName = guid1;
             step.fFilterPower = 0.35f;
             step.ReleaseImage = true;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.BrightJuicyFX);
+            step = new BatchStep(StepType.BrightJuicyFX);
             step.Param1 = 4;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.DeRing);
+            step = new BatchStep(StepType.DeRing);
             step.Param1 = 5;
             batch.AddStep(step);
 
         }
 
-        public void BlendedRepairFilter(BatchProcess.BatchProcess batch)
+        public void BlendedRepairFilter(BatchProcess batch)
         {
             string guidTmp;
-            BatchStep step = new BatchStep(BatchStep.StepType.Sharpen);
+            BatchStep step = new BatchStep(StepType.UnSharp);
             step.fFilterPower = 0.2f;
             step.Passes = 12;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.BrightJuicyFX);
+            step = new BatchStep(StepType.BrightJuicyFX);
             step.Param1 = 1;
             step.KeepOutput = true;
             // The GUID is made after KeepOutput is set but before the name is assigned. Only its
@@ -1817,11 +1816,11 @@ namespace MyLibrary
             step.StepPetName = guidTmp;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Composite);
+            step = new BatchStep(StepType.CompositeToOriginal);
             step.fFilterPower = 0.66f;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Blend);
+            step = new BatchStep(StepType.Blend);
             step.fFilterPower = 0.66f;
             step.PriorStepPetName = guidTmp;
             step.ReleaseImage = true;
@@ -1835,16 +1834,16 @@ namespace MyLibrary
         /// Sets a fixed 2048 square size with no attemptNoDownSample, unlike the 4500 resizes in
         /// the plans.
         /// </summary>
-        public void IntensiveRepairFilter(BatchProcess.BatchProcess batch)
+        public void IntensiveRepairFilter(BatchProcess batch)
         {
-            BatchStep step = new BatchStep(BatchStep.StepType.Resize);
+            BatchStep step = new BatchStep(StepType.Resample);
             step.NewSize = new Size(2048, 2048);
             step.Interpolation = Drawing2D.InterpolationMode.HighQualityBicubic;
             batch.AddStep(step);
 
 
 
-            step = new BatchStep(BatchStep.StepType.Sharpen);
+            step = new BatchStep(StepType.UnSharp);
             step.fFilterPower = 0.015f;
             // 20 passes at 0.015 is a total of about 0.3, spread out. The later 2 passes at 0.01
             // add a little more.
@@ -1852,27 +1851,27 @@ namespace MyLibrary
             batch.AddStep(step);
 
 
-            step = new BatchStep(BatchStep.StepType.Edges);
+            step = new BatchStep(StepType.ChineeseBoxSharp);
             step.FilterSize = 5;
             step.iFilterPower = 8;
             batch.AddStep(step);
 
 
 
-            step = new BatchStep(BatchStep.StepType.Sharpen);
+            step = new BatchStep(StepType.UnSharp);
             step.fFilterPower = 0.01f;
             step.Passes = 2;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Composite);
+            step = new BatchStep(StepType.CompositeToOriginal);
             step.fFilterPower = 0.5f;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.DeRing);
+            step = new BatchStep(StepType.DeRing);
             step.Param1 = 3;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.BrightJuicyFX);
+            step = new BatchStep(StepType.BrightJuicyFX);
             step.Param1 = 2;
             batch.AddStep(step);
 
@@ -1883,9 +1882,9 @@ namespace MyLibrary
         /// The resized input is kept before the heavy unsharp, emboss and bilateral passes.
         /// Blending it back at 0.46 keeps part of the unfiltered detail.
         /// </summary>
-        public void DarkenOnlyFilter(BatchProcess.BatchProcess batch, bool applyComposite)
+        public void DarkenOnlyFilter(BatchProcess batch, bool applyComposite)
         {
-            BatchStep step = new BatchStep(BatchStep.StepType.Resize);
+            BatchStep step = new BatchStep(StepType.Resample);
             step.NewSize = new Size(2400, 2400);
             step.Interpolation = Drawing2D.InterpolationMode.HighQualityBicubic;
             step.KeepOutput = true;
@@ -1894,7 +1893,7 @@ namespace MyLibrary
             batch.AddStep(step);
 
 
-            step = new BatchStep(BatchStep.StepType.Unsharp);
+            step = new BatchStep(StepType.UnSharp);
             step.OptimizeForSpeed = true;
             step.ApplyThreshold = true;
             step.ThresholdValue = 20;
@@ -1902,42 +1901,42 @@ namespace MyLibrary
             step.fFilterPower = 12f;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Bilateral);
+            step = new BatchStep(StepType.Bilateral);
             step.OptimizeForSpeed = true;
             step.FilterSize = 5;
             step.Passes = 5;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Emboss);
+            step = new BatchStep(StepType.Emboss);
             // Function is set to the same type the constructor was given.
-            step.Function = BatchStep.StepType.Emboss;
+            step.Function = StepType.Emboss;
             step.FilterSize = 15;
             step.OptimizeForSpeed = true;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Bilateral);
+            step = new BatchStep(StepType.Bilateral);
             step.Passes = 5;
             step.FilterSize = 5;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.BrightJuicyFX);
+            step = new BatchStep(StepType.BrightJuicyFX);
             step.Param1 = 5;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Blend);
+            step = new BatchStep(StepType.Blend);
             step.fFilterPower = 0.46f;
             step.PriorStepPetName = guid;
             step.ReleaseImage = true;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Sobel);
+            step = new BatchStep(StepType.SmartSharp);
             step.OptimizeForSpeed = true;
             step.FilterSize = 11;
             step.fFilterPower = 4.0f;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Sharpen);
-            step.Function = BatchStep.StepType.Sharpen;
+            step = new BatchStep(StepType.UnSharp);
+            step.Function = StepType.UnSharp;
             step.Passes = 3;
             step.fFilterPower = 0.25f;
             batch.AddStep(step);
@@ -1949,10 +1948,10 @@ namespace MyLibrary
         /// thresholdVal goes straight into ThresholdValue with ThesholdIsLimit set. HighQuality is
         /// not read.
         /// </summary>
-        public void SharpCycleFilter(BatchProcess.BatchProcess batch, int thresholdVal, bool HighQuality)
+        public void SharpCycleFilter(BatchProcess batch, int thresholdVal, bool HighQuality)
         {
 
-            BatchStep step = new BatchStep(BatchStep.StepType.Sobel);
+            BatchStep step = new BatchStep(StepType.SmartSharp);
             step.fFilterPower = 2.2f;
             step.FilterSize = 9;
             step.Use_YUV_ColorSpace = true;
@@ -1961,12 +1960,12 @@ namespace MyLibrary
             step.ThesholdIsLimit = true;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Emboss);
+            step = new BatchStep(StepType.Emboss);
             step.FilterSize = 3;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Sharpen);
-            step.Function = BatchStep.StepType.Sharpen;
+            step = new BatchStep(StepType.UnSharp);
+            step.Function = StepType.UnSharp;
             step.Passes = 2;
             step.fFilterPower = 0.25f;
             batch.AddStep(step);
@@ -1978,20 +1977,20 @@ namespace MyLibrary
         /// sharpIntensity is a percentage. At 25 the first two Blends use (100 − 25) / 100 = 0.75
         /// and the third uses 25 / 100 = 0.25. Values outside 0 to 100 give powers outside 0 to 1.
         /// </summary>
-        public void GimpNL_FilterCycleWithUnsharp(BatchProcess.BatchProcess batch, int sharpIntensity)
+        public void GimpNL_FilterCycleWithUnsharp(BatchProcess batch, int sharpIntensity)
         {
-            BatchStep step = new BatchStep(BatchStep.StepType.AdaptiveThreshold);
+            BatchStep step = new BatchStep(StepType.RGBAdjust);
             step.KeepOutput = true;
             step.Blue = 1;
             string guid1 = Guid.NewGuid().ToString();
             step.StepPetName = guid1;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Emboss);
+            step = new BatchStep(StepType.Emboss);
             step.FilterSize = 5;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Blend);
+            step = new BatchStep(StepType.Blend);
             step.fFilterPower = (100 - sharpIntensity) / 100f;
             step.PriorStepPetName = guid1;
             // ReleaseImage stays false because guid1 is read again by the last Blend at 0.85.
@@ -2001,7 +2000,7 @@ namespace MyLibrary
             step.StepPetName = guid2;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Unsharp);
+            step = new BatchStep(StepType.UnSharp);
             step.FilterSize = 3;
             step.fFilterPower = 0.75f; //sigma set
             // Each pet name from Guid.NewGuid is unique per call, so recipes that call each other
@@ -2013,7 +2012,7 @@ namespace MyLibrary
             step.ThesholdIsLimit = true;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Blend);
+            step = new BatchStep(StepType.Blend);
             step.fFilterPower = (100 - sharpIntensity) / 100f;
             step.PriorStepPetName = guid2;
             step.ReleaseImage = true;
@@ -2025,19 +2024,19 @@ namespace MyLibrary
 
 
 
-            step = new BatchStep(BatchStep.StepType.Edges);
+            step = new BatchStep(StepType.ChineeseBoxSharp);
             step.FilterSize = 16; //my size =size
             step.Use_YUV_ColorSpace = true;
             step.ThesholdIsLimit = true; //myclamphi
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Blend);
+            step = new BatchStep(StepType.Blend);
             step.fFilterPower = (sharpIntensity) / 100f;
             step.PriorStepPetName = guid3;
             step.ReleaseImage = true;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Blend);
+            step = new BatchStep(StepType.Blend);
             step.fFilterPower = 0.85f;
             // The last read of guid1, so it is released here. Moving this step earlier would
             // release the image while the chain still needs it.
@@ -2051,7 +2050,7 @@ namespace MyLibrary
         /// Two outer rounds. Each one adds PrepScript four times and IntensiveRepairFilter and
         /// GimpNL_FilterCycleWithUnsharp twice, so this builds a long batch.
         /// </summary>
-        public void ReassimilateImage(BatchProcess.BatchProcess batch)
+        public void ReassimilateImage(BatchProcess batch)
         {
             for (int q = 0; q < 2; q++)
             {
@@ -2059,11 +2058,11 @@ namespace MyLibrary
                 for (int i = 0; i < 3; i++)
                 {
 
-                    BatchProcess.BatchStep step = new BatchProcess.BatchStep(BatchProcess.BatchStep.StepType.Composite);
+                    BatchStep step = new BatchStep(StepType.CompositeToOriginal);
                     step.fFilterPower = 0.10f;
                     step.SearchDiskPrimaryOriginal = true;
                     batch.AddStep(step);
-                    step = new BatchStep(BatchStep.StepType.Sharpen);
+                    step = new BatchStep(StepType.UnSharp);
                     // Even i gives 1 pass and odd i gives 2, so the three inner iterations add 1,
                     // 2 and 1 passes.
                     if (i % 2 == 0)
@@ -2082,7 +2081,7 @@ namespace MyLibrary
                 GimpNL_FilterCycleWithUnsharp(batch, 25);
 
 
-                BatchProcess.BatchStep step1 = new BatchProcess.BatchStep(BatchProcess.BatchStep.StepType.Clone);
+                BatchStep step1 = new BatchStep(StepType.NoOp);
                 step1.KeepOutput = true;
                 // This Clone is kept under a new GUID each round. No Blend in this recipe reads it
                 // back.
@@ -2092,11 +2091,11 @@ namespace MyLibrary
                 for (int i = 0; i < 3; i++)
                 {
 
-                    BatchProcess.BatchStep step2 = new BatchProcess.BatchStep(BatchProcess.BatchStep.StepType.Composite);
+                    BatchStep step2 = new BatchStep(StepType.CompositeToOriginal);
                     step2.fFilterPower = 0.10f;
                     step2.SearchDiskPrimaryOriginal = true;
                     batch.AddStep(step2);
-                    BatchProcess.BatchStep step3 = new BatchProcess.BatchStep(BatchProcess.BatchStep.StepType.Sharpen);
+                    BatchStep step3 = new BatchStep(StepType.UnSharp);
                     if (i % 2 == 0)
                         step3.Passes = 1;
                     else
@@ -2112,11 +2111,11 @@ namespace MyLibrary
 
 
                 PrepScript(batch);
-                BatchProcess.BatchStep step11 = new BatchProcess.BatchStep(BatchProcess.BatchStep.StepType.Composite);
+                BatchStep step11 = new BatchStep(StepType.CompositeToOriginal);
                 step11.fFilterPower = 0.25f;
                 step11.SearchDiskPrimaryOriginal = true;
                 batch.AddStep(step11);
-                BatchProcess.BatchStep step21 = new BatchProcess.BatchStep(BatchProcess.BatchStep.StepType.Sharpen);
+                BatchStep step21 = new BatchStep(StepType.UnSharp);
                 step21.Passes = 2;
                 step21.fFilterPower = 0.1f;
                 batch.AddStep(step21);
@@ -2124,46 +2123,46 @@ namespace MyLibrary
         }
 
 
-        public void Brilliance(BatchProcess.BatchProcess batch)
+        public void Brilliance(BatchProcess batch)
         {
-            BatchStep step = new BatchStep(BatchStep.StepType.BrightJuicyFX);
+            BatchStep step = new BatchStep(StepType.BrightJuicyFX);
             step.Param1 = 15;
             batch.AddStep(step);
 
 
-            step = new BatchStep(BatchStep.StepType.DeRing);
+            step = new BatchStep(StepType.DeRing);
             step.Param1 = 3;
             batch.AddStep(step);
 
 
         }
 
-        public void GentleMedianFilter(BatchProcess.BatchProcess batch)
+        public void GentleMedianFilter(BatchProcess batch)
         {
 
 
-            BatchStep step = new BatchStep(BatchStep.StepType.Emboss);
+            BatchStep step = new BatchStep(StepType.Emboss);
             step.FilterSize = 7;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Composite);
+            step = new BatchStep(StepType.CompositeToOriginal);
             step.fFilterPower = 0.6f;
             batch.AddStep(step);
 
-            step = new BatchProcess.BatchStep(BatchProcess.BatchStep.StepType.UnsharpMask);
+            step = new BatchStep(StepType.UnsharpMask);
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Gamma);
-            step.iFilterPower = 4;
+            step = new BatchStep(StepType.GammaAdjust);
+            step.Param1 = 4;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Composite);
+            step = new BatchStep(StepType.CompositeToOriginal);
             step.fFilterPower = 0.6f;
             batch.AddStep(step);
 
 
-            step = new BatchStep(BatchStep.StepType.Saturation);
-            step.iFilterPower = 44;
+            step = new BatchStep(StepType.SaturationAdjust);
+            step.Param1 = 44;
             batch.AddStep(step);
         }
 
@@ -2171,41 +2170,41 @@ namespace MyLibrary
         /// Sets NoCompositingToOriginalsInScripts on the whole batch, not only this recipe. A later
         /// recipe added to the same batch sees the flag still set.
         /// </summary>
-        public void SoftFocusFilter(BatchProcess.BatchProcess batch, bool performComposite)
+        public void SoftFocusFilter(BatchProcess batch, bool performComposite)
         {
 
             batch.NoCompositingToOriginalsInScripts = true;
 
-            BatchStep step = new BatchStep(BatchStep.StepType.Resize);
+            BatchStep step = new BatchStep(StepType.Resample);
             // Resizes to 1600×1200, not to a square size, so the aspect ratio can change.
             step.NewSize = new Size(1600, 1200);
             step.Interpolation = Drawing2D.InterpolationMode.HighQualityBicubic;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Unsharp);
+            step = new BatchStep(StepType.UnSharp);
             step.FilterSize = 7;
             step.fFilterPower = 2.0f;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Bilateral);
+            step = new BatchStep(StepType.Bilateral);
             step.FilterSize = 5;
             step.OptimizeForSpeed = true;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Emboss);
+            step = new BatchStep(StepType.Emboss);
             step.FilterSize = 5;
             step.OptimizeForSpeed = true;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Bilateral);
+            step = new BatchStep(StepType.Bilateral);
             step.FilterSize = 5;
             batch.AddStep(step);
-            step = new BatchStep(BatchStep.StepType.Sobel);
+            step = new BatchStep(StepType.SmartSharp);
             step.FilterSize = 5;
             step.fFilterPower = 2.0f;
             batch.AddStep(step);
             if (performComposite) {
-                step = new BatchStep(BatchStep.StepType.Composite);
+                step = new BatchStep(StepType.CompositeToOriginal);
                 step.fFilterPower = 0.5f;
                 batch.AddStep(step);
             }
@@ -2216,45 +2215,45 @@ namespace MyLibrary
         /// The 33-wide unsharp and simplify are the largest windows here. OptimizeForSpeed is set
         /// on them.
         /// </summary>
-        public void MeltImage(BatchProcess.BatchProcess batch, bool performComposite)
+        public void MeltImage(BatchProcess batch, bool performComposite)
         {
-            BatchStep step = new BatchStep(BatchStep.StepType.Resize);
+            BatchStep step = new BatchStep(StepType.Resample);
             step.NewSize = new Size(1600, 1200);
             step.Interpolation = Drawing2D.InterpolationMode.HighQualityBicubic;
             batch.AddStep(step);
 
-            step = new BatchProcess.BatchStep(BatchProcess.BatchStep.StepType.Unsharp);
+            step = new BatchStep(StepType.UnSharp);
             step.OptimizeForSpeed = true;
             step.FilterSize = 33;
             step.fFilterPower = 13.0f;//sigma	
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Bilateral);
+            step = new BatchStep(StepType.Bilateral);
             step.FilterSize = 5;
             step.OptimizeForSpeed = true;
             batch.AddStep(step);
 
 
 
-            step = new BatchStep(BatchStep.StepType.Emboss);
+            step = new BatchStep(StepType.Emboss);
             step.FilterSize = 15;
             step.OptimizeForSpeed = true;
             batch.AddStep(step);
 
-            step = new BatchProcess.BatchStep(BatchProcess.BatchStep.StepType.Simplify);
+            step = new BatchStep(StepType.Median);
             step.FilterSize = 33;
             step.OptimizeForSpeed = true;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Bilateral);
+            step = new BatchStep(StepType.Bilateral);
             step.FilterSize = 5;
             batch.AddStep(step);
-            step = new BatchStep(BatchStep.StepType.Bilateral);
+            step = new BatchStep(StepType.Bilateral);
             step.FilterSize = 5;
             batch.AddStep(step);
 
             if (performComposite) {
-                step = new BatchStep(BatchStep.StepType.Composite);
+                step = new BatchStep(StepType.CompositeToOriginal);
                 step.fFilterPower = 0.1f;
                 batch.AddStep(step);
             }
@@ -2264,65 +2263,65 @@ namespace MyLibrary
         /// <summary>
         /// HighQuality is not read. doComposite adds a second 0.44 composite right after the first.
         /// </summary>
-        public void LastResort(BatchProcess.BatchProcess batch, bool HighQuality, bool doComposite)
+        public void LastResort(BatchProcess batch, bool HighQuality, bool doComposite)
         {
 
 
             Repair(batch);
 
-            BatchStep step = new BatchStep(BatchStep.StepType.Sobel);
+            BatchStep step = new BatchStep(StepType.SmartSharp);
             step.FilterSize = 3;
             step.fFilterPower = 1.0f;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Emboss);
+            step = new BatchStep(StepType.Emboss);
             step.FilterSize = 5;
             step.OptimizeForSpeed = true;
             step.Use_YUV_ColorSpace = true;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Sobel);
+            step = new BatchStep(StepType.SmartSharp);
             step.FilterSize = 3;
             step.fFilterPower = 1.0f;
             step.Use_YUV_ColorSpace = true;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Simplify);
+            step = new BatchStep(StepType.Median);
             step.FilterSize = 7;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Sobel);
+            step = new BatchStep(StepType.SmartSharp);
             step.FilterSize = 3;
             step.fFilterPower = 1.0f;
             step.Use_YUV_ColorSpace = true;
             step.OptimizeForSpeed = true;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Bilateral);
+            step = new BatchStep(StepType.Bilateral);
             step.FilterSize = 5;
             step.Passes = 1;
             step.OptimizeForSpeed = true;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Sobel);
+            step = new BatchStep(StepType.SmartSharp);
             step.FilterSize = 3;
             step.fFilterPower = 1.0f;
             batch.AddStep(step);
 
 
 
-            step = new BatchStep(BatchStep.StepType.Composite);
+            step = new BatchStep(StepType.CompositeToOriginal);
             step.fFilterPower = 0.44f;
             batch.AddStep(step);
             if (doComposite) {
-                step = new BatchStep(BatchStep.StepType.Composite);
+                step = new BatchStep(StepType.CompositeToOriginal);
                 step.fFilterPower = 0.44f;
                 batch.AddStep(step);
             }
             // ReLight adds a single BrightJuicyFX step before the closing sharpen.
             ReLight(batch);
 
-            step = new BatchStep(BatchStep.StepType.Sharpen);
+            step = new BatchStep(StepType.UnSharp);
             step.fFilterPower = 0.25f;
             batch.AddStep(step);
 
@@ -2335,13 +2334,13 @@ namespace MyLibrary
         /// Five rounds. Each adds PrepScript's five steps and one sharpen, so one call adds 30
         /// steps.
         /// </summary>
-        public void SharpRepairLoop(BatchProcess.BatchProcess batch)
+        public void SharpRepairLoop(BatchProcess batch)
         {
             for (int i = 0; i < 5; i++)
             {
                 PrepScript(batch);
 
-                BatchProcess.BatchStep step = new BatchProcess.BatchStep(BatchProcess.BatchStep.StepType.Sharpen);
+                BatchStep step = new BatchStep(StepType.UnSharp);
                 step.Passes = 2;
                 step.fFilterPower = 0.1f;
                 batch.AddStep(step);
@@ -2355,12 +2354,12 @@ namespace MyLibrary
         /// LastResort runs five times. The output after each run is kept and blended at 0.4 with
         /// the one before, each name released as it is read.
         /// </summary>
-        public void Trellis(BatchProcess.BatchProcess batch)
+        public void Trellis(BatchProcess batch)
         {
             LastResort(batch, true, true);
 
 
-            BatchStep step = new BatchStep(BatchStep.StepType.Composite);
+            BatchStep step = new BatchStep(StepType.CompositeToOriginal);
             step.fFilterPower = 0.6f;
             // The first composite is kept as guid1 to start the chain of named results.
             step.KeepOutput = true;
@@ -2372,7 +2371,7 @@ namespace MyLibrary
 
 
             LastResort(batch, true, true);
-            step = new BatchStep(BatchStep.StepType.Blend);
+            step = new BatchStep(StepType.Blend);
             step.ReleaseImage = true;
             step.fFilterPower = 0.4f;
             step.KeepOutput = true;
@@ -2383,7 +2382,7 @@ namespace MyLibrary
 
             LastResort(batch, true, true);
 
-            step = new BatchStep(BatchStep.StepType.Blend);
+            step = new BatchStep(StepType.Blend);
             step.ReleaseImage = true;
             step.fFilterPower = 0.4f;
             step.KeepOutput = true;
@@ -2394,7 +2393,7 @@ namespace MyLibrary
 
             LastResort(batch, true, true);
 
-            step = new BatchStep(BatchStep.StepType.Blend);
+            step = new BatchStep(StepType.Blend);
             step.ReleaseImage = true;
             step.fFilterPower = 0.4f;
             step.KeepOutput = true;
@@ -2404,7 +2403,7 @@ namespace MyLibrary
             batch.AddStep(step);
             LastResort(batch, true, true);
 
-            step = new BatchStep(BatchStep.StepType.Blend);
+            step = new BatchStep(StepType.Blend);
             step.ReleaseImage = true;
             step.fFilterPower = 0.4f;
             step.KeepOutput = true;
@@ -2420,63 +2419,63 @@ namespace MyLibrary
         /// <summary>
         /// Uses fixed sizes 4500, 3900 and 2048 with no attemptNoDownSample and no level parameter.
         /// </summary>
-        public void PlanB(BatchProcess.BatchProcess batch)
+        public void PlanB(BatchProcess batch)
         {
 
 
             BatchStep step;
-            step = new BatchStep(BatchStep.StepType.Resize);
+            step = new BatchStep(StepType.Resample);
             step.NewSize = new Size(4500, 4500);
             step.Interpolation = Drawing2D.InterpolationMode.HighQualityBicubic;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Erode);
+            step = new BatchStep(StepType.Erode);
             step.FilterSize = 2;
             batch.AddStep(step);
-            step = new BatchStep(BatchStep.StepType.Simplify);
+            step = new BatchStep(StepType.Median);
             step.FilterSize = 5;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Sobel);
+            step = new BatchStep(StepType.SmartSharp);
             step.FilterSize = 5;
             step.fFilterPower = 2.2f;
             batch.AddStep(step);
-            step = new BatchStep(BatchStep.StepType.Resize);
+            step = new BatchStep(StepType.Resample);
             step.NewSize = new Size(3900, 3900);
             step.Interpolation = Drawing2D.InterpolationMode.HighQualityBilinear;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Unsharp);
+            step = new BatchStep(StepType.UnSharp);
             step.FilterSize = 3;
             step.fFilterPower = 1.0f;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Sobel);
+            step = new BatchStep(StepType.SmartSharp);
             step.FilterSize = 3;
             step.fFilterPower = 0.66f;
             batch.AddStep(step);
 
 
-            step = new BatchStep(BatchStep.StepType.Sharpen);
+            step = new BatchStep(StepType.UnSharp);
             step.fFilterPower = 0.25f;
             step.Passes = 1;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Edges);
+            step = new BatchStep(StepType.ChineeseBoxSharp);
             step.iFilterPower = 32;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Unsharp);
+            step = new BatchStep(StepType.UnSharp);
             step.FilterSize = 3;
             step.fFilterPower = 1.0f;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Edges);
+            step = new BatchStep(StepType.ChineeseBoxSharp);
             step.iFilterPower = 16;
             batch.AddStep(step);
 
 
-            step = new BatchStep(BatchStep.StepType.Resize);
+            step = new BatchStep(StepType.Resample);
             step.NewSize = new Size(2048, 2048);
 
             step.Interpolation = Drawing2D.InterpolationMode.HighQualityBilinear;
@@ -2488,7 +2487,7 @@ namespace MyLibrary
 
 
 
-        public void PlanC(BatchProcess.BatchProcess batch, bool relightImage, Sharpness sharpLevel)
+        public void PlanC(BatchProcess batch, bool relightImage, Sharpness sharpLevel)
         {
 
             BatchStep step;
@@ -2509,14 +2508,14 @@ namespace MyLibrary
                 nSizeX = 4500;
             }
             int nInitSize = 4500;
-            step = new BatchStep(BatchStep.StepType.Resize);
+            step = new BatchStep(StepType.Resample);
             step.NewSize = new Size(nInitSize, nInitSize);
             step.attemptNoDownSample = true;
             step.Interpolation = Drawing2D.InterpolationMode.HighQualityBicubic;
             batch.AddStep(step);
 
             // Unlike the other plans, this pre-sharpen runs for every level, SubPixel included.
-            step = new BatchStep(BatchStep.StepType.Sharpen);
+            step = new BatchStep(StepType.UnSharp);
             step.Passes = 2;
             if (sharpLevel == Sharpness.Repair) {
                 step.Passes = 3;
@@ -2527,12 +2526,12 @@ namespace MyLibrary
             step.fFilterPower = 0.15f;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Erode);
+            step = new BatchStep(StepType.Erode);
             step.FilterSize = 2;
             batch.AddStep(step);
 
 
-            step = new BatchStep(BatchStep.StepType.Simplify);
+            step = new BatchStep(StepType.Median);
             step.FilterSize = 5;
             if(sharpLevel == Sharpness.RepairLight) {
                 step.FilterSize = 7;
@@ -2540,7 +2539,7 @@ namespace MyLibrary
             batch.AddStep(step);
 
 
-            step = new BatchStep(BatchStep.StepType.Sobel);
+            step = new BatchStep(StepType.SmartSharp);
             step.FilterSize = 5;
             step.fFilterPower = 2.2f;
             if(sharpLevel == Sharpness.SubPixel ||
@@ -2551,7 +2550,7 @@ namespace MyLibrary
             batch.AddStep(step);
 
 
-            step = new BatchStep(BatchStep.StepType.Resize);
+            step = new BatchStep(StepType.Resample);
             step.attemptNoDownSample = true;
             step.NewSize = new Size(nSizeX,nSizeX);
             if(sharpLevel == Sharpness.SubPixel ||
@@ -2565,20 +2564,20 @@ namespace MyLibrary
             }
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Unsharp);
+            step = new BatchStep(StepType.UnSharp);
             step.FilterSize = 3;
             step.fFilterPower = 1.0f;
             batch.AddStep(step);
 
 
-            step = new BatchStep(BatchStep.StepType.Sobel);
+            step = new BatchStep(StepType.SmartSharp);
             step.FilterSize = 3;
             step.fFilterPower = 0.66f;
             batch.AddStep(step);
 
 
 
-            step = new BatchStep(BatchStep.StepType.Sharpen);
+            step = new BatchStep(StepType.UnSharp);
             step.fFilterPower = 0.25f;
             if(sharpLevel == Sharpness.SubPixel ||
                 sharpLevel == Sharpness.Once ||
@@ -2606,7 +2605,7 @@ namespace MyLibrary
                 sharpLevel == Sharpness.OncePlusPullLight)
             {
                 // Step 4 Sharpen
-                step = new BatchStep(BatchStep.StepType.Edges);
+                step = new BatchStep(StepType.ChineeseBoxSharp);
                 step.iFilterPower = 32;
                 step.FilterSize = 5;
                 if(sharpLevel == Sharpness.SubPixel) {
@@ -2614,13 +2613,13 @@ namespace MyLibrary
                 }
                 batch.AddStep(step);
 
-                step = new BatchStep(BatchStep.StepType.Unsharp);
+                step = new BatchStep(StepType.UnSharp);
                 step.FilterSize = 3;
                 step.fFilterPower = 1.0f;
                 batch.AddStep(step);
 
                 // Step 5 Sharpen
-                step = new BatchStep(BatchStep.StepType.Edges);
+                step = new BatchStep(StepType.ChineeseBoxSharp);
                 step.iFilterPower = 16;
                 step.FilterSize = 5;
                 batch.AddStep(step);
@@ -2632,14 +2631,14 @@ namespace MyLibrary
             if(sharpLevel == Sharpness.SubPixelPlusPullLight ||
                 sharpLevel == Sharpness.OncePlusPullLight)
             {
-                step = new BatchStep(BatchStep.StepType.Blend);
+                step = new BatchStep(StepType.Blend);
                 step.PriorStepPetName = guidA;
                 step.ReleaseImage = true;
                 step.fFilterPower = 0.5f;
                 batch.AddStep(step);
             }
 
-            step = new BatchStep(BatchStep.StepType.Resize);
+            step = new BatchStep(StepType.Resample);
             step.attemptNoDownSample = true;
             step.NewSize = new Size(nSizeY,nSizeY);
             step.Interpolation = Drawing2D.InterpolationMode.HighQualityBilinear;
@@ -2652,7 +2651,7 @@ namespace MyLibrary
 
         }
 
-        public void PlanD(BatchProcess.BatchProcess batch, bool relightImage, Sharpness sharpLevel)
+        public void PlanD(BatchProcess batch, bool relightImage, Sharpness sharpLevel)
         {
 
             BatchStep step;
@@ -2694,7 +2693,7 @@ namespace MyLibrary
                 nSizeX = 4500;
             }
             int nInitSize = 4500;
-            step = new BatchStep(BatchStep.StepType.Resize);
+            step = new BatchStep(StepType.Resample);
             step.NewSize = new Size(nInitSize, nInitSize);
             step.attemptNoDownSample = true;
             step.Interpolation = Drawing2D.InterpolationMode.HighQualityBicubic;
@@ -2706,7 +2705,7 @@ namespace MyLibrary
                 case Sharpness.SubPixelLight:
                     break;
                 default:
-                    step = new BatchStep(BatchStep.StepType.Sharpen);
+                    step = new BatchStep(StepType.UnSharp);
                     step.Passes = 2;
                     if (sharpLevel == Sharpness.Repair) {
                         step.Passes = 3;
@@ -2719,18 +2718,18 @@ namespace MyLibrary
                     break;
             }
 
-            step = new BatchStep(BatchStep.StepType.Composite);
+            step = new BatchStep(StepType.CompositeToOriginal);
             step.SearchDiskPrimaryOriginal = true;
             step.fFilterPower = 0.780f;
             batch.AddStep(step);
 
 
-            step = new BatchStep(BatchStep.StepType.Erode);
+            step = new BatchStep(StepType.Erode);
             step.FilterSize = 2;
             batch.AddStep(step);
 
 
-            step = new BatchStep(BatchStep.StepType.Simplify);
+            step = new BatchStep(StepType.Median);
             step.FilterSize = 5;
             step.OptimizeForSpeed = true;
             if(sharpLevel == Sharpness.RepairLight) {
@@ -2739,12 +2738,12 @@ namespace MyLibrary
             batch.AddStep(step);
 
 
-            step = new BatchStep(BatchStep.StepType.Composite);
+            step = new BatchStep(StepType.CompositeToOriginal);
             step.SearchDiskPrimaryOriginal = true;
             step.fFilterPower = 0.66f;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Sobel);
+            step = new BatchStep(StepType.SmartSharp);
             step.FilterSize = 5;
             step.fFilterPower = 1.25f;
             step.Use_YUV_ColorSpace = true;
@@ -2757,7 +2756,7 @@ namespace MyLibrary
             batch.AddStep(step);
 
 
-            step = new BatchStep(BatchStep.StepType.Resize);
+            step = new BatchStep(StepType.Resample);
             step.attemptNoDownSample = true;
             step.NewSize = new Size(nSizeX,nSizeX);
             if(sharpLevel == Sharpness.SubPixel) {
@@ -2769,7 +2768,7 @@ namespace MyLibrary
             }
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Unsharp);
+            step = new BatchStep(StepType.UnSharp);
             step.FilterSize = 3;//2,3
             step.fFilterPower = 0.75f;
             step.Use_YUV_ColorSpace = true;
@@ -2779,14 +2778,14 @@ namespace MyLibrary
             batch.AddStep(step);
 
 
-            step = new BatchStep(BatchStep.StepType.Sobel);
+            step = new BatchStep(StepType.SmartSharp);
             step.FilterSize = 3;
             step.fFilterPower = 0.75f;
             batch.AddStep(step);
 
 
 
-            step = new BatchStep(BatchStep.StepType.Sharpen);
+            step = new BatchStep(StepType.UnSharp);
             step.fFilterPower = 0.25f;
             if(sharpLevel == Sharpness.SubPixel ||
                 sharpLevel == Sharpness.SubPixelLight) {
@@ -2801,7 +2800,7 @@ namespace MyLibrary
             }
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Composite);
+            step = new BatchStep(StepType.CompositeToOriginal);
             step.SearchDiskPrimaryOriginal = true;
             step.fFilterPower = 0.78f;
             batch.AddStep(step);
@@ -2811,7 +2810,7 @@ namespace MyLibrary
                 case Sharpness.SubPixel:
                 case Sharpness.SubPixelLight:
                 case Sharpness.SubPixelPlusPullLight:
-                    step = new BatchStep(BatchStep.StepType.Edges);
+                    step = new BatchStep(StepType.ChineeseBoxSharp);
                     step.iFilterPower = 32;
                     step.OptimizeForSpeed = true;
                     step.FilterSize = 5;
@@ -2819,7 +2818,7 @@ namespace MyLibrary
                         step.iFilterPower = 24;
                     }
                     batch.AddStep(step);
-                    step = new BatchStep(BatchStep.StepType.Unsharp);
+                    step = new BatchStep(StepType.UnSharp);
                     step.FilterSize = 3;
                     step.fFilterPower = 0.75f;
                     step.Use_YUV_ColorSpace = true;
@@ -2827,7 +2826,7 @@ namespace MyLibrary
                     step.ThresholdValue = 10;
                     step.ThesholdIsLimit = true;
                     batch.AddStep(step);
-                    step = new BatchStep(BatchStep.StepType.Edges);
+                    step = new BatchStep(StepType.ChineeseBoxSharp);
                     step.iFilterPower = 16;
                     step.OptimizeForSpeed = true;
                     step.FilterSize = 5;
@@ -2837,19 +2836,19 @@ namespace MyLibrary
 
             if(sharpLevel == Sharpness.SubPixelPlusPullLight)
             {
-                step = new BatchStep(BatchStep.StepType.Blend);
+                step = new BatchStep(StepType.Blend);
                 step.PriorStepPetName = guidA;
                 step.ReleaseImage = true;
                 step.fFilterPower = 0.5f;
                 batch.AddStep(step);
             }
 
-            step = new BatchStep(BatchStep.StepType.Composite);
+            step = new BatchStep(StepType.CompositeToOriginal);
             step.SearchDiskPrimaryOriginal = true;
             step.fFilterPower = 0.78f;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Resize);
+            step = new BatchStep(StepType.Resample);
             step.attemptNoDownSample = true;
             step.NewSize = new Size(nSizeY,nSizeY);
             step.Interpolation = Drawing2D.InterpolationMode.HighQualityBilinear;
@@ -2861,9 +2860,9 @@ namespace MyLibrary
         }
 
 
-        public void TestNormalize(BatchProcess.BatchProcess batch)
+        public void TestNormalize(BatchProcess batch)
         {
-            BatchProcess.BatchStep step = new BatchStep(BatchStep.StepType.Normalize);
+            BatchStep step = new BatchStep(StepType.Normalize);
             batch.AddStep(step);
         }
 
@@ -2872,7 +2871,7 @@ namespace MyLibrary
         /// finalCompositAmt is cast to float for the last composite with the primary original.
         /// Callers here pass 0.80, 0.85 and 0.98.
         /// </summary>
-        public void PlanE(BatchProcess.BatchProcess batch, bool relightImage, Sharpness sharpLevel, double finalCompositAmt)
+        public void PlanE(BatchProcess batch, bool relightImage, Sharpness sharpLevel, double finalCompositAmt)
         {
 
             BatchStep step;
@@ -2880,18 +2879,18 @@ namespace MyLibrary
             // SubPixel skips the bad-pixel search and the noise filter. Every other level runs
             // them before the 4200 upscale.
             if(sharpLevel != Sharpness.SubPixel) {
-                step = new BatchStep(BatchStep.StepType.FindBadPixels);
+                step = new BatchStep(StepType.SmartSharp);
                 step.FilterSize = 3;
                 step.iFilterPower = 24;//tweak g
                 step.fFilterPower = 1.0f;//sigma
                 step.Use_YUV_ColorSpace = true;
                 batch.AddStep(step);
 
-                step = new BatchStep(BatchStep.StepType.NoiseFilter);
+                step = new BatchStep(StepType.OrthNoiseRedux);
                 step.iFilterPower = 42;
                 batch.AddStep(step);
             }
-            step = new BatchStep(BatchStep.StepType.Resize);
+            step = new BatchStep(StepType.Resample);
             step.NewSize = new Size(4200, 4200);
             step.attemptNoDownSample = true;
             step.Interpolation = Drawing2D.InterpolationMode.HighQualityBicubic;
@@ -2903,7 +2902,7 @@ namespace MyLibrary
                 case Sharpness.SubPixelLight:
                     break;
                 default:
-                    step = new BatchStep(BatchStep.StepType.Sharpen);
+                    step = new BatchStep(StepType.UnSharp);
                     step.Passes = 2;
                     if (sharpLevel == Sharpness.Repair) {
                         step.Passes = 3;
@@ -2922,7 +2921,7 @@ namespace MyLibrary
             if (sharpLevel != Sharpness.SubPixel) {
                 simplFilterSize = 3;
             }
-            step = new BatchStep(BatchStep.StepType.Erode);
+            step = new BatchStep(StepType.Erode);
             step.FilterSize = simplFilterSize;
             batch.AddStep(step);
 
@@ -2932,7 +2931,7 @@ namespace MyLibrary
             {
                 case Sharpness.SubPixel:
                 case Sharpness.SubPixelLight:
-                    step = new BatchStep(BatchStep.StepType.Unsharp);
+                    step = new BatchStep(StepType.UnSharp);
                     step.FilterSize = 5;
                     if(sharpLevel == Sharpness.SubPixelLight) {
                         step.FilterSize = 7;
@@ -2941,7 +2940,7 @@ namespace MyLibrary
                     batch.AddStep(step);
                     break;
                 default:
-                    step = new BatchStep(BatchStep.StepType.Simplify);
+                    step = new BatchStep(StepType.Median);
                     step.FilterSize = 7;
                     if(sharpLevel == Sharpness.RepairLight) {
                         step.FilterSize = 9;
@@ -2952,34 +2951,34 @@ namespace MyLibrary
             }
 
 
-            step = new BatchStep(BatchStep.StepType.UnsharpMask);
+            step = new BatchStep(StepType.UnsharpMask);
             step.FilterSize = 5;
             step.iFilterPower = 11;
             batch.AddStep(step);
 
 
             // Goes down to 3600 without attemptNoDownSample, so this resize can shrink the image.
-            step = new BatchStep(BatchStep.StepType.Resize);
+            step = new BatchStep(StepType.Resample);
             step.NewSize = new Size(3600, 3600);
             step.Interpolation = Drawing2D.InterpolationMode.HighQualityBicubic;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.ShatterX);
+            step = new BatchStep(StepType.ShatterX);
             step.iFilterPower = 8;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Sharpen);
+            step = new BatchStep(StepType.UnSharp);
             step.fFilterPower = 0.16f;
             step.Passes = 1;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.NoiseFilter);
+            step = new BatchStep(StepType.OrthNoiseRedux);
             step.iFilterPower = 56;
             batch.AddStep(step);
 
             // Edges strength falls as the level gets finer: 10 for SubPixel, 12 for SubPixelLight
             // and 16 for the rest.
-            step = new BatchStep(BatchStep.StepType.Edges);
+            step = new BatchStep(StepType.ChineeseBoxSharp);
             step.FilterSize = 5;
             if (sharpLevel == Sharpness.SubPixel) {
                 step.iFilterPower = 10;
@@ -2990,7 +2989,7 @@ namespace MyLibrary
             }
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Sharpen);
+            step = new BatchStep(StepType.UnSharp);
             step.fFilterPower = 0.25f;
             switch (sharpLevel)
             {
@@ -3005,29 +3004,29 @@ namespace MyLibrary
             batch.AddStep(step);
 
 
-            step = new BatchStep(BatchStep.StepType.BrightJuicyFX);
+            step = new BatchStep(StepType.BrightJuicyFX);
             step.Param1 = 4;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.ColorEmboss);
+            step = new BatchStep(StepType.ColorEmboss);
             step.Param1 = 1;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.DeRing);
+            step = new BatchStep(StepType.DeRing);
             step.Param1 = 1;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.TripleThreatComposite);
+            step = new BatchStep(StepType.HighLowAdjust);
             step.Param1 = 3;
             step.Param2 = 2;
             step.Param3 = -2;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.DeepColorGlow);
+            step = new BatchStep(StepType.DeepColorGlow);
             step.Param1 = 8;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Rotate);
+            step = new BatchStep(StepType.RotateN);
             step.Param1 = 2;
             batch.AddStep(step);
 
@@ -3035,7 +3034,7 @@ namespace MyLibrary
 
 
             //finalStep
-            step = new BatchStep(BatchStep.StepType.Composite);
+            step = new BatchStep(StepType.CompositeToOriginal);
             step.SearchDiskPrimaryOriginal = true;
             step.fFilterPower = (float) finalCompositAmt;
             batch.AddStep(step);
@@ -3046,13 +3045,13 @@ namespace MyLibrary
         /// imageGrades sets the composite strengths and the PlanE level. Higher grades keep less of
         /// the original. For example, a grade of 4 gives 0.5, 0.7, 0.66, 0.6 and 0.42.
         /// </summary>
-        public void BruteForceGradedScript(BatchProcess.BatchProcess batch, bool postFilter, float imageGrades)
+        public void BruteForceGradedScript(BatchProcess batch, bool postFilter, float imageGrades)
         {
 
             IntensiveRepairFilter(batch);
 
             SharpRepairLoop(batch);
-            BatchStep step = new BatchStep(BatchStep.StepType.Composite);
+            BatchStep step = new BatchStep(StepType.CompositeToOriginal);
             step.SearchDiskPrimaryOriginal = true;
             // The 2.5 boundary is tested with > here and >= 3 or >= 3.5 further down. A grade of
             // exactly 2.5 counts as low here.
@@ -3064,13 +3063,13 @@ namespace MyLibrary
             batch.AddStep(step);
 
 
-            step = new BatchStep(BatchStep.StepType.Sobel);
+            step = new BatchStep(StepType.SmartSharp);
             step.FilterSize = 5;
             step.fFilterPower = 1.25f;
             step.Use_YUV_ColorSpace = true;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Composite);
+            step = new BatchStep(StepType.CompositeToOriginal);
             step.SearchDiskPrimaryOriginal = true;
             if (imageGrades > 2.5) {
                 step.fFilterPower = 0.7f; 
@@ -3078,7 +3077,7 @@ namespace MyLibrary
                 step.fFilterPower = 0.85f; 
             }
             batch.AddStep(step);
-            step = new BatchStep(BatchStep.StepType.DeRing);
+            step = new BatchStep(StepType.DeRing);
             step.Param1 = 2;
             batch.AddStep(step);
 
@@ -3105,7 +3104,7 @@ namespace MyLibrary
             SharpRepairLoop(batch);
 
 
-            step = new BatchStep(BatchStep.StepType.Composite);
+            step = new BatchStep(StepType.CompositeToOriginal);
             if (imageGrades >= 3) {
                 step.fFilterPower = 0.66f; 
             } else {
@@ -3117,14 +3116,14 @@ namespace MyLibrary
             SharpRepairLoop(batch);
 
 
-            step = new BatchStep(BatchStep.StepType.Sobel);
+            step = new BatchStep(StepType.SmartSharp);
             step.FilterSize = 3;
             step.fFilterPower = 1f;
             batch.AddStep(step);
 
             IntensiveRepairFilter(batch);
 
-            step = new BatchStep(BatchStep.StepType.Composite);
+            step = new BatchStep(StepType.CompositeToOriginal);
             // Three bands: 3.5 and up gives 0.6, above 2 gives 0.7, and 2 or less gives 0.8.
             if (imageGrades >= 3.5) {
                 step.fFilterPower = 0.6f; 
@@ -3137,9 +3136,9 @@ namespace MyLibrary
             batch.AddStep(step);
 
 
-            step = new BatchStep(BatchStep.StepType.Normalize);
+            step = new BatchStep(StepType.Normalize);
             batch.AddStep(step);
-            step = new BatchStep(BatchStep.StepType.Rotate);
+            step = new BatchStep(StepType.RotateN);
             step.Param1 = 2;
 
             string guid = System.Guid.NewGuid().ToString();
@@ -3151,7 +3150,7 @@ namespace MyLibrary
 
                 batch.AddStep(step);
             }
-            step = new BatchStep(BatchStep.StepType.Composite);
+            step = new BatchStep(StepType.CompositeToOriginal);
             // Five bands from 0.42 to 0.6. A grade of 2.25 falls into the 0.5 band because the
             // test is strictly greater.
             if (imageGrades >= 3.5f) {
@@ -3173,34 +3172,34 @@ namespace MyLibrary
                 // The post-filter chain ends by blending in the Rotate output kept above. It must
                 // stay inside this same branch that stored the name.
                 PlanE(batch, false, Sharpness.SubPixelPlusPullLight, 0.85);
-                step = new BatchStep(BatchStep.StepType.BrightJuicyFX);
+                step = new BatchStep(StepType.BrightJuicyFX);
                 step.Param1 = 1;
                 batch.AddStep(step);
-                step = new BatchStep(BatchStep.StepType.AdaptiveThreshold);
+                step = new BatchStep(StepType.RGBAdjust);
                 step.Blue = 3;
                 step.Green = -2;
                 batch.AddStep(step);
-                step = new BatchStep(BatchStep.StepType.DeRing);
+                step = new BatchStep(StepType.DeRing);
                 step.Param1 = 2;
                 batch.AddStep(step);
                 IntensiveRepairFilter(batch);
                 SharpRepairLoop(batch);
-                step = new BatchStep(BatchStep.StepType.Edges);
+                step = new BatchStep(StepType.ChineeseBoxSharp);
                 step.FilterSize = 5;
                 step.Use_YUV_ColorSpace = true;
                 step.iFilterPower = 24; 
                 batch.AddStep(step);
-                step = new BatchStep(BatchStep.StepType.Composite);
+                step = new BatchStep(StepType.CompositeToOriginal);
                 step.fFilterPower = 0.8f; 
                 step.SearchDiskPrimaryOriginal = true;
                 batch.AddStep(step);
-                step = new BatchStep(BatchStep.StepType.Blend);
+                step = new BatchStep(StepType.Blend);
                 step.PriorStepPetName = guid;
                 step.ReleaseImage = true;
                 step.fFilterPower = 0.66f;
                 batch.AddStep(step);
                 //optional
-                step = new BatchStep(BatchStep.StepType.Normalize);
+                step = new BatchStep(StepType.Normalize);
                 batch.AddStep(step);
             }
 
@@ -3210,9 +3209,9 @@ namespace MyLibrary
 
 
 
-        public void ReLight(BatchProcess.BatchProcess batch)
+        public void ReLight(BatchProcess batch)
         {
-            BatchStep step = new BatchStep(BatchStep.StepType.BrightJuicyFX);
+            BatchStep step = new BatchStep(StepType.BrightJuicyFX);
             step.Param1 = 2;
             batch.AddStep(step);
         }
@@ -3222,14 +3221,14 @@ namespace MyLibrary
         /// The 1024 square input is kept before the filters and blended back at 0.7, so most of the
         /// result is the resized input.
         /// </summary>
-        public void FixupBadSmallDistoredImage(BatchProcess.BatchProcess batch)
+        public void FixupBadSmallDistoredImage(BatchProcess batch)
         {
 
             BatchStep step;
 
             string guid1 = Guid.NewGuid().ToString();
 
-            step = new BatchStep(BatchStep.StepType.Resize);
+            step = new BatchStep(StepType.Resample);
             step.NewSize = new Size(1024, 1024);
             step.Interpolation = Drawing2D.InterpolationMode.HighQualityBilinear;
             step.KeepOutput = true;
@@ -3237,7 +3236,7 @@ namespace MyLibrary
             batch.AddStep(step);
 
 
-            step = new BatchStep(BatchStep.StepType.Sobel);
+            step = new BatchStep(StepType.SmartSharp);
             step.FilterSize = 21;
             // Sigma is derived from the window: 21 × 0.44 = 9.24. Change FilterSize and the sigma
             // follows.
@@ -3245,18 +3244,18 @@ namespace MyLibrary
             batch.AddStep(step);
 
 
-            step = new BatchStep(BatchStep.StepType.Emboss);
+            step = new BatchStep(StepType.Emboss);
             step.FilterSize = 5;
             step.Passes = 1;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Blend);
+            step = new BatchStep(StepType.Blend);
             step.fFilterPower = 0.7f;
             step.PriorStepPetName = guid1;
             step.ReleaseImage = true;
             batch.AddStep(step);
 
-            step = new BatchStep(BatchStep.StepType.Sharpen);
+            step = new BatchStep(StepType.UnSharp);
             step.fFilterPower = 0.33f;
             step.Passes = 3;
             batch.AddStep(step);

@@ -1,0 +1,122 @@
+using System;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using MyLibrary;
+using Xunit;
+
+namespace PhotoView.Tests
+{
+    public class BatchTests
+    {
+        // a batch set up as Form1.SetupScriptItems does, on an image that is not on disk
+        static BatchProcess ScriptBatch(Bitmap source)
+        {
+            var batch = new BatchProcess(source, Path.Combine(TestImages.NewFolder(), "unsaved.png"));
+            batch.MaximumPerformance = true;
+            batch.TemporaryFileDirectory = TestImages.NewFolder();
+            return batch;
+        }
+
+        // soft vertical edge from dark to light
+        static Bitmap Ramp(int w, int h) =>
+            TestImages.Make(w, h, (x, y) => { int v = Math.Min(200, Math.Max(50, 50 + (x - w / 2 + 3) * 25)); return Color.FromArgb(v, v, v); });
+
+        static int Spread(Bitmap b, int y)
+        {
+            int min = 255, max = 0;
+            for (int x = 2; x < b.Width - 2; x++) { int v = b.GetPixel(x, y).G; min = Math.Min(min, v); max = Math.Max(max, v); }
+            return max - min;
+        }
+
+        [Fact]
+        public void NiceSharpenScriptSteepensAnEdge()
+        {
+            var src = Ramp(24, 12);
+            var batch = ScriptBatch(Utility.MakeBitmapCopy(src));
+            new InternalScripts().NiceSharpen(batch, 22, 5);
+            Assert.True(batch.ExecuteScript());
+            Bitmap result = batch.FinishedImage;
+            Assert.Equal(src.Size, result.Size);
+            Assert.True(Spread(result, 6) > Spread(src, 6));
+        }
+
+        [Fact]
+        public void PlanEFollowsTheSliderPosition()
+        {
+            var src = Ramp(200, 4);
+            var strongest = ScriptBatch(Utility.MakeBitmapCopy(src));
+            new InternalScripts().PlanE(strongest, false, Sharpness.SubPixel, 0.85);
+            var gentle = ScriptBatch(Utility.MakeBitmapCopy(src));
+            new InternalScripts().PlanE(gentle, false, Sharpness.RepairLight, 0.85);
+            Assert.NotEqual(strongest.Script.Length, gentle.Script.Length);
+            Assert.True(strongest.ExecuteScript());
+            Assert.True(gentle.ExecuteScript());
+            Assert.Equal(src.Size, strongest.FinishedImage.Size);
+            bool differ = false;
+            for (int x = 0; x < src.Width && !differ; x++)
+                differ = strongest.FinishedImage.GetPixel(x, 2) != gentle.FinishedImage.GetPixel(x, 2);
+            Assert.True(differ);
+        }
+
+        [Fact]
+        public void ExecuteJobWritesAResultForEachFile()
+        {
+            string dir = TestImages.NewFolder();
+            string[] files = { Path.Combine(dir, "a.png"), Path.Combine(dir, "b.png") };
+            foreach (string f in files)
+                TestImages.StepEdge(10, 6).Save(f, ImageFormat.Png);
+            var batch = new BatchProcess((string[])files.Clone());
+            batch.MaximumPerformance = true;
+            var step = new BatchStep(StepType.GaussianBlur);
+            step.FilterSize = 3;
+            batch.AddStep(step);
+            Assert.True(batch.ExecuteJob());
+            Assert.Equal(4, Directory.GetFiles(dir, "*.png").Length);
+        }
+
+        [Fact]
+        public void DeBrightenDarkensAndToGrayScaleBrightens()
+        {
+            var src = TestImages.Make(12, 8, (x, y) => Color.FromArgb(120, 120, 120));
+            var batch = ScriptBatch(Utility.MakeBitmapCopy(src));
+            var step = new BatchStep(StepType.DeBrighten);
+            step.FilterSize = 3;
+            step.fFilterPower = 0.5f;
+            batch.AddStep(step);
+            Assert.True(batch.ExecuteScript());
+            Assert.True(batch.FinishedImage.GetPixel(6, 4).G < 100);
+
+            batch = ScriptBatch(Utility.MakeBitmapCopy(src));
+            step = new BatchStep(StepType.ToGrayScale);
+            step.fFilterPower = 0.5f;
+            batch.AddStep(step);
+            Assert.True(batch.ExecuteScript());
+            Assert.True(batch.FinishedImage.GetPixel(6, 4).G > 140);
+        }
+
+        static Bitmap Apply(Bitmap src, KernelBase kernel)
+        {
+            var state = new ProcessState();
+            return TestImages.Run(new KernelApplicator(new BitmapPlusRGB(src), kernel, state), state);
+        }
+
+        [Fact]
+        public void SharpenOvershootsAStepEdgeAndGaussianBlurSoftensIt()
+        {
+            var src = TestImages.Make(10, 6, (x, y) => x < 5 ? Color.FromArgb(64, 64, 64) : Color.FromArgb(192, 192, 192));
+            Bitmap sharp = Apply(src, new Sharpen(2));
+            Assert.True(sharp.GetPixel(4, 3).G < 64);
+            Assert.True(sharp.GetPixel(5, 3).G > 192);
+            Assert.Equal(64, sharp.GetPixel(1, 3).G);
+
+            Bitmap unsharp = Apply(src, new UnSharp(5, 1.0));
+            Assert.True(unsharp.GetPixel(4, 3).G < 64);
+            Assert.True(unsharp.GetPixel(5, 3).G > 192);
+
+            Bitmap blurred = Apply(src, new GaussianBlur(5, 1.0));
+            Assert.InRange(blurred.GetPixel(4, 3).G, 65, 191);
+            Assert.InRange(blurred.GetPixel(5, 3).G, 65, 191);
+        }
+    }
+}
