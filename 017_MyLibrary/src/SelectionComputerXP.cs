@@ -405,6 +405,7 @@ namespace MyLibrary
                     // it is, so just select it
                     this.gIndiceTable[index] = true;
                     this.gLastSimplySelectedItem = index;
+                    this.gSelectionCount = 1;
 
                     if (this.selChange != null)
                         this.selChange(index, true);

@@ -3,17 +3,14 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Drawing;
 using System.Windows.Forms;
-using ThumbCtrl;
 using System.Drawing.Drawing2D;
 using System.IO;
-using SelectionComputer;
-using Utility;
-using AspectRatio;
 using System.Drawing.Imaging;
 using System.ComponentModel;
 
 namespace MyLibrary {
     public delegate void ThumbGroupThumbDoubleClicked(string fileName, int index);
+    public delegate void TPThumbSelectionChangedDelegate(string filename, int index, bool selected);
 
     //-----------------------------------------------------------------------------
     public class ThumbGroup : UserControl {
@@ -703,8 +700,7 @@ namespace MyLibrary {
                     string ext = System.IO.Path.GetExtension(gThumbsArr[x].path);
                     Utility.ImageFileType f = Utility.DetermineFileType(ext);
                     
-                    if (f == Utility.ImageFileType.tifNotImageFile ||
-                        f == Utility.ImageFileType.notImageFile) {
+                    if (f == Utility.ImageFileType.UnKnown) {
                             gThumbsArr[x].thumbsFileIsAnImage = false;
 
                         try {               // show shell icon
