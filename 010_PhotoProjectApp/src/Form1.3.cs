@@ -432,7 +432,7 @@ namespace PhotoProjectApp
         {
             OneToOneCmd();
             // The chosen placement is saved as the default even when no image window is open.
-            gUserPrefsStatic.defaultImagePlacement = ImgWindow.imgWnd.SubViewMode.enType;
+            gUserPrefsStatic.defaultImagePlacement = ImgWindow.imgWnd.SubViewMode.NoFit;
             gAppPrefManStatic.WritePreferenceData();
         }
 
@@ -443,15 +443,15 @@ namespace PhotoProjectApp
             if (imgWnd == null)
                 return;
 
-            imgWnd.AddMode(ImgWindow.imgWnd.SubViewMode.enType);
-            imgWnd.DefaultSubViewMode = ImgWindow.imgWnd.SubViewMode.enType;
+            imgWnd.AddMode(ImgWindow.imgWnd.SubViewMode.NoFit);
+            imgWnd.DefaultSubViewMode = ImgWindow.imgWnd.SubViewMode.NoFit;
             imgWnd.ForceRepaint();
         }
 
         private void toWidthBtn_Click(object sender, EventArgs e)
         {
             ToWidthCmd();
-            gUserPrefsStatic.defaultImagePlacement = ImgWindow.imgWnd.SubViewMode.enToFitScrWidth;
+            gUserPrefsStatic.defaultImagePlacement = ImgWindow.imgWnd.SubViewMode.ToWidth;
             gAppPrefManStatic.WritePreferenceData();
         }
 
@@ -462,8 +462,8 @@ namespace PhotoProjectApp
             if (imgWnd == null)
                 return;
 
-            imgWnd.AddMode(ImgWindow.imgWnd.SubViewMode.enToFitScrWidth);
-            imgWnd.DefaultSubViewMode = ImgWindow.imgWnd.SubViewMode.enToFitScrWidth;
+            imgWnd.AddMode(ImgWindow.imgWnd.SubViewMode.ToWidth);
+            imgWnd.DefaultSubViewMode = ImgWindow.imgWnd.SubViewMode.ToWidth;
             imgWnd.ForceRepaint();
 
         }
@@ -471,7 +471,7 @@ namespace PhotoProjectApp
         private void toHeightBtn_Click(object sender, EventArgs e)
         {
             ToHeightCmd();
-            gUserPrefsStatic.defaultImagePlacement = ImgWindow.imgWnd.SubViewMode.enToFitScrHeight;
+            gUserPrefsStatic.defaultImagePlacement = ImgWindow.imgWnd.SubViewMode.ToHeight;
             gAppPrefManStatic.WritePreferenceData();
         }
 
@@ -482,15 +482,15 @@ namespace PhotoProjectApp
             if (imgWnd == null)
                 return;
 
-            imgWnd.AddMode(ImgWindow.imgWnd.SubViewMode.enToFitScrHeight);
-            imgWnd.DefaultSubViewMode = ImgWindow.imgWnd.SubViewMode.enToFitScrHeight;
+            imgWnd.AddMode(ImgWindow.imgWnd.SubViewMode.ToHeight);
+            imgWnd.DefaultSubViewMode = ImgWindow.imgWnd.SubViewMode.ToHeight;
             imgWnd.ForceRepaint();
         }
 
         private void bestFitBtn_Click(object sender, EventArgs e)
         {
             BestFitCmd();
-            gUserPrefsStatic.defaultImagePlacement = ImgWindow.imgWnd.SubViewMode.enBestFit;
+            gUserPrefsStatic.defaultImagePlacement = ImgWindow.imgWnd.SubViewMode.BestFit;
             gAppPrefManStatic.WritePreferenceData();
         }
 
@@ -501,8 +501,8 @@ namespace PhotoProjectApp
             if (imgWnd == null)
                 return;
 
-            imgWnd.AddMode(ImgWindow.imgWnd.SubViewMode.enBestFit);
-            imgWnd.DefaultSubViewMode = ImgWindow.imgWnd.SubViewMode.enBestFit;
+            imgWnd.AddMode(ImgWindow.imgWnd.SubViewMode.BestFit);
+            imgWnd.DefaultSubViewMode = ImgWindow.imgWnd.SubViewMode.BestFit;
             imgWnd.ForceRepaint();
         }
 

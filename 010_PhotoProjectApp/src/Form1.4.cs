@@ -335,9 +335,9 @@ namespace PhotoProjectApp {
 
             imgWnd_Control.UserCanCloseImages = true;
             if(this.gUserPrefsStatic.floatNewImages) {
-                imgWnd_Control.DefaultViewMode = imgWnd.ViewMode.Float;
+                imgWnd_Control.DefaultViewMode = imgWnd.ViewMode.Floating;
             } else {
-                imgWnd_Control.DefaultViewMode = imgWnd.ViewMode.Browse;
+                imgWnd_Control.DefaultViewMode = imgWnd.ViewMode.Fixed;
             }
 
             imgWnd_Control.DefaultSubViewMode = this.gUserPrefsStatic.defaultImagePlacement;

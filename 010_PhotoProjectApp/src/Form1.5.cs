@@ -625,7 +625,7 @@ namespace PhotoProjectApp
             // ensure any associated stacks are cleared...
             gUndoRedoStacks.ClearStacks(oldImageKey);
 
-            if (imagesStatus == ImageCloseState.WindowClosed)
+            if (imagesStatus == ImageCloseState.ControlIsEmpty)
             {
                 // Close the tab page that holds this image window...
                 for (var tabIndex = 0; tabIndex < gTabControl.TabPages.Count; tabIndex++)
@@ -655,7 +655,7 @@ namespace PhotoProjectApp
             // Handle unattached single window image viewer object...
             //--------------------------------------------------------//
             if (gTabControlState == TabControlState.SingleWindowMode &&
-                                          imagesStatus == ImageCloseState.WindowClosed)
+                                          imagesStatus == ImageCloseState.ControlIsEmpty)
             {
                 // remove viewer from the control...
                 gWorkSpace.Controls.Remove(gImgWndUnAttached);

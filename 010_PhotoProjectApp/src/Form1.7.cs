@@ -49,7 +49,7 @@ namespace PhotoProjectApp
                 else if (tsi.Text.Contains("Multi")) tsi.Enabled = false;
                 else if (tsi.Text.Contains("Align")) tsi.Enabled = false;
             }
-            gBigBoardImgWnd.DefaultViewMode = imgWnd.ViewMode.withinBounds;
+            gBigBoardImgWnd.DefaultViewMode = imgWnd.ViewMode.Fixed;
             gBigBoardImgWnd.DefaultSubViewMode = imgWnd.SubViewMode.hand;
             gBigBoardImgWnd.InterpolationMode = gUserPrefsStatic.defaultInterpolation;
             gWorkSpace.Controls.Add(gBigBoardImgWnd);

@@ -187,8 +187,8 @@ namespace PhotoProjectApp
         {
             imgWnd imgWindow = ActiveImageWindow();
             if(null == imgWindow) return;
-            imgWindow.AddMode(imgWnd.ViewMode.viewCorner);
-            imgWindow.DefaultViewMode = imgWnd.ViewMode.viewCorner;
+            imgWindow.AddMode(imgWnd.ViewMode.Fixed);
+            imgWindow.DefaultViewMode = imgWnd.ViewMode.Fixed;
 
             // Corner mode turns off floating for images opened later, and the preference is
             // written straight away so the choice persists.
@@ -201,8 +201,8 @@ namespace PhotoProjectApp
         {
             imgWnd imgWindow = ActiveImageWindow();
             if(null == imgWindow) return;
-            imgWindow.AddMode(imgWnd.ViewMode.viewNormal);
-            imgWindow.DefaultViewMode = imgWnd.ViewMode.viewNormal;
+            imgWindow.AddMode(imgWnd.ViewMode.Floating);
+            imgWindow.DefaultViewMode = imgWnd.ViewMode.Floating;
             // Float mode is the counterpart of OnCornerImageCmd and sets the same preference to
             // true before saving.
             gUserPrefsStatic.floatNewImages = true;
@@ -214,14 +214,14 @@ namespace PhotoProjectApp
         {
             imgWnd imgWindow = ActiveImageWindow();
             if(null == imgWindow) return;
-            imgWindow.AddMode(imgWnd.SubViewMode.viewCenter);
+            imgWindow.AddMode(imgWnd.SubViewMode.Centered);
         }
 
         public void OnSetAsCanvasCmd()
         {
             imgWnd imgWindow = ActiveImageWindow();
             if(null == imgWindow) return;
-            imgWindow.AddMode(imgWnd.SubViewMode.viewCanvas);
+            imgWindow.AddMode(imgWnd.SubViewMode.Canvas);
         }
 
         private void UndoCtrl_LinkClicked(System.Object sender, System.Windows.Forms.LinkLabelLinkClickedEventArgs e)

@@ -42,7 +42,7 @@ namespace PhotoProjectApp
         public Size mainFormSize = new Size(980, 772);
         public Point formLocation = new Point(40, 2);
 
-        public ImgWindow.imgWnd.SubViewMode defaultImagePlacement = ImgWindow.imgWnd.SubViewMode.ImageSizeAdjusted;
+        public ImgWindow.imgWnd.SubViewMode defaultImagePlacement = ImgWindow.imgWnd.SubViewMode.BestFit;
         public bool floatNewImages = true;
         public Color defaultImgBackgroundColor = Color.FromArgb(255, 0, 0, 0);
 

@@ -127,9 +127,9 @@ namespace ImgWindow
 
       // The close notification passes both the new and old path and id, plus the count that is
       // left over.
-      if (f != null)
+      if (ImageClosedEventHandler != null)
       {
-        f(this, state, this.FileNameFull, oldPath,
+        ImageClosedEventHandler(this, state, this.FileNameFull, oldPath,
           this.Identifier, idOld,
           imageCount, fileExists);
       }
@@ -154,7 +154,7 @@ namespace ImgWindow
     private void TransitBetweenImages(int imageIndex, bool disposeOldBitmap, Bitmap newBitmap, 
       TransitionEffects transitionEffect, string newimagePath)
     {
-      if (transitionEffect == TransitionEffects.FADE)
+      if (transitionEffect == TransitionEffects.FadeOut)
       {
         DoFadingTransition(imageIndex, disposeOldBitmap, newBitmap, newimagePath);
       }
@@ -431,8 +431,8 @@ namespace ImgWindow
         }
 
         SetSelectionConfigPanelControls();
-        if (this.g != null)
-          if (generateEvent) g(this, id, path);
+        if (this.ImageReplacedEventHandler != null)
+          if (generateEvent) ImageReplacedEventHandler(this, id, path);
         return;
       }
 
@@ -440,9 +440,10 @@ namespace ImgWindow
       ImageItem newImgItem = new ImageItem(false);
       newImgItem.wrap = new MyLibrary.BitmapPlusRGB(newBitmap);
       newImgItem.imgFormat = ImageType.JPEG;
-      newImgItem.path_fName_ext = "";
-      newImgItem.fName_only = "";
-      newImgItem.ext_only = "";
+      newImgItem.id = Guid.NewGuid();
+      newImgItem.path_fName_ext = pathIsNull ? "" : pathMayBeNull;
+      newImgItem.fName_only = pathIsNull ? "" : Path.GetFileName(pathMayBeNull);
+      newImgItem.ext_only = pathIsNull ? "" : Path.GetExtension(pathMayBeNull);
       newImgItem.isDirty = false;
 
       Size imgSiz = new Size(newImgItem.wrap.Width, newImgItem.wrap.Height);
@@ -526,8 +527,8 @@ namespace ImgWindow
       viewWindow.MouseMove += new MouseEventHandler(newImgItem.view.OnMouseMove);
       viewWindow.MouseUp += new MouseEventHandler(newImgItem.view.OnMouseUp);
 
-      if (this.g != null)
-        if (generateEvent) g(this, id, path);
+      if (this.ImageReplacedEventHandler != null)
+        if (generateEvent) ImageReplacedEventHandler(this, id, path);
 
       // Set after the event, so the flag is on for the stored item whatever the handlers did.
       imageLst[imageIndex].isNewWithTempFileName = true;
@@ -666,6 +667,9 @@ namespace ImgWindow
         else
         if (value == SubViewMode.BestFit)
           defaultSubVMode = value;
+        else
+        if (value == SubViewMode.hand || value == SubViewMode.SingleDispFadeEffect)
+          defaultSubVMode = value;
       }
     }
     public void AddMode(ViewMode mode)
@@ -735,6 +739,30 @@ namespace ImgWindow
         case SubViewMode.Canvas:
           Fix(topImage);
           FitAsCanvas(topImage);
+          break;
+
+        case SubViewMode.Centered:
+          CenteringStd();
+          break;
+
+        // the hand drags the picture about at its own size
+        case SubViewMode.hand:
+          FitNoFit(topImage);
+          break;
+
+        // a locked view refuses zooming
+        case SubViewMode.AllowZoom:
+          UnLock(topImage);
+          break;
+
+        // the next replace swaps the picture without a transition
+        case SubViewMode.SingleDisplay:
+          gUseTransitionEffect = false;
+          break;
+
+        case SubViewMode.SingleDispFadeEffect:
+        case SubViewMode.TransitionEffects:
+          gCurrentTransitionEffect = TransitionEffects.FadeOut;
           break;
       }
     }

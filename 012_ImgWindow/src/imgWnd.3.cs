@@ -6,9 +6,7 @@ using System.Drawing.Printing;
 using System.Windows.Forms;
 using System.Threading;
 
-using ImgRecall;
 using MyLibrary;
-using ImgRecall.Settings;
 
 namespace ImgWindow
 {
@@ -1086,12 +1084,12 @@ namespace ImgWindow
 						sPanel.PerformLayout();
 						viewWindow.Invalidate();
 
-						// Processes pending messages, so the repaint happens before callback d
+						// Processes pending messages, so the repaint happens before TopImageChanged
 						// runs.
 						Application.DoEvents();
 
-						if (d != null)
-						   d();
+						if (TopImageChangedEventHandler != null)
+						   TopImageChangedEventHandler();
 
 						return;
 					}

@@ -1,8 +1,6 @@
 using System;
 using System.Drawing;
 using MyLibrary;
-using ImgRecall;
-using ImgPropertyBag;
 using System.Text;
 using Bitmap = System.Drawing.Bitmap;
 
@@ -57,8 +55,8 @@ public partial class imgWnd : UserControl
 				this.sPanel.PerformLayout();
 				viewWindow.Invalidate();
 				Application.DoEvents();
-    			if (d != null)
-    				d();
+    			if (TopImageChangedEventHandler != null)
+    				TopImageChangedEventHandler();
 				break;
 			}
 			// A canvas-mode image is brought forward without being attached to MouseDown.
@@ -80,6 +78,8 @@ public partial class imgWnd : UserControl
     	set{gColorPicking = value;}
     }
     
+    // storage of ColorPickEvent
+    private ColorInfoAtMouseEvent j;
     public event ColorInfoAtMouseEvent ColorPickEvent
     {
     	add {j += value; }
@@ -230,8 +230,8 @@ public partial class imgWnd : UserControl
     			imageLst[topImage].view.StartDragging(e.Location);
 				viewWindow.Invalidate();
 				Application.DoEvents();
-    			if (d != null)
-    				d();
+    			if (TopImageChangedEventHandler != null)
+    				TopImageChangedEventHandler();
 				break;
 			}
 		}
@@ -286,8 +286,8 @@ public partial class imgWnd : UserControl
     			imageLst[topImage].view.StartDragging(e.Location);
 				viewWindow.Invalidate();
 				Application.DoEvents();
-    			if (d != null)
-    				d();
+    			if (TopImageChangedEventHandler != null)
+    				TopImageChangedEventHandler();
 				break;
 			}
 		}

@@ -173,8 +173,8 @@ namespace ImgWindow {
 		}
 
 		private void viewWindow_DoubleClick(object sender, System.EventArgs e) {
-			if(a!=null) {
-				a();
+			if(DoubleClickEventHandler!=null) {
+				DoubleClickEventHandler();
 			}
 		}
 
@@ -780,8 +780,8 @@ namespace ImgWindow {
 			imageLst[imageCount-1]=itm;
 			this.viewWindow.MouseDown+=new MouseEventHandler(imageLst[0].view.OnMouseDown);
 			this.viewWindow.Invalidate();
-			if(d!=null) {
-				d();
+			if(TopImageChangedEventHandler!=null) {
+				TopImageChangedEventHandler();
       }
 		}
 

@@ -81,11 +81,11 @@ namespace ImgWindow
             }
 
             // Image 0 is composited with image 1 using image 0's alpha; any failure is swallowed,
-            // and d still fires afterwards.
+            // and TopImageChanged still fires afterwards.
             try {
                 CompositeImages(0, 1, imageLst[0].Alpha);
             } catch {}
-            if (d != null) d();
+            if (TopImageChangedEventHandler != null) TopImageChangedEventHandler();
         }
 
         private void PasteClipboardAsNewImage()
@@ -102,10 +102,10 @@ namespace ImgWindow
                     MessageBox.Show("An unknown error occurred pasting from the clipboard.", "Clipboard error", MessageBoxButtons.OK, MessageBoxIcon.Information);
                     return;
                 }
-                // If the copy yields null, nothing is added and d is not raised.
+                // If the copy yields null, nothing is added and TopImageChanged is not raised.
                 if (bitMapCopy == null) return;
                 AddImage(bitMapCopy);
-                if (d != null) d();
+                if (TopImageChangedEventHandler != null) TopImageChangedEventHandler();
             }
         }
 
@@ -127,23 +127,23 @@ namespace ImgWindow
 
         private void AddNewImageMnuItem_Click(object sender, System.EventArgs e)
         {
-            // CheckPrintRegistration returning true stops the command; h is only raised when the
+            // CheckPrintRegistration returning true stops the command; iWndMenu_AddFileClick is only raised when the
             // check passes.
             if (PrintingClass.CheckPrintRegistration("Add images")) return;
-            if (h != null) h();
+            if (iWndMenu_AddFileClick != null) iWndMenu_AddFileClick();
         }
 
         private void OpenCopyOfImgInCopyOfApp_Click(object sender, System.EventArgs e)
         {
             if (PrintingClass.CheckPrintRegistration("Open in new instance")) return;
-            if (i != null) i();
+            if (iWndMenu_OpenImageInCopyOfAppMsg != null) iWndMenu_OpenImageInCopyOfAppMsg();
         }
 
         private void CTMenuMergeAll_Click(System.Object sender, System.EventArgs e)
         {
             if (PrintingClass.CheckPrintRegistration("Composite / Merge")) return;
             CompositeCollage();
-            if (d != null) d();
+            if (TopImageChangedEventHandler != null) TopImageChangedEventHandler();
             return;
         }
 
@@ -301,6 +301,8 @@ namespace ImgWindow
             return targetBitMap;
         }
 
+        // storage of ImageModifiedInternally
+        private EventHandler k;
         public event EventHandler ImageModifiedInternally
         {
             add
@@ -685,6 +687,8 @@ namespace ImgWindow
             InterpolationHighMnuItem.Checked = true;
         }
 
+        // storage of the BlendWithOrig, BlendWithClipboard and BlendWithLastEdit command events
+        private EventHandler l, m, n;
             public event EventHandler BlendWithOrigCommandHandler
         {
             add

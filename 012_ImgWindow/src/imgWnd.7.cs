@@ -4,10 +4,7 @@ using System.Drawing.Imaging;
 using Microsoft.Win32;
 using System.Diagnostics.CodeAnalysis;
 using System.Windows.Forms;
-using ImageFormatInfo;
 using MyLibrary;
-using Guard;
-using NameGeneration;
 
 namespace ImgWindow
 {
@@ -72,7 +69,7 @@ namespace ImgWindow
         public enum CenterStyle { HorizontalAndVerticalAxes, HorizontalAxis, VerticalAxis, OptimalView, Base, Gutter, InverseGutter };
         public enum TransitionEffects { FadeOut };
         public enum ViewMode { Floating, Fixed, FloatingOnCanvas, Locked, UnLocked }
-        public enum SubViewMode { Canvas, NoFit, BestFit, ToHeight, ToWidth, Centered, OverSizeMe }
+        public enum SubViewMode { Canvas, NoFit, BestFit, ToHeight, ToWidth, Centered, OverSizeMe, hand, AllowZoom, SingleDisplay, SingleDispFadeEffect, TransitionEffects }
 
         public delegate void ColorInfoAtMouseEvent(object sender, Color c);
 

@@ -26,7 +26,7 @@ namespace ImgWindow {
         private bool gImageRecallFeaturesEnabled;
         private TransitionEffects gCurrentTransitionEffect;
         private bool gUseTransitionEffect;
-        private bool gSelectionStarted, gSelectionExists;
+        private bool gSelectionStarted;
         private ClearPanelClass gDebugViewPortPane;
         private bool gPerformDebugDisplay;
         private Point gLastRightClickLocation;

@@ -1,0 +1,154 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using ImgWindow;
+using MyLibrary;
+using Xunit;
+
+namespace PhotoView.Tests
+{
+    public class ImgWndTests
+    {
+        // an image window docked in a shown form, as the program's tabs hold it
+        static imgWnd Window(out Form host)
+        {
+            host = new Form { ClientSize = new Size(400, 300) };
+            var w = new imgWnd { Dock = DockStyle.Fill };
+            host.Controls.Add(w);
+            host.Show();
+            Application.DoEvents();
+            return w;
+        }
+
+        static string SavedImage(string dir, string name, int w, int h)
+        {
+            string path = Path.Combine(dir, name);
+            TestImages.StepEdge(w, h).Save(path, ImageFormat.Png);
+            return path;
+        }
+
+        [Fact]
+        public void StackedImagesChangeTheTopAndClosingTheLastEmptiesTheControl()
+        {
+            imgWnd w = Window(out Form host);
+            int topChanges = 0;
+            var closes = new List<ImageCloseState>();
+            w.TopImageChanged += () => topChanges++;
+            w.ImageClosed += (c, state, a, b, id1, id2, n, exists) => closes.Add(state);
+
+            w.AddImage(TestImages.StepEdge(60, 40));
+            w.AddImage(TestImages.StepEdge(30, 20));
+            Assert.Equal(2, w.ImageCount);
+            Assert.Equal(new Size(30, 20), w.GetBitmap(w.Identifier).Size);
+
+            w.imgWndCTextMnu.Items.Cast<ToolStripItem>().SelectMany(Flatten).First(i => i.Name == "CTMenuSendToBack").PerformClick();
+            Assert.Equal(1, topChanges);
+            Assert.Equal(new Size(60, 40), w.GetBitmap(w.Identifier).Size);
+
+            w.CloseActiveImage();
+            w.CloseActiveImage();
+            Assert.Equal(new[] { ImageCloseState.ControlHasOneImage, ImageCloseState.ControlIsEmpty }, closes.ToArray());
+            host.Close();
+        }
+
+        static IEnumerable<ToolStripItem> Flatten(ToolStripItem i) =>
+            new[] { i }.Concat(i is ToolStripMenuItem m ? m.DropDownItems.Cast<ToolStripItem>().SelectMany(Flatten) : new ToolStripItem[0]);
+
+        [Fact]
+        public void RotateFlipAndTransposeChangeTheImageAndReportIt()
+        {
+            imgWnd w = Window(out Form host);
+            int modified = 0;
+            w.ImageModifiedInternally += (s, e) => modified++;
+            w.AddImage(TestImages.Make(6, 4, (x, y) => x == 0 && y == 0 ? Color.Red : Color.White));
+
+            w.RotateImageRight90();
+            Bitmap b = w.GetBitmap(w.Identifier);
+            Assert.Equal(new Size(4, 6), b.Size);
+            Assert.Equal(Color.Red.ToArgb(), b.GetPixel(3, 0).ToArgb());
+
+            w.MirrorImage();
+            Assert.Equal(Color.Red.ToArgb(), w.GetBitmap(w.Identifier).GetPixel(0, 0).ToArgb());
+
+            w.TransposeImage();
+            Assert.Equal(new Size(6, 4), w.GetBitmap(w.Identifier).Size);
+            Assert.Equal(3, modified);
+            host.Close();
+        }
+
+        [Fact]
+        public void ZoomAndFitModesSizeTheView()
+        {
+            imgWnd w = Window(out Form host);
+            w.AddImage(TestImages.StepEdge(800, 100));
+            w.AddMode(imgWnd.SubViewMode.NoFit);
+            Assert.Equal(1f, w.Zoom);
+            w.Zoom = 1.5f;
+            Assert.Equal(1.5f, w.Zoom, 2);
+
+            w.AddMode(imgWnd.SubViewMode.ToWidth);
+            Assert.InRange(800 * w.Zoom, w.Width - 40, w.Width);
+            w.AddMode(imgWnd.SubViewMode.ToHeight);
+            Assert.InRange(100 * w.Zoom, w.Height - 40, w.Height);
+            w.AddMode(imgWnd.SubViewMode.BestFit);
+            Assert.InRange(800 * w.Zoom, w.Width - 40, w.Width);
+            Assert.True(100 * w.Zoom < w.Height);
+            host.Close();
+        }
+
+        [Fact]
+        public void SelectAllThenCropKeepsTheWholeImage()
+        {
+            imgWnd w = Window(out Form host);
+            w.AddImage(TestImages.StepEdge(50, 30));
+            w.imgWndCTextMnu.Items.Cast<ToolStripItem>().SelectMany(Flatten).First(i => i.Name == "SelectAll").PerformClick();
+            Assert.True(w.SelectionExists);
+            w.CropImage();
+            Assert.Equal(new Size(50, 30), w.GetBitmap(w.Identifier).Size);
+            host.Close();
+        }
+
+        [Fact]
+        public void ReopenedFileGetsItsRememberedZoom()
+        {
+            string dir = TestImages.NewFolder();
+            string a = SavedImage(dir, "a.png", 80, 60), b = SavedImage(dir, "b.png", 80, 60);
+            imgWnd w = Window(out Form host);
+            w.EnableImageRecallFeatures = true;
+            w.RecallAndRecord = true;
+            w.ImageRecallObject = new ImageRecall();
+
+            w.AddImage(new Bitmap(a), a);
+            w.Zoom = 2f;
+            w.ReplaceActiveImage(new Bitmap(b), true, b);
+            Assert.NotEqual(2f, w.Zoom);
+            w.ReplaceActiveImage(new Bitmap(a), true, a);
+            Assert.Equal(2f, w.Zoom, 2);
+            host.Close();
+        }
+
+        [Fact]
+        public void ReplacingInAStackKeepsTheNewImagesIdentity()
+        {
+            string dir = TestImages.NewFolder();
+            string a = SavedImage(dir, "a.png", 40, 30), b = SavedImage(dir, "b.png", 40, 30);
+            imgWnd w = Window(out Form host);
+            w.EnableImageRecallFeatures = true;
+            w.RecallAndRecord = true;
+            w.ImageRecallObject = new ImageRecall();
+            w.AddImage(TestImages.StepEdge(40, 30));
+            w.AddImage(new Bitmap(a), a);
+
+            w.ReplaceImage(new Bitmap(b), 0, true, true, b);
+            Assert.NotEqual(Guid.Empty, w.Identifier);
+            Assert.Equal(b, w.FileNameFull);
+            w.ReplaceImage(new Bitmap(a), 0, true, true, a);
+            Assert.Equal(a, w.FileNameFull);
+            host.Close();
+        }
+    }
+}
