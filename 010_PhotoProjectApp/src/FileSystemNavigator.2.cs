@@ -6,34 +6,10 @@ using System.Text;
 using System.Windows.Forms;
 
 using Microsoft.Win32;
-using SHGetInfoWrap;
 using ImgWindow;
-using ImgRecall;
-using TimeServer;
-using MemoryMonitor;
-using FilterApplicator;
 using MediaControl;
-using clrConfigurator;
-using BitmapRGB;
-using BatchProcess;
-using Reiterator;
-using BatchTransform;
-using StopWatch;
-using InternalScripts;
-using ThumbGroup;
-using AR_Tools;
-using FoldoutPanelMenu;
-using Preferences;
-using Printing;
-using AspectRatio;
-using ExceptionDalvaNo;
-using FileIOPlus;
-using AppPriority;
 using MyLibrary;
-using MyLibrary.Persistence;
-using PhotoProjectApp.PluginControl;
 using InsertablePanel;
-using thumbCtrl;
 
 using VBExtensions;
 

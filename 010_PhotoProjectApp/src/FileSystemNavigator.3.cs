@@ -9,29 +9,12 @@ using System.IO;
 using System.Collections;
 
 using MyLibrary;
-using PhotoProjectApp.ThumbnailGroup;
-using PhotoProjectApp.MemorySwapWatcher;
-using PhotoProjectApp.ShellFolders_ImageList;
 using MediaControl;
 using System.Drawing.Drawing2D;
-using PhotoProjectApp.ImportExportUtils;
-using Thumbs;
-using FileNavigator;
 
-using ThumbCtrl = ThumbControl.ThumbControl;
-using ThumbCore = ThumbControl.ThumbCore;
-using MyLibrary.PhotoProcessingForm;
-using IMethods = MyLibrary.PhotoProcessingForm.Methods;
-using MyLibrary.PhotoProcessingForm.Clipboard;
-using PhotoProjectApp.FoldoutPanelContainer;
-using PhotoProjectApp.InsertablePanel_UC;
 using Microsoft.Win32;
 
-using PhotoProjectApp.Printing;
 
-using MyLibrary.PhotoProcessingForm.QuickButtons;
-using MyLibrary.PhotoProcessingForm.FolderFileGridView;
-using MyLibrary.PhotoProcessingForm.OperationThread;
 
 namespace PhotoProjectApp
 {

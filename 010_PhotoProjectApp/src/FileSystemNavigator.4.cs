@@ -7,7 +7,6 @@ using System.Text;
 using System.Windows.Forms;
 
 using MyLibrary;
-using MyLibrary.Native;
 
 namespace PhotoProjectApp
 {

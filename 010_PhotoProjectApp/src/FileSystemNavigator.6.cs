@@ -8,9 +8,7 @@ using System.Diagnostics;
 using System.Drawing;
 
 using MyLibrary;
-using Preferences;
 using VBExtensions;
-using FilterApplicator;
 
 
 

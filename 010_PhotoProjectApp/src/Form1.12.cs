@@ -7,11 +7,7 @@ using System.Drawing.Printing;
 using System.Security;
 using System.Runtime.InteropServices;
 using MyLibrary;
-using FileIOPlus;
-using StopWatch;
 using MediaControl;
-using ThumbGroup;
-using MemoryMonitor;
 using ImgWindow;
 
 namespace PhotoProjectApp

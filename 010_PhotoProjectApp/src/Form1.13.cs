@@ -9,7 +9,6 @@ using System.Runtime.InteropServices;
 using System.Security.Permissions;
 using System.Windows.Forms;
 using MyLibrary;  // shared code
-using ThumbNailer;
 using ImgWindow;
 
 

@@ -959,25 +959,11 @@ namespace PhotoProjectApp
            internal Rectangle toolPanelHotRect;
        }
 
-       public enum WindowAssembly
-       {
-           StartUp
-       };
-
        public enum effectArrow
        {
            Left, Right, NoArrow
        };
 
-       internal struct gLStruct
-       {
-           public string[] RegistryLocs;
-       }
-
-       private enum toolBoxMetricsData
-       {
-           initialToolBox
-       };
        #endregion
 
     }

@@ -6,13 +6,9 @@ using System.IO;
 using System.Text;
 using System.Windows.Forms;
 using MyLibrary;
-using ImgResizer;
 using ImgWindow;
-using ImgWindow.TesterWndClass;
-using ImgFilterApplicator;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Security.Permissions;
-using VBFileIOExtensions;
 
 
 namespace PhotoProjectApp
@@ -24,12 +20,6 @@ namespace PhotoProjectApp
     {
         #region Constants and Constant Like Configurations...
 
-        private enum TabControlState
-        {
-            EmptyState = 0,
-            NonEmptyState = 1
-
-        }
         private TabControlState gTabControlState = TabControlState.EmptyState;
 
         private ImageUndoRedoStack gUndoRedoStacks = new ImageUndoRedoStack(@"\TRCSoft\Imaging\Temp\UNDO");
@@ -85,7 +75,6 @@ namespace PhotoProjectApp
 
         #region Form Data
 
-        private delegate void Arranger();
 
         #endregion
 

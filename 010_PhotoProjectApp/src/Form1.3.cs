@@ -921,6 +921,7 @@ namespace PhotoProjectApp
                 HeadsUpToolBar.HudOneToOneBtnClicked += HeadsUpToolBar_OneToOneClicked;
                 HeadsUpToolBar.HudDeleteBtnClicked += HeadsUpToolBar_DeleteBtnClicked;
                 HeadsUpToolBar.HudMarkFileBtnClicked += HeadsUpToolBar_HudMarkFileBtnClicked;
+                HeadsUpToolBar.HudToggleScrollBarsBtnClicked += HeadsUpToolBar_ToggleScrollBarsClicked;
             }
 
             HeadsUpToolBar.Show();

@@ -1,12 +1,7 @@
 namespace PhotoProjectApp {
-    using FilerPlusCLUI;
     using ImgWindow;
     using Microsoft.VisualBasic.FileIO;
     using MyLibrary;
-    using MyLibrary.ctrlInternalScripts;
-    using MyLibrary.DebugUtils;
-    using MyLibrary.Messaging;
-    using MyLibrary.optionsPrefs;
     using System;
     using System.Diagnostics;
     using System.Drawing;

@@ -4,10 +4,6 @@ using System.IO;
 using System.Windows.Forms;
 using MyLibrary;
 using ImgWindow;
-using ExamineFileData;
-using InternalScripts;
-using ThumbGroup;
-using imgRecall;
 
 namespace PhotoProjectApp
 {

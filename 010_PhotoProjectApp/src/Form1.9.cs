@@ -5,7 +5,6 @@ using System.Runtime;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.Security.Permissions;
-using Preferences;
 using MyLibrary;
 
 namespace PhotoProjectApp

@@ -12,17 +12,8 @@ using System.Drawing.Drawing2D;
 using Microsoft.Win32;
 using ImgWindow;
 using MyLibrary;
-using BitmapProcessor;
-using PViewSupSys;
 
 using VBExtensions;
-using shSHGetWrap;
-using FunctionalDLL;
-using ShowFileName;
-using CBitmap32;
-using Filters;
-using BitmapFiltering;
-using BatchDealerNS;
 
 namespace PhotoProjectApp
 {

@@ -65,16 +65,6 @@ namespace PhotoProjectApp {
             /// </summary>
             int gTabPageCount = 1;
 
-            /// <summary>
-            /// Values and order match ToolBoxMetrics one for one: top, bottom, left, right starting
-            /// at zero. A cast between the two enums therefore keeps the same side. Reordering
-            /// either enum alone breaks that pairing.
-            /// </summary>
-            enum ToolBoxAnimType {COLLAPSETOP = 0, COLLAPSEBOTTOM, COLLAPSELEFT, COLLAPSERIGHT};
-            /// <summary>
-            /// Must keep the same numbering as ToolBoxAnimType, as noted above.
-            /// </summary>
-            enum ToolBoxMetrics { TOP = 0, BOTTOM, LEFT, RIGHT };
 
             ToolBoxMetrics gCurrTBMetrics;
 

@@ -1,0 +1,109 @@
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace PhotoProjectApp
+{
+    /// <summary>
+    /// The navigator's small name dialogs: a prompt, a text box, OK and Cancel.
+    /// </summary>
+    public class NameEntryForm : Form
+    {
+        public TextBox textBox1 = new TextBox();
+        protected Label promptLabel = new Label();
+
+        public NameEntryForm(string title, string prompt)
+        {
+            Text = title;
+            FormBorderStyle = FormBorderStyle.FixedDialog;
+            StartPosition = FormStartPosition.Manual;
+            MinimizeBox = MaximizeBox = ShowInTaskbar = false;
+            ClientSize = new Size(320, 110);
+            promptLabel.Text = prompt;
+            promptLabel.SetBounds(10, 10, 300, 18);
+            textBox1.SetBounds(10, 30, 300, 22);
+            Button okBtn = new Button { Text = "OK", DialogResult = DialogResult.OK };
+            okBtn.SetBounds(154, 78, 75, 24);
+            Button cancelBtn = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel };
+            cancelBtn.SetBounds(235, 78, 75, 24);
+            AcceptButton = okBtn;
+            CancelButton = cancelBtn;
+            Controls.AddRange(new Control[] { promptLabel, textBox1, okBtn, cancelBtn });
+        }
+    }
+
+    public class RenameFileDialogForm : NameEntryForm
+    {
+        private string gOriginalPath;
+
+        public RenameFileDialogForm() : base("Rename file", "New name:") { }
+
+        public string FileOriginalFullPath
+        {
+            get { return gOriginalPath; }
+            set { gOriginalPath = value; textBox1.Text = System.IO.Path.GetFileName(value); }
+        }
+
+        // the new name with its extension
+        public string NewFileNameOnly
+        {
+            get { return textBox1.Text; }
+        }
+    }
+
+    public class RenameFolderDialogForm : NameEntryForm
+    {
+        private string gOriginalFolder;
+
+        public RenameFolderDialogForm() : base("Rename folder", "New folder name:") { }
+
+        public string OriginalFolderName
+        {
+            get { return gOriginalFolder; }
+            set { gOriginalFolder = value; textBox1.Text = System.IO.Path.GetFileName(value.TrimEnd('\\', '/')); }
+        }
+
+        // the name only; the caller joins it to the current folder
+        public string NewFolderName
+        {
+            get { return textBox1.Text; }
+        }
+    }
+
+    public class AnimeForm : NameEntryForm
+    {
+        public AnimeForm() : base("New folder", "Folder name:") { }
+
+        public string DefaultFolderName
+        {
+            get { return textBox1.Text; }
+            set { textBox1.Text = value; }
+        }
+    }
+}
+
+namespace PhotoView
+{
+    public class NewFolderDlg : PhotoProjectApp.NameEntryForm
+    {
+        private CheckBox openFolderChk = new CheckBox();
+
+        public NewFolderDlg() : base("New folder", "Folder name:")
+        {
+            openFolderChk.Text = "Open the new folder";
+            openFolderChk.SetBounds(10, 56, 200, 20);
+            Controls.Add(openFolderChk);
+        }
+
+        public string NewFolderName
+        {
+            get { return textBox1.Text; }
+            set { textBox1.Text = value; }
+        }
+
+        // switch to the new folder once it is made
+        public bool OpenFolder
+        {
+            get { return openFolderChk.Checked; }
+        }
+    }
+}

@@ -1,0 +1,158 @@
+using System;
+using System.Drawing;
+using System.Text;
+using System.Windows.Forms;
+using MyLibrary;
+
+namespace PhotoProjectApp
+{
+    /// <summary>
+    /// The About box; it shows the text that the start-up trial check last set.
+    /// </summary>
+    public class AboutBox1 : Form
+    {
+        private static string gAboutText = "";
+
+        public static void SetAboutBoxText(string text)
+        {
+            gAboutText = text;
+        }
+
+        public AboutBox1()
+        {
+            Text = "About Image Window";
+            FormBorderStyle = FormBorderStyle.FixedDialog;
+            StartPosition = FormStartPosition.CenterParent;
+            MinimizeBox = MaximizeBox = ShowInTaskbar = false;
+            ClientSize = new Size(380, 170);
+            Label info = new Label { Text = "Image Window\r\n\r\n" + gAboutText };
+            info.SetBounds(12, 12, 356, 110);
+            Button okBtn = new Button { Text = "OK", DialogResult = DialogResult.OK };
+            okBtn.SetBounds(293, 134, 75, 24);
+            AcceptButton = CancelButton = okBtn;
+            Controls.AddRange(new Control[] { info, okBtn });
+        }
+    }
+
+    /// <summary>
+    /// Registration: a user name and a serial number. A registered or temporary key is stored
+    /// where the start-up check reads it; anything else is refused.
+    /// </summary>
+    public class RegForm : Form
+    {
+        private const string RegistryLoc = "HKEY_CURRENT_USER\\Software\\SystemSoft";
+        private readonly TextBox nameBox = new TextBox();
+        private readonly TextBox serialBox = new TextBox();
+
+        public RegForm()
+        {
+            Text = "Register Image Window";
+            FormBorderStyle = FormBorderStyle.FixedDialog;
+            StartPosition = FormStartPosition.CenterParent;
+            MinimizeBox = MaximizeBox = ShowInTaskbar = false;
+            ClientSize = new Size(340, 130);
+            Label nameLbl = new Label { Text = "Name:" };
+            nameLbl.SetBounds(12, 15, 90, 18);
+            nameBox.SetBounds(104, 12, 224, 22);
+            Label serialLbl = new Label { Text = "Serial number:" };
+            serialLbl.SetBounds(12, 49, 90, 18);
+            serialBox.SetBounds(104, 46, 224, 22);
+            Button okBtn = new Button { Text = "OK" };
+            okBtn.SetBounds(172, 94, 75, 24);
+            okBtn.Click += OkBtn_Click;
+            Button cancelBtn = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel };
+            cancelBtn.SetBounds(253, 94, 75, 24);
+            AcceptButton = okBtn;
+            CancelButton = cancelBtn;
+            Controls.AddRange(new Control[] { nameLbl, nameBox, serialLbl, serialBox, okBtn, cancelBtn });
+        }
+
+        private void OkBtn_Click(object sender, EventArgs e)
+        {
+            if (!StoreKey(nameBox.Text.Trim(), serialBox.Text.Trim()))
+            {
+                MessageBox.Show("The serial number does not match the name.", "Registration",
+                    MessageBoxButtons.OK, MessageBoxIcon.Information);
+                return;
+            }
+            DialogResult = DialogResult.OK;
+        }
+
+        // the start-up check compares the key with the name less its spaces, commas and periods
+        internal static bool StoreKey(string userName, string serial)
+        {
+            StringBuilder stripped = new StringBuilder();
+            foreach (char c in userName)
+                if (c != ' ' && c != ',' && c != '.')
+                    stripped.Append(c);
+            PrintingClass.KeyType keyType;
+            try
+            {
+                keyType = PrintingClass.GetKeyType(serial, stripped.ToString());
+            }
+            catch (IndexOutOfRangeException)
+            {
+                return false;   // too short to be a key
+            }
+            if (keyType != PrintingClass.KeyType.REGISTEREDKEY_SU && keyType != PrintingClass.KeyType.REGISTEREDKEY_MU
+                && keyType != PrintingClass.KeyType.TEMPKEY)
+                return false;
+            Microsoft.Win32.Registry.SetValue(RegistryLoc, "KV", serial, Microsoft.Win32.RegistryValueKind.String);
+            Microsoft.Win32.Registry.SetValue(RegistryLoc, "UNAME", userName, Microsoft.Win32.RegistryValueKind.String);
+            return true;
+        }
+    }
+
+    /// <summary>
+    /// How many video frames to rip, and whether to a folder (in which format) or to new tabs.
+    /// </summary>
+    public class RipFramesForm : Form
+    {
+        public RadioButton nFramesRBtn = new RadioButton { Text = "Frames:", Checked = true };
+        public RadioButton nSecsRBtn = new RadioButton { Text = "Seconds:" };
+        public RadioButton EntireVidRBtn = new RadioButton { Text = "Entire video" };
+        private readonly NumericUpDown framesUD = new NumericUpDown { Minimum = 1, Maximum = 100000, Value = 20 };
+        private readonly NumericUpDown secsUD = new NumericUpDown { Minimum = 1, Maximum = 36000, Value = 1 };
+        private readonly CheckBox toFolderChk = new CheckBox { Text = "Rip to folder:" };
+        private readonly TextBox folderBox = new TextBox();
+        private readonly ComboBox formatCombo = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList };
+        private readonly NumericUpDown qualityUD = new NumericUpDown { Minimum = 1, Maximum = 100, Value = 95 };
+
+        public RipFramesForm()
+        {
+            Text = "Rip video frames";
+            FormBorderStyle = FormBorderStyle.FixedDialog;
+            StartPosition = FormStartPosition.CenterParent;
+            MinimizeBox = MaximizeBox = ShowInTaskbar = false;
+            ClientSize = new Size(360, 200);
+            nFramesRBtn.SetBounds(12, 12, 90, 20);
+            framesUD.SetBounds(104, 12, 80, 20);
+            nSecsRBtn.SetBounds(12, 38, 90, 20);
+            secsUD.SetBounds(104, 38, 80, 20);
+            EntireVidRBtn.SetBounds(12, 64, 120, 20);
+            toFolderChk.SetBounds(12, 98, 100, 20);
+            folderBox.SetBounds(114, 96, 234, 22);
+            formatCombo.Items.AddRange(new object[] { Utility.ImageFileType.Jpg, Utility.ImageFileType.Bmp, Utility.ImageFileType.Png, Utility.ImageFileType.Tif });
+            formatCombo.SelectedIndex = 0;
+            formatCombo.SetBounds(114, 126, 80, 22);
+            Label qualityLbl = new Label { Text = "Jpeg quality:" };
+            qualityLbl.SetBounds(204, 129, 80, 18);
+            qualityUD.SetBounds(288, 126, 60, 20);
+            Button okBtn = new Button { Text = "OK", DialogResult = DialogResult.OK };
+            okBtn.SetBounds(192, 164, 75, 24);
+            Button cancelBtn = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel };
+            cancelBtn.SetBounds(273, 164, 75, 24);
+            AcceptButton = okBtn;
+            CancelButton = cancelBtn;
+            Controls.AddRange(new Control[] { nFramesRBtn, framesUD, nSecsRBtn, secsUD, EntireVidRBtn, toFolderChk,
+                folderBox, formatCombo, qualityLbl, qualityUD, okBtn, cancelBtn });
+        }
+
+        public int FramesForward { get { return (int)framesUD.Value; } }
+        public int SecsForward { get { return (int)secsUD.Value; } }
+        public int JpegQuality { get { return (int)qualityUD.Value; } }
+        public bool RipToFolder { get { return toFolderChk.Checked; } }
+        public Utility.ImageFileType RipToDiskImageFormat { get { return (Utility.ImageFileType)formatCombo.SelectedItem; } }
+        public string TargetFolder { get { return folderBox.Text; } }
+    }
+}
