@@ -22,14 +22,14 @@ namespace PhotoProjectApp
         {
             if ((gFilerMode == FilerMode.Open) || (gFilerMode == FilerMode.ManageFiles))
             {
-                if (gFilerPrefsStatic.gSelectViewPref == ViewType.Thumb)
+                if (gFilerPrefsStatic.gSelectViewPref == ViewType.ThumbNails)
                     gThumbViewModeMFnLv = true;
                 else
                     gThumbViewModeMFnLv = false;
 
                 if (gThumbViewModeMFnLv) SetupShowThumbsMFn();
 
-                if (gFilerPrefsStatic.gOpenViewPref == ViewType.Thumb)
+                if (gFilerPrefsStatic.gOpenViewPref == ViewType.ThumbNails)
                 {
                     gThumbViewMode = true;
                     this.simpleSelMethodMnuItem.Enabled = true;
@@ -46,7 +46,7 @@ namespace PhotoProjectApp
             }
             else // (gFilerMode == FilerMode.Save)
             {
-                if (gFilerPrefsStatic.gSaveViewPref == ViewType.Thumb)
+                if (gFilerPrefsStatic.gSaveViewPref == ViewType.ThumbNails)
                 {
                     gThumbViewMode = true;
                     return;
@@ -750,7 +750,7 @@ namespace PhotoProjectApp
         /// <summary>Serialize member array of selected items, if used in multi mode</summary>
         private void PackMultiFuncLvItems()
         {
-            if (gMultiViewMode == TMultiViewMode.SELECTED)
+            if (gMultiViewMode == TMultiViewMode.MultiSelect)
             {
                 // Captures the items so SetupMultiMode can restore the selection list after the
                 // control is rebuilt.
@@ -800,7 +800,7 @@ namespace PhotoProjectApp
                     }
                 }
             }
-            else if (gMultiViewMode == TMultiViewMode.SELECTED)
+            else if (gMultiViewMode == TMultiViewMode.MultiSelect)
             {
                 multiFuncLv.Font = new Font("Tahoma", 8.25f, FontStyle.Regular);
                 multiFuncLv.Columns[1].Text = "Size";
@@ -897,7 +897,7 @@ namespace PhotoProjectApp
 
                 // With any filter other than all files, only BMP, JPEG, PNG and TIFF entries are
                 // kept, so GIF and ICO files are removed.
-                if (this.gFilerPrefsStatic.gDefaultFileFilterIndex != FilterIndices.AllFiles)
+                if (this.gFilerPrefsStatic.gDefaultFileFilterIndex != FilterIndices.ALL_FILES)
                 {
                     List<string> goodEntries = new List<string>();
 
@@ -908,10 +908,10 @@ namespace PhotoProjectApp
                             MyLibrary.Utility.ImageFileType fileType = MyLibrary.Utility.DetermineFileType(fileExt);
                             switch (fileType)
                             {
-                                case MyLibrary.Utility.ImageFileType.BMP:
-                                case MyLibrary.Utility.ImageFileType.JPEG:
-                                case MyLibrary.Utility.ImageFileType.PNG:
-                                case MyLibrary.Utility.ImageFileType.TIFF:
+                                case MyLibrary.Utility.ImageFileType.Bmp:
+                                case MyLibrary.Utility.ImageFileType.Jpg:
+                                case MyLibrary.Utility.ImageFileType.Png:
+                                case MyLibrary.Utility.ImageFileType.Tif:
                                     goodEntries.Add(s);
                                     break;
                                 default:

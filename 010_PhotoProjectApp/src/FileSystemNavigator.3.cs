@@ -221,7 +221,7 @@ namespace PhotoProjectApp
         /// </summary>
         private void openSelectedMultiLvItemsMnuItem_Click(object sender, EventArgs e)
         {
-            if (SetFilerMode != FilerMode.Normal) return;
+            if (SetFilerMode != FilerMode.Open) return;
 
             if (!gThumbViewModeMFnLv)
             {
@@ -289,7 +289,7 @@ namespace PhotoProjectApp
                 GC.Collect();
             }
 
-            if (SetFilerMode == FilerMode.Normal)
+            if (SetFilerMode == FilerMode.Open)
             {
                 OnOpenCmd();
             }
@@ -500,7 +500,7 @@ namespace PhotoProjectApp
         /// </summary>
         protected void ThumbGroupThumb_DoubleClick(string fileNamePath, int indexOfItem)
         {
-            if (gFilerMode != FilerMode.Normal && gFilerMode != FilerMode.ManageFiles)
+            if (gFilerMode != FilerMode.Open && gFilerMode != FilerMode.ManageFiles)
             {
                 return;
             }
@@ -548,8 +548,8 @@ namespace PhotoProjectApp
                 }   // end if filer mode manage files
                 #endregion //filer mode managefiles
 
-                if (imgFileType == Utility.ImageFileType.Video ||
-                    (imgFileType == Utility.ImageFileType.Audio && gFilerPrefsStatic.gUseIWindowForMedia == false))
+                if (imgFileType == Utility.ImageFileType.AudioVideo ||
+                    (imgFileType == Utility.ImageFileType.AudioVideo && gFilerPrefsStatic.gUseIWindowForMedia == false))
                 {
                     // for video, just play it
                     try
@@ -559,7 +559,7 @@ namespace PhotoProjectApp
                     }
                     catch { }
                 }
-                else if (imgFileType == Utility.ImageFileType.Audio)
+                else if (imgFileType == Utility.ImageFileType.AudioVideo)
                 {
                     // The image window program is looked for in the same folder as this program's
                     // executable, which is the first command-line argument.
@@ -595,7 +595,7 @@ namespace PhotoProjectApp
         /// </summary>
         private void filesLv_DoubleClick(object sender, EventArgs e)
         {
-            if (gFilerMode != FilerMode.Normal && gFilerMode != FilerMode.ManageFiles)
+            if (gFilerMode != FilerMode.Open && gFilerMode != FilerMode.ManageFiles)
             {
                 return;
             }
@@ -634,8 +634,8 @@ namespace PhotoProjectApp
             }   // end if filer mode manage files
             #endregion //filer mode managefiles
 
-            if (imgFileType == Utility.ImageFileType.Video || (imgFileType == 
-                Utility.ImageFileType.Audio && gFilerPrefsStatic.gUseIWindowForMedia == false))
+            if (imgFileType == Utility.ImageFileType.AudioVideo || (imgFileType == 
+                Utility.ImageFileType.AudioVideo && gFilerPrefsStatic.gUseIWindowForMedia == false))
             {
                 // for video, just play it
                 try
@@ -645,7 +645,7 @@ namespace PhotoProjectApp
                 }
                 catch { }
             }
-            else if (imgFileType == Utility.ImageFileType.Audio)
+            else if (imgFileType == Utility.ImageFileType.AudioVideo)
             {
                 string[] args = Environment.GetCommandLineArgs();
 
@@ -870,7 +870,7 @@ namespace PhotoProjectApp
             {
                 // The selection list is offered only in Normal and ManageFiles modes; in other
                 // modes the combo change has no effect.
-                if (gFilerMode == FilerMode.Normal || gFilerMode == FilerMode.ManageFiles)
+                if (gFilerMode == FilerMode.Open || gFilerMode == FilerMode.ManageFiles)
                 {
                     multiFuncLv.Items.Clear();
                     gMultiViewMode = TMultiViewMode.MultiSelect;
@@ -931,7 +931,7 @@ namespace PhotoProjectApp
 
             else if (gMultiViewMode == TMultiViewMode.MultiSelect)
             {
-                if (multiFuncLv.Items.Count > 0 && gFilerMode == FilerMode.Normal)
+                if (multiFuncLv.Items.Count > 0 && gFilerMode == FilerMode.Open)
                 {
                     if (gDisableDoubleClickToOpenFiles && gFilerMode != FilerMode.ManageFiles)
                     {
@@ -1010,7 +1010,7 @@ namespace PhotoProjectApp
             {
                 // Music files are shown only in details, so picking the music filter in thumbnail
                 // mode switches views instead of reloading.
-                if (gThumbViewMode && FilterCombo.SelectedIndex == (int)FilterIndices.Music)
+                if (gThumbViewMode && FilterCombo.SelectedIndex == (int)FilterIndices.MEDIA_FILES)
                 {
                     SetupShowDetails();
                     gThumbViewMode = false;

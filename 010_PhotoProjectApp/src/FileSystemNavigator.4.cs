@@ -265,23 +265,19 @@ namespace PhotoProjectApp
                 Utility.ImageFileType convertFromType = Utility.DetermineFileType(oldFileExt);
                 Utility.ImageFileType convertToType = Utility.DetermineFileType(fileNameInputExt);
                 // A conversion runs only when both the old and the new extension map to one of
-                // these five image types; any other pair falls through to the plain
+                // these three image types; any other pair falls through to the plain
                 // extension-change warning.
                 switch (convertFromType)
                 {
-                    case Utility.ImageFileType.MemBmpImage:
-                    case Utility.ImageFileType.BMPImage:
-                    case Utility.ImageFileType.FFJPGImage:
-                    case Utility.ImageFileType.JPGImage:
-                    case Utility.ImageFileType.PNGImage:
+                    case Utility.ImageFileType.Bmp:
+                    case Utility.ImageFileType.Jpg:
+                    case Utility.ImageFileType.Png:
                         {
                             switch (convertToType)
                             {
-                                case Utility.ImageFileType.MemBmpImage:
-                                case Utility.ImageFileType.BMPImage:
-                                case Utility.ImageFileType.FFJPGImage:
-                                case Utility.ImageFileType.JPGImage:
-                                case Utility.ImageFileType.PNGImage:
+                                case Utility.ImageFileType.Bmp:
+                                case Utility.ImageFileType.Jpg:
+                                case Utility.ImageFileType.Png:
                                     {
                                         needConvert = true;
                                     }
@@ -355,7 +351,7 @@ namespace PhotoProjectApp
             // shows its message and leaves the file untouched.
             FileIOPlus.RenameFileTestResults fileTest = testRename.TestRenameFileName(origFullFileName, fileNameInputBldr.ToString());
 
-            if (fileTest == FileIOPlus.RenameFileTestResults.Success)
+            if (fileTest == FileIOPlus.RenameFileTestResults.TestPassed)
             {
                 try
                 {
@@ -371,31 +367,31 @@ namespace PhotoProjectApp
             {
                 string origMsg = string.Empty;
 
-                if (fileTest == FileIOPlus.RenameFileTestResults.OriginalFileNotFound)
+                if (fileTest == FileIOPlus.RenameFileTestResults.inputFileIsMissing)
                 {
                     origMsg = "The file to be renamed is no longer present in this folder.";
                 }
-                else if (fileTest == FileIOPlus.RenameFileTestResults.CurrentMediaIsReadOnly)
+                else if (fileTest == FileIOPlus.RenameFileTestResults.inputIsOnROM)
                 {
                     origMsg = "Cannot rename files on read only media.";
                 }
-                else if (fileTest == FileIOPlus.RenameFileTestResults.OriginalFileIsReadOnly)
+                else if (fileTest == FileIOPlus.RenameFileTestResults.inputIsRO)
                 {
                     origMsg = "The file to be renamed is read-only and cannot be renamed";
                 }
-                else if (fileTest == FileIOPlus.RenameFileTestResults.NameIsSameAsBeingRenamedFile)
+                else if (fileTest == FileIOPlus.RenameFileTestResults.inputNameIsOutputName)
                 {
                     origMsg = "The new name is the same as the old one.";
                 }
-                else if (fileTest == FileIOPlus.RenameFileTestResults.NameIsSameAsAnotherFileInTargetDir)
+                else if (fileTest == FileIOPlus.RenameFileTestResults.outputFileAlreadyExists)
                 {
                     origMsg = "The file name given is the same as one taken by another file in this folder";
                 }
-                else if (fileTest == FileIOPlus.RenameFileTestResults.NewFileNameHasNoName)
+                else if (fileTest == FileIOPlus.RenameFileTestResults.inputOrOutputFileNameBlank)
                 {
                     origMsg = "Cannot rename, filename is blank.";
                 }
-                else if (fileTest == FileIOPlus.RenameFileTestResults.UnrecognizedErrorOccuredYouShouldNotSeeThis)
+                else if (fileTest == FileIOPlus.RenameFileTestResults.outputNameHasBadChars)
                 {
                     // This result is shown to the user as an illegal-character message.
                     origMsg = "The new file name has illegal characters in it.";

@@ -327,7 +327,7 @@ namespace PhotoProjectApp
             // nothing.
             if (this.gMultiViewMode == TMultiViewMode.MRUD) return;
 
-            if (this.gMultiViewMode == TMultiViewMode.Lib)
+            if (this.gMultiViewMode == TMultiViewMode.MultiSelect)
             {
                 if (this.gThumbViewModeMFnLv)
                 {
@@ -488,13 +488,13 @@ namespace PhotoProjectApp
             bool canWriteToDestination = false;
             bool canReadFromSource = false;
             MyLibrary.FileIOPlus.SetSourceFileResult res = this.gFileIOPlus.SetSourceFileList(copyList);
-            if (res == MyLibrary.FileIOPlus.SetSourceFileResult.OK)
+            if (res == MyLibrary.FileIOPlus.SetSourceFileResult.AllFilesOK)
             {
                 canReadFromSource = true;
                 this.gDestinationPath = destinationPath;
                 MyLibrary.FileIOPlus.TargetPathTestResult testResult 
                     = this.gFileIOPlus.CheckTargetPathForWriting(this.gDestinationPath);
-                if (testResult == MyLibrary.FileIOPlus.TargetPathTestResult.WriteOK)
+                if (testResult == MyLibrary.FileIOPlus.TargetPathTestResult.PathOK)
                 {
                     canWriteToDestination = true;
                 }
@@ -734,23 +734,23 @@ namespace PhotoProjectApp
             // no ROM, so try to test write on target...
             MyLibrary.FileIOPlus.TargetPathTestResult tpRes = fIOpl.TestFileDestinationPath(destDir);
 
-            if (tpRes != MyLibrary.FileIOPlus.TargetPathTestResult.WriteOK)
+            if (tpRes != MyLibrary.FileIOPlus.TargetPathTestResult.PathOK)
             {
                 string errStr = "";
 
-                if (tpRes == MyLibrary.FileIOPlus.TargetPathTestResult.ReadOnly)
+                if (tpRes == MyLibrary.FileIOPlus.TargetPathTestResult.PathIsRO)
                 {
                     errStr = " the target is read only";
                 }
-                else if (tpRes == MyLibrary.FileIOPlus.TargetPathTestResult.WriteTestFail)
+                else if (tpRes == MyLibrary.FileIOPlus.TargetPathTestResult.WriteTestFailed)
                 {
                     errStr = " write test failed ";
                 }
-                else if (tpRes == MyLibrary.FileIOPlus.TargetPathTestResult.TargetPathNotOK)
+                else if (tpRes == MyLibrary.FileIOPlus.TargetPathTestResult.PathNoExist)
                 {
                     errStr = " the path does not exist";
                 }
-                else if (tpRes == MyLibrary.FileIOPlus.TargetPathTestResult.Unknown)
+                else if (tpRes == MyLibrary.FileIOPlus.TargetPathTestResult.ExceptionThrownOnTest)
                 {
                     errStr = " the system raised an error that is not recognized...";
                 }
@@ -921,7 +921,7 @@ namespace PhotoProjectApp
                 + " folders, copied " + this.gTotalFilesCopiedDuringDirectoryOp.ToString()
                 + " files, " + this.gDirCopyErrCount.ToString() + " errors reported...";
 
-            if (gFilerMode == FilerMode.Load || gFilerMode == FilerMode.Save)
+            if (gFilerMode == FilerMode.Open || gFilerMode == FilerMode.Save)
                 OpenSaveBtn.Enabled = true;
 
             UnlockAllControls();
@@ -1020,7 +1020,7 @@ namespace PhotoProjectApp
 
                 // Starts as a non-OK result, so if neither branch assigns it, the file still
                 // counts as an error.
-                MyLibrary.FileIOPlus.FileCopyMoveResult result = MyLibrary.FileIOPlus.FileCopyMoveResult.CheckTargetPathFailed;
+                MyLibrary.FileIOPlus.FileCopyMoveResult result = MyLibrary.FileIOPlus.FileCopyMoveResult.CopyFailedUnknownCause;
                 if (deleteSourceFilesOnCopyOK == false)
                 {
                     result = fIOpl.CopySingleFile(fName, nameOfNewDestinationDir.ToString(), true);
@@ -1030,7 +1030,7 @@ namespace PhotoProjectApp
                     result = fIOpl.MoveSingleFile(fName, nameOfNewDestinationDir.ToString(), true);
                 }
 
-                if (result != MyLibrary.FileIOPlus.FileCopyMoveResult.OK)
+                if (result != MyLibrary.FileIOPlus.FileCopyMoveResult.CopyMoveSuccessful)
                 {
                     this.gDirCopyErrCount++;
 

@@ -806,7 +806,7 @@ namespace PhotoProjectApp
                                 SetFileNameTextAndExtension(Path.GetFileName(filename));
                             }
                         }
-                        else if (gFilerMode == FilerMode.OpenSingle)
+                        else if (gFilerMode == FilerMode.Open)
                         {
                             if (thumbPanel.SelectedItemsCount == 1)
                             {
@@ -816,7 +816,7 @@ namespace PhotoProjectApp
                             else if (thumbPanel.SelectedItemsCount > 1)
                             {
                                 
-                                if (gFilerMode == FilerMode.OpenSingle)
+                                if (gFilerMode == FilerMode.Open)
                                 {
                                     FileNameTBx.Text = Path.GetFileName(filename) + "...(multiple files)...";
                                 }
@@ -828,7 +828,7 @@ namespace PhotoProjectApp
                         if (gFilerMode == FilerMode.Save)
                         {
                         }
-                        else if (gFilerMode == FilerMode.OpenSingle)
+                        else if (gFilerMode == FilerMode.Open)
                         {
                             if (thumbPanel.SelectedItemsCount == 0)
                             {
@@ -844,7 +844,7 @@ namespace PhotoProjectApp
                                     FileNameTBx.Text = Path.GetFileName(selFilenames[0]);
                                   
                                 }
-                                else if (gFilerMode == FilerMode.OpenSingle)
+                                else if (gFilerMode == FilerMode.Open)
                                 {
                                     FileNameTBx.Text = Path.GetFileName(selFilenames[0]) + "... (multiple files)...";
                                 }

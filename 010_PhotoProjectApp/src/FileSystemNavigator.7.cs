@@ -1058,6 +1058,7 @@ namespace PhotoProjectApp
             this.filesLv.DoubleClick += new System.EventHandler(this.filesLv_DoubleClick);
             this.filesLv.ColumnClick += new ColumnClickEventHandler(this.filesLv_ColumnClick);
             this.filesLv.Click += new EventHandler(this.filesLv_Click);
+            this.filesLv.KeyDown += new KeyEventHandler(this.filesLv_KeyDown);
             // 
             // FVNameCH
             // 

@@ -79,18 +79,17 @@ public partial class FileSystemNavigator : System.Windows.Forms.Form
                 // "img10" are ordered the same way as "img2" and "img10".
                 if (gCaseSensitiveStrCompare)
                 {
-                    xChars = listviewX.SubItems[0].Text.ToCharArray();
-                    yChars = listviewY.SubItems[0].Text.ToCharArray();
+                    xChars = StringToCharArrConvert.ConvertToNullTermArray(listviewX.SubItems[0].Text);
+                    yChars = StringToCharArrConvert.ConvertToNullTermArray(listviewY.SubItems[0].Text);
                 }
                 else
                 {
-                    xChars = listviewX.SubItems[0].Text.ToLower().ToCharArray();
-                    yChars = listviewY.SubItems[0].Text.ToLower().ToCharArray(); 
+                    xChars = StringToCharArrConvert.ConvertToNullTermArray(listviewX.SubItems[0].Text.ToLower());
+                    yChars = StringToCharArrConvert.ConvertToNullTermArray(listviewY.SubItems[0].Text.ToLower()); 
                 }
 
                 // fixed pins both arrays so the pointers stay valid while the natural compare
-                // walks them; the arrays come from ToCharArray, so neither carries a trailing null
-                // character.
+                // walks them up to their trailing null characters.
                 fixed (char* xPtr = xChars)
                 {
                     fixed (char* yPtr = yChars)

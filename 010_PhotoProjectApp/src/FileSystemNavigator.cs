@@ -599,7 +599,7 @@ namespace PhotoProjectApp
                 // This runs after the save-mode block, so the stored default filter index replaces
                 // the text set there; the index must be valid for gFileFilters as loaded, before
                 // any entry was removed.
-                FilterCombo.Text = gFilerPrefs.gFileFilters[gFilerPrefsStatic.gDefaultFileFilterIndex];
+                FilterCombo.Text = gFilerPrefs.gFileFilters[(int)gFilerPrefsStatic.gDefaultFileFilterIndex];
                 ShowHiddenFiles_DirsLvMnuCmd.Checked = gFilerPrefsStatic.gShowAllFiles;
                 GetReadOnlyDriveInfo();
                 // The "+" button is taken off before the user buttons are laid out and added back
@@ -782,7 +782,7 @@ namespace PhotoProjectApp
                 if (gFilerMode == FilerMode.Open || gFilerMode == FilerMode.ManageFiles)
                 {
                     SetupMultiMode();
-                    if (gMultiViewMode == TMultiViewMode.List)
+                    if (gMultiViewMode == TMultiViewMode.MultiSelect)
                         multiLvDropCmbo.SelectedIndex = gMultiLvComboItemSelectionList;
                     else if (gMultiViewMode == TMultiViewMode.MRUD)
                         multiLvDropCmbo.SelectedIndex = gMultiLvComboItemMRUDIndex;

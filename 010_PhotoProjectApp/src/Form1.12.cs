@@ -278,7 +278,7 @@ namespace PhotoProjectApp
 					if(bs.SearchDiskPrimaryOriginal)
 					{
 						OrigInfo oi = IOExtend.GetInfoOnOriginalFile(s);
-						if(oi==OrigInfo.Modified)
+						if(oi==OrigInfo.OriginalExists)
 						{
 							s=IOExtend.GetOriginalFileName(s);
 						}

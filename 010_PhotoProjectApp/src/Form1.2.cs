@@ -441,7 +441,7 @@ namespace PhotoProjectApp
                 DateTime dTime = System.DateTime.Now;
 
                 UTime = dTime.ToString();
-                KeyValue = PrintingClass.GenerateKey(Environment.UserName, PrintingClass.KeyType.UnRegKey);
+                KeyValue = PrintingClass.GenerateKey(Environment.UserName, PrintingClass.KeyType.UNREGISTEREDKEY);
                 Microsoft.Win32.Registry.SetValue(RegistryLoc, "KV", KeyValue, Microsoft.Win32.RegistryValueKind.String);
                 Microsoft.Win32.Registry.SetValue(RegistryLoc, "UNAME", Environment.UserName, Microsoft.Win32.RegistryValueKind.String);
                 Microsoft.Win32.Registry.SetValue(RegistryLoc, "UTIME", UTime, Microsoft.Win32.RegistryValueKind.String);
@@ -501,7 +501,7 @@ namespace PhotoProjectApp
 
             PrintingClass.KeyType keyType = MyLibrary.PrintingClass.GetKeyType(KV, mB.ToString());
 
-            if (keyType == PrintingClass.KeyType.NoKey)
+            if (keyType == PrintingClass.KeyType.INVALIDKEY)
             {
                 try
                 {
@@ -514,7 +514,7 @@ namespace PhotoProjectApp
             }
             else
             {
-                if (keyType == PrintingClass.KeyType.KEYtemp)
+                if (keyType == PrintingClass.KeyType.TEMPKEY)
                 {
                     // in ten days
                     UTime = (string)Microsoft.Win32.Registry.GetValue(RegistryLoc, "UTIME", "null");
@@ -548,7 +548,7 @@ namespace PhotoProjectApp
                     
                 }
 
-                else if (keyType == PrintingClass.KeyType.UnRegKey)
+                else if (keyType == PrintingClass.KeyType.UNREGISTEREDKEY)
                 {
                     // in 60 days
                     UTime = (string)Microsoft.Win32.Registry.GetValue(RegistryLoc, "UTIME", "null");
@@ -575,7 +575,7 @@ namespace PhotoProjectApp
                     }
 
                 }
-                else if ((keyType == PrintingClass.KeyType.KEYbasic) || (keyType == PrintingClass.KeyType.KEYpro))
+                else if ((keyType == PrintingClass.KeyType.REGISTEREDKEY_SU) || (keyType == PrintingClass.KeyType.REGISTEREDKEY_MU))
                 {
                     AboutBox1.SetAboutBoxText("Registered to: " + UNAME + ".");
 
@@ -591,9 +591,9 @@ namespace PhotoProjectApp
             gAppPrefMan = new fenbeVio.PreferenceManager(uPrefs, "\\ElmeTra\\Imaging\\UsersPrefs", this);
             
 
-            gAppPrefMan.FileLocation = fenbeVio.StoreLocation.UserAppData;
+            gAppPrefMan.FileLocation = fenbeVio.StoreLocation.UserAppFolder;
             gAppPrefMan.Format = fenbeVio.StorageFormat.XML;
-            gAppPrefMan.InstanceReconcilliationMode = fenbeVio.InstanceReconcillationMethod.NormalScope;
+            gAppPrefMan.InstanceReconcilliationMode = fenbeVio.InstanceReconcillationMethod.IgnoreAndOverwrite;
 
             uPrefs = (UserPrefs)(gAppPrefMan.ReadPreferenceData());
             return uPrefs;
@@ -608,9 +608,9 @@ namespace PhotoProjectApp
             gAppPrefManStatic = new fenbeVio.PreferenceManager(uPrefsStatic, "\\ElmeTra\\Imaging\\UsersPrefs2", this);
 
 
-            gAppPrefManStatic.FileLocation = fenbeVio.StoreLocation.UserAppData;
+            gAppPrefManStatic.FileLocation = fenbeVio.StoreLocation.UserAppFolder;
             gAppPrefManStatic.Format = fenbeVio.StorageFormat.XML;
-            gAppPrefManStatic.InstanceReconcilliationMode = fenbeVio.InstanceReconcillationMethod.MachineWide;
+            gAppPrefManStatic.InstanceReconcilliationMode = fenbeVio.InstanceReconcillationMethod.Auto;
 
             uPrefsStatic = (UserPrefsStatic)(gAppPrefManStatic.ReadPreferenceData());
             return uPrefsStatic;
@@ -771,7 +771,7 @@ namespace PhotoProjectApp
                     currentArg = Path.GetExtension(file);
                     
                     // check for a video here too!!!
-                    if ((Utility.DetermineFileType(currentArg) == Utility.ImageFileType.VIDEO) || (Utility.DetermineFileType(currentArg) == Utility.ImageFileType.AUDIO))
+                    if (Utility.DetermineFileType(currentArg) == Utility.ImageFileType.AudioVideo)
                     {
                         playPath = file;
                         playFile = true;
@@ -852,7 +852,7 @@ namespace PhotoProjectApp
                 catch
                 {
                 }
-                if ((Utility.DetermineFileType(filenames[0]) == Utility.ImageFileType.UNKNOWN) || (Utility.DetermineFileType(filenames[0]) == Utility.ImageFileType.VIDEO))
+                if ((Utility.DetermineFileType(filenames[0]) == Utility.ImageFileType.UnKnown) || (Utility.DetermineFileType(filenames[0]) == Utility.ImageFileType.AudioVideo))
                 {
                     return;
                 }

@@ -620,7 +620,7 @@ namespace PhotoProjectApp
                         ctrl.Enabled = true;
                 }
             }
-            else if (buttonSet == SideButtonSet.AllVisibleEnabled)
+            else if (buttonSet == SideButtonSet.All)
             {
                 foreach (Control ctrl in gSideButtonsFlowLayout.Controls)
                 {

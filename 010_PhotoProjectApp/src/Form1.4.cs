@@ -257,7 +257,7 @@ namespace PhotoProjectApp {
         internal imgWnd ActiveImageWindow() {
             if(gTabControlState == TabControlState.EmptyState) {
                 return null;
-            } else if(gTabControlState == TabControlState.TabMode) {
+            } else if(gTabControlState == TabControlState.MultiTabMode) {
                 if(gTabControl.TabPages.Count > 0) {
 
                     // The page is taken from tabControl1 while the count is checked on
@@ -697,7 +697,7 @@ namespace PhotoProjectApp {
                 newFileType = Utility.DetermineFileType(theExt);
                 // The extension has to map to a format that can be saved, otherwise the user is
                 // asked again.
-                if((newFileType == Utility.ImageFileType.ImageNotSaveable) || (newFileType == Utility.ImageFileType.TypeUnknown)) {
+                if((newFileType == Utility.ImageFileType.AudioVideo) || (newFileType == Utility.ImageFileType.UnKnown)) {
                     var tempStrB1 = new StringBuilder("The .extension of the filename entered refers to a file format that is\n");
                     tempStrB1.Append("not currently supported (or is blank).  \n\nPlease try again and\n");
                     tempStrB1.Append("add an extension of '.jpg', '.bmp', '.png', or .'tif'");

@@ -819,7 +819,7 @@ namespace PhotoProjectApp
         {
             if (gSlideShowStarted)
             {
-                if (whichWay == DirectoryNavigationDir.NavigateForwardInList)
+                if (whichWay == DirectoryNavigationDir.forward)
                 {
                     gSShow.AdvanceToNextImage(true);        // Move forward
                 }
@@ -856,7 +856,7 @@ namespace PhotoProjectApp
                 if (gFileNavigationCursor < gDirListing.Length)
                 {
                     dirListCursor = gFileNavigationCursor;
-                    if (whichWay == DirectoryNavigationDir.NavigateForwardInList)
+                    if (whichWay == DirectoryNavigationDir.forward)
                     {
                         dirListCursor++;
                     }
@@ -886,7 +886,7 @@ namespace PhotoProjectApp
                         // Find first entry in the list that is not a deleted file...
                         for (int i = 0; i < gDirListing.Length; i++)
                         {
-                            if (whichWay == DirectoryNavigationDir.NavigateForwardInList)
+                            if (whichWay == DirectoryNavigationDir.forward)
                             {
                                 dirListCursor++;
                             }
@@ -943,7 +943,7 @@ namespace PhotoProjectApp
                 }
 
                 int maxFileListIndex = gDirListing.Length;
-                if (whichWay == DirectoryNavigationDir.NavigateForwardInList)
+                if (whichWay == DirectoryNavigationDir.forward)
                 {
                     gFileNavigationCursor++;
                     if (gFileNavigationCursor >= maxFileListIndex)
@@ -1155,7 +1155,7 @@ namespace PhotoProjectApp
                     return result;
                 }
 
-                MyLibrary.FileSystemListSorter filer = new MyLibrary.FileSystemListSorter(folder, false, FilterIndices.All);
+                MyLibrary.FileSystemListSorter filer = new MyLibrary.FileSystemListSorter(folder, false, FilterIndices.ALL_SUPPORTED_IMAGES);
                 filer.UseCaseSensitiveCompare = false;
                 // The listing is sorted with the filer's default column and order, so stepping
                 // follows the same order the file browser shows.

@@ -567,9 +567,9 @@ namespace PhotoProjectApp
                     // Media player settings are stored separately from the main application
                     // preferences, as a binary file under local application data.
                     gMediaPrefMan = new PreferenceManager(gMediaPrefs, @"\TRCSoft\Imaging\MPlayerPrefs", this);
-                    gMediaPrefMan.FileLocation = StoreLocation.LocalApplicationData;
+                    gMediaPrefMan.FileLocation = StoreLocation.UserAppFolder;
                     gMediaPrefMan.Format = StorageFormat.Binary;
-                    gMediaPrefMan.InstanceReconcilliationMode = InstanceReconcillationMethod.useOnlyOnePreference;
+                    gMediaPrefMan.InstanceReconcilliationMode = InstanceReconcillationMethod.IgnoreAndOverwrite;
                     // read preferences
                     gMediaPrefs = (mediaPlayerPrefs)gMediaPrefMan.ReadPreferenceData();
 
@@ -685,7 +685,7 @@ namespace PhotoProjectApp
                         // rip to disk
                         string fName = SaveDir + @"\VFrame (" + gSeqNum.ToString() + ").bmp";
                         gSeqNum++;
-                        ioe.SaveImage(rs.RippedBitmaps[i], fName, Utility.ImageFileType.bmp, 100);
+                        ioe.SaveImage(rs.RippedBitmaps[i], fName, Utility.ImageFileType.Bmp, 100);
                     }
                 }
                 else
@@ -747,9 +747,9 @@ namespace PhotoProjectApp
                     // Quality 100 is passed on only for jpg output. Other formats are set without
                     // any quality value.
                     int qual = 100;
-                    if (RipDlg.RipToDiskImageFormat == Utility.ImageFileType.jpg)
+                    if (RipDlg.RipToDiskImageFormat == Utility.ImageFileType.Jpg)
                     {
-                        gcMediaCtrl.SetRipToDiskImageFormat(Utility.ImageFileType.jpg);
+                        gcMediaCtrl.SetRipToDiskImageFormat(Utility.ImageFileType.Jpg);
                         qual = RipDlg.JpegQuality;
                         gcMediaCtrl.SetJpegFormatQuality(qual);
                     }

@@ -594,7 +594,7 @@ namespace PhotoProjectApp
                     // itself, if one is found.
                     if (bs.SearchDiskPrimaryOriginal)
                     {   OrigInfo origInfo = IOExtend.GetInfoOnOriginalFile(reopenFileName);
-                        if (origInfo == OrigInfo.OriginalFound)
+                        if (origInfo == OrigInfo.OriginalExists)
                             reopenFileName = IOExtend.GetOriginalFileName(reopenFileName);
                     }
                     // The reopened file is the primary source of the blend, and the current image

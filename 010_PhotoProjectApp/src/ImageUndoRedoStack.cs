@@ -104,7 +104,7 @@ namespace PhotoProjectApp
                   string tempName = IOExtend.MakeTempName(pathStr.ToString(),".png");
                   // The old top is saved losslessly as PNG before its bitmap is disposed, so only
                   // the newest item on each stack holds a bitmap in memory.
-                  extenedIOLibrary.SaveImage(tempItem.prevImage, tempName,Utility.ImageFileType.PNG,100);
+                  extenedIOLibrary.SaveImage(tempItem.prevImage, tempName,Utility.ImageFileType.Png,100);
                   tempItem.tempFileName = tempName;
                   // Dispose only after saving; the reload later depends on the file written above.
                   tempItem.prevImage.Dispose();
@@ -178,7 +178,7 @@ namespace PhotoProjectApp
                   }//if
                   //----------
                   string tempName = IOExtend.MakeTempName(pathStr.ToString(),".png");
-                  extenedIOLibrary.SaveImage(tempItem.prevImage, tempName,Utility.ImageFileType.PNG,100);
+                  extenedIOLibrary.SaveImage(tempItem.prevImage, tempName,Utility.ImageFileType.Png,100);
                   tempItem.tempFileName = tempName;
                   tempItem.prevImage.Dispose();
                   GC.Collect();

@@ -380,7 +380,7 @@ namespace PhotoProjectApp
 	        gFileListReady = false;
 		    if (!(gRandomizeFiles)){
 		    	FileSystemListSorter localSorter = new FileSystemListSorter(gPathToImages,
-				gIncludeSubFolders, FilterIndices.Images);
+				gIncludeSubFolders, FilterIndices.ALL_SUPPORTED_IMAGES);
 		        // Case-insensitive sort, so upper- and lower-case file names sort together.
 		        localSorter.UseCaseSensitiveCompare = false; //case not sensitive!!
 		        localSorter.SortList(gColumnForSorting,gSortingDirection);
@@ -402,7 +402,7 @@ namespace PhotoProjectApp
                 //not be filtered out to a generic List<string> object
                 //---------------------------
                 foreach (string path in tempFilesList){
-                    if(!(fileFilter.FileShouldBeFiltered(Path.GetExtension(path), FilterIndices.Images))) {
+                    if(!(fileFilter.FileShouldBeFiltered(Path.GetExtension(path), FilterIndices.ALL_SUPPORTED_IMAGES))) {
 						lstFiles.Add(path);
 					}//if
                 }//foreach

@@ -52,7 +52,7 @@ namespace PhotoProjectApp
         private int gJpgQuality = 98;
 
         public bool gUseImageRecall;
-        private MyLibrary.FilterIndices gDefaultFileFilterIndex = MyLibrary.FilterIndices.AllGraphics;
+        private MyLibrary.FilterIndices gDefaultFileFilterIndex = MyLibrary.FilterIndices.ALL_SUPPORTED_IMAGES;
 
         public bool gTabDoubleClickCloseDisabled;
         public string HomeDirectory = "";
@@ -90,8 +90,8 @@ namespace PhotoProjectApp
             gFilerPrefsStatic.gSelectViewPref = ViewType.Detail;
             gFilerPrefsStatic.gDefaultWindowPos = new System.Drawing.Point(120, 74);
             gFilerPrefsStatic.gDefaultWindowSize = new System.Drawing.Size(900, 625);
-            gFilerPrefsStatic.defaultFileColumnToSort = MyLibrary.SortOnColumnType.SortOnDirectory;
-            gFilerPrefsStatic.defaultFileSortingOrder = MyLibrary.SortingOrder.DescendingOrder;
+            gFilerPrefsStatic.defaultFileColumnToSort = MyLibrary.SortOnColumnType.FileName;
+            gFilerPrefsStatic.defaultFileSortingOrder = MyLibrary.SortingOrder.Descending;
             gFilerPrefsStatic.ThumbnailSize = new System.Drawing.Size(134, 130);
             gFilerPrefsStatic.gMultiViewMode = TMultiViewMode.MRUD;
             gFilerPrefsStatic.gFormWindowStatePref = FormWindowState.Normal;
@@ -106,7 +106,7 @@ namespace PhotoProjectApp
             gFilerPrefsStatic.gJpgQuality = 98;
             gFilerPrefsStatic.gSeekImageFileCounts = false;
             gFilerPrefsStatic.gShowAllFiles = false;
-            gFilerPrefsStatic.gDefaultFileFilterIndex = MyLibrary.FilterIndices.AllGraphics;
+            gFilerPrefsStatic.gDefaultFileFilterIndex = MyLibrary.FilterIndices.ALL_SUPPORTED_IMAGES;
         }
     }
     [Serializable()]
@@ -475,10 +475,13 @@ namespace PhotoProjectApp
 
         public void AddButton(string message, string text, FileSystemNavigator.QuickButtonProperties qBtnProps)
         {
-            // Adding stops at MAXBUTTONS (10). The new button is only handed over through
-            // NewButton, and the caller must put it on the strip.
+            // Adding stops at MAXBUTTONS (10), and then NewButton is null. The new button is only
+            // handed over through NewButton, and the caller must put it on the strip.
             if (myButtonConstructInfo.Count == MAXBUTTONS)
+            {
+                NewButton = null;
                 return;
+            }
             ButtonStruct buttonStruct = new ButtonStruct();
             buttonStruct.buttonMessage = message;
             buttonStruct.buttonText = text;
