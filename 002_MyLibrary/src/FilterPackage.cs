@@ -96,7 +96,17 @@ namespace MyLibrary
         DeepColorGlow,
         ShatterX,
         UnsharpMask,
-        ApplyBadPixelsMask
+        ApplyBadPixelsMask,
+        // the program's own commands that no batch handler does: blending with the last edit,
+        // and commands handled elsewhere that the filter switch passes over
+        UndoSome,
+        SmartScriptSharp,
+        RunScript,
+        RunServerScript,
+        EnableGrid,
+        CopySelection,
+        PasteSelection,
+        PrintCenter
     }; // enum StepType
 
 }

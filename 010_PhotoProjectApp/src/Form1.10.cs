@@ -1020,7 +1020,7 @@ namespace PhotoProjectApp
 
             // Every value is read from the controls at click time, so changes made after opening
             // the panel are used.
-            MyLibrary.BatchStep bs = new MyLibrary.BatchStep(MyLibrary.StepType.stConvolve);
+            MyLibrary.BatchStep bs = new MyLibrary.BatchStep(MyLibrary.StepType.UnSharp);
 
 
             bs.FilterSize = FilterSizeTrackBar.Value;

@@ -15,7 +15,7 @@ namespace PhotoProjectApp
             // Each handler packs the current control settings into one batch step, so the same
             // step can be replayed outside this window.
             MyLibrary.BatchStep Step;
-            Step = new MyLibrary.BatchStep(MyLibrary.StepType.sharpenSM);
+            Step = new MyLibrary.BatchStep(MyLibrary.StepType.SmartSharp);
             Step.FilterSize = FilterSizeTrackBar.Value;
             Step.fFilterPower = (float)SigmaUD.Value;
             // Smart sharpen reads its size from the track bar and its strength from the sigma box;
@@ -54,7 +54,7 @@ namespace PhotoProjectApp
         internal void DoChineeseBox_Click(System.EventArgs e)
         {
             MyLibrary.BatchStep Step;
-            Step = new MyLibrary.BatchStep(MyLibrary.StepType.filterPowerExpandLight);
+            Step = new MyLibrary.BatchStep(MyLibrary.StepType.ChineeseBoxSharp);
             // Here the track bar value is passed as an integer power, not as a filter size.
             Step.iFilterPower = FilterSizeTrackBar.Value;
             Step.Use_YUV_ColorSpace = UseYUVChk.Checked;
@@ -78,7 +78,7 @@ namespace PhotoProjectApp
         internal void DoVariableSharp1_Click(System.EventArgs e)
         {
             MyLibrary.BatchStep Step;
-            Step = new MyLibrary.BatchStep(MyLibrary.StepType.convolveSharpen);
+            Step = new MyLibrary.BatchStep(MyLibrary.StepType.DumbSharp);
             Step.iFilterPower = FilterSizeTrackBar.Value;
             Step.Use_YUV_ColorSpace = UseYUVChk.Checked;
 
@@ -100,7 +100,7 @@ namespace PhotoProjectApp
         internal void DoVariableSharp2_Click(System.EventArgs e)
         {
             MyLibrary.BatchStep Step;
-            Step = new MyLibrary.BatchStep(MyLibrary.StepType.convolveSharpen2);
+            Step = new MyLibrary.BatchStep(MyLibrary.StepType.SharpenStd);
             Step.iFilterPower = FilterSizeTrackBar.Value;
             Step.Use_YUV_ColorSpace = UseYUVChk.Checked;
 
@@ -127,7 +127,7 @@ namespace PhotoProjectApp
         internal void DoSharpLite_Click(System.EventArgs e)
         {
             MyLibrary.BatchStep Step;
-            Step = new MyLibrary.BatchStep(MyLibrary.StepType.convolveSharpen2);
+            Step = new MyLibrary.BatchStep(MyLibrary.StepType.SharpenStd);
             Step.iFilterPower = FilterSizeTrackBar.Value;
             Step.Use_YUV_ColorSpace = UseYUVChk.Checked;
 
@@ -151,7 +151,7 @@ namespace PhotoProjectApp
             MyLibrary.BatchStep Step;
             // Gaussian blur takes its kernel size from the track bar and its sigma from the
             // up-down box. Both go into the step.
-            Step = new MyLibrary.BatchStep(MyLibrary.StepType.gauss);
+            Step = new MyLibrary.BatchStep(MyLibrary.StepType.GaussianBlur);
             Step.FilterSize = FilterSizeTrackBar.Value;
             Step.fFilterPower = (float)SigmaUD.Value;
             Step.Use_YUV_ColorSpace = UseYUVChk.Checked;
@@ -176,7 +176,7 @@ namespace PhotoProjectApp
             MyLibrary.BatchStep Step;
             // Plain blur takes no size or power from the controls; only the colour space choice is
             // passed.
-            Step = new MyLibrary.BatchStep(MyLibrary.StepType.blur);
+            Step = new MyLibrary.BatchStep(MyLibrary.StepType.Blur);
             Step.Use_YUV_ColorSpace = UseYUVChk.Checked;
 
             ApplyCorrelationCtrl.ClickEvent -= new ClickDelegate(DoBlur_Click);
@@ -197,7 +197,7 @@ namespace PhotoProjectApp
         internal void DoRepair_Click(System.EventArgs e)
         {
             MyLibrary.BatchStep Step;
-            Step = new MyLibrary.BatchStep(MyLibrary.StepType.repair);
+            Step = new MyLibrary.BatchStep(MyLibrary.StepType.Repair);
             Step.Use_YUV_ColorSpace = UseYUVChk.Checked;
             // The track bar value is scaled into a fraction; for example 50 gives 0.5 and 100
             // gives 1.0.
@@ -221,7 +221,7 @@ namespace PhotoProjectApp
         internal void DoSmooth_Click(System.EventArgs e)
         {
             MyLibrary.BatchStep Step;
-            Step = new MyLibrary.BatchStep(MyLibrary.StepType.despecle);
+            Step = new MyLibrary.BatchStep(MyLibrary.StepType.Smooth);
             Step.iFilterPower = FilterSizeTrackBar.Value;
             Step.Use_YUV_ColorSpace = UseYUVChk.Checked;
 
@@ -243,7 +243,7 @@ namespace PhotoProjectApp
         internal void DoMean_Click(System.EventArgs e)
         {
             MyLibrary.BatchStep Step;
-            Step = new MyLibrary.BatchStep(MyLibrary.StepType.mean);
+            Step = new MyLibrary.BatchStep(MyLibrary.StepType.Mean);
             Step.iFilterPower = FilterSizeTrackBar.Value;
             Step.Use_YUV_ColorSpace = UseYUVChk.Checked;
 
@@ -265,7 +265,7 @@ namespace PhotoProjectApp
         internal void DoMedian_Click(System.EventArgs e)
         {
             MyLibrary.BatchStep Step;
-            Step = new MyLibrary.BatchStep(MyLibrary.StepType.median);
+            Step = new MyLibrary.BatchStep(MyLibrary.StepType.Median);
             Step.iFilterPower = FilterSizeTrackBar.Value;
             Step.Use_YUV_ColorSpace = UseYUVChk.Checked;
 
@@ -287,7 +287,7 @@ namespace PhotoProjectApp
         internal void DoConservativeSmooth_Click(System.EventArgs e)
         {
             MyLibrary.BatchStep Step;
-            Step = new MyLibrary.BatchStep(MyLibrary.StepType.conservativeSmooth);
+            Step = new MyLibrary.BatchStep(MyLibrary.StepType.ConservativeSmooth);
             Step.iFilterPower = FilterSizeTrackBar.Value;
             Step.Use_YUV_ColorSpace = UseYUVChk.Checked;
 
@@ -310,7 +310,7 @@ namespace PhotoProjectApp
         internal void DoOilPaint_Click(System.EventArgs e)
         {
             MyLibrary.BatchStep Step;
-            Step = new MyLibrary.BatchStep(MyLibrary.StepType.oilPaint);
+            Step = new MyLibrary.BatchStep(MyLibrary.StepType.Paint);
             // Oil paint does not set Use_YUV_ColorSpace, so the step keeps whatever default its
             // constructor gives.
             Step.iFilterPower = FilterSizeTrackBar.Value;
@@ -333,7 +333,7 @@ namespace PhotoProjectApp
         internal void DoJitter_Click(System.EventArgs e)
         {
             MyLibrary.BatchStep Step;
-            Step = new MyLibrary.BatchStep(MyLibrary.StepType.jitter);
+            Step = new MyLibrary.BatchStep(MyLibrary.StepType.Jitter);
             // Like oil paint, jitter leaves the colour space setting at the step's default.
             Step.iFilterPower = FilterSizeTrackBar.Value;
 
@@ -356,7 +356,7 @@ namespace PhotoProjectApp
         internal void DoDeinterlaceStd_Click(System.EventArgs e)
         {
             MyLibrary.BatchStep Step;
-            Step = new MyLibrary.BatchStep(MyLibrary.StepType.deInterleaveEdge);
+            Step = new MyLibrary.BatchStep(MyLibrary.StepType.Deinterlace3x3);
             // The power is fixed, so the track bar has no effect on this deinterlace.
             Step.iFilterPower = 4;
             Step.Use_YUV_ColorSpace = UseYUVChk.Checked;
@@ -379,7 +379,7 @@ namespace PhotoProjectApp
         internal void DoDeinterlace3x3Fixed2_Click(System.EventArgs e)
         {
             MyLibrary.BatchStep Step;
-            Step = new MyLibrary.BatchStep(MyLibrary.StepType.deInterleaveEdge);
+            Step = new MyLibrary.BatchStep(MyLibrary.StepType.Deinterlace3x3);
             // Same step type as the standard deinterlace, but with a different fixed power.
             Step.iFilterPower = 3;
             Step.Use_YUV_ColorSpace = UseYUVChk.Checked;
@@ -402,7 +402,7 @@ namespace PhotoProjectApp
         internal void DoDeinterlace5x5_Click(System.EventArgs e)
         {
             MyLibrary.BatchStep Step;
-            Step = new MyLibrary.BatchStep(MyLibrary.StepType.deInterleaveEdge5);
+            Step = new MyLibrary.BatchStep(MyLibrary.StepType.Deinterlace5x5Intense);
             // Uses the 5x5 step type with a fixed power; the track bar is ignored.
             Step.iFilterPower = 9;
             Step.Use_YUV_ColorSpace = UseYUVChk.Checked;
@@ -425,7 +425,7 @@ namespace PhotoProjectApp
         internal void DoDeinterlace5x5Light_Click(System.EventArgs e)
         {
             MyLibrary.BatchStep Step;
-            Step = new MyLibrary.BatchStep(MyLibrary.StepType.deInterleaveEdge5Light);
+            Step = new MyLibrary.BatchStep(MyLibrary.StepType.Deinterlace5x5);
             // Unlike the fixed deinterlace variants, the power here comes from the track bar.
             Step.iFilterPower = FilterSizeTrackBar.Value;
             Step.Use_YUV_ColorSpace = UseYUVChk.Checked;
@@ -448,7 +448,7 @@ namespace PhotoProjectApp
         internal void DoDeinterlaceVariable3x3_Click(System.EventArgs e)
         {
             MyLibrary.BatchStep Step;
-            Step = new MyLibrary.BatchStep(MyLibrary.StepType.deInterleaveEdge);
+            Step = new MyLibrary.BatchStep(MyLibrary.StepType.Deinterlace3x3);
             // This is the same step type as DoDeinterlaceStd_Click, but the power is taken from
             // the track bar instead of being fixed.
             Step.iFilterPower = FilterSizeTrackBar.Value;
@@ -472,7 +472,7 @@ namespace PhotoProjectApp
         internal void DoDeinterlaceVariableLight3x3_Click(System.EventArgs e)
         {
             MyLibrary.BatchStep Step;
-            Step = new MyLibrary.BatchStep(MyLibrary.StepType.deInterleaveEdgeHeavy);
+            Step = new MyLibrary.BatchStep(MyLibrary.StepType.LightDeinterlace);
             Step.iFilterPower = FilterSizeTrackBar.Value;
             Step.Use_YUV_ColorSpace = UseYUVChk.Checked;
 
@@ -495,7 +495,7 @@ namespace PhotoProjectApp
         internal void DoDilate_Click(System.EventArgs e)
         {
             MyLibrary.BatchStep Step;
-            Step = new MyLibrary.BatchStep(MyLibrary.StepType.dilate);
+            Step = new MyLibrary.BatchStep(MyLibrary.StepType.Dilate);
             // Dilate and erode use the track bar as the filter size, not as a power.
             Step.FilterSize = FilterSizeTrackBar.Value;
             Step.Use_YUV_ColorSpace = UseYUVChk.Checked;
@@ -518,7 +518,7 @@ namespace PhotoProjectApp
         internal void DoErode_Click(System.EventArgs e)
         {
             MyLibrary.BatchStep Step;
-            Step = new MyLibrary.BatchStep(MyLibrary.StepType.erode);
+            Step = new MyLibrary.BatchStep(MyLibrary.StepType.Erode);
             Step.FilterSize = FilterSizeTrackBar.Value;
             Step.Use_YUV_ColorSpace = UseYUVChk.Checked;
 
@@ -540,7 +540,7 @@ namespace PhotoProjectApp
         private void DoCompositeWithOriginal_Click(System.EventArgs e)
         {
             MyLibrary.BatchStep Step;
-            Step = new MyLibrary.BatchStep(MyLibrary.StepType.compositeWithOrig1);
+            Step = new MyLibrary.BatchStep(MyLibrary.StepType.CompositeToOriginal);
             // The blend weight is the track bar value over 100. The blend commands set the bar to
             // 50, which gives a weight of 0.5.
             Step.fFilterPower = (float)FilterSizeTrackBar.Value / 100;
@@ -563,7 +563,7 @@ namespace PhotoProjectApp
         private void DoCompositeToClipboard_Click(System.EventArgs e)
         {
             MyLibrary.BatchStep Step;
-            Step = new MyLibrary.BatchStep(MyLibrary.StepType.compositeWithClipboard);
+            Step = new MyLibrary.BatchStep(MyLibrary.StepType.CompositeToClipBoard);
             // The blend weight against the clipboard image is the track bar value divided by 100.
             Step.fFilterPower = (float)FilterSizeTrackBar.Value / 100;
 
@@ -585,7 +585,7 @@ namespace PhotoProjectApp
         private void DoCompositeWithLastEdit_Click(System.EventArgs e)
         {
             MyLibrary.BatchStep Step;
-            Step = new MyLibrary.BatchStep(MyLibrary.StepType.compositeWithLayer);
+            Step = new MyLibrary.BatchStep(MyLibrary.StepType.UndoSome);
             // The blend weight against the last edit is the track bar value divided by 100.
             Step.fFilterPower = (float)FilterSizeTrackBar.Value / 100;
 

@@ -66,7 +66,7 @@ namespace PhotoProjectApp
 			if(this.LuminaChk.Checked)
 			{
 				gBatchProcessForLuminaCheck = new BatchProcess(processBitmap,currentImgControl.FileNameFull);
-				BatchStep bsl = new BatchStep(StepType.BeginLumimescense);
+				BatchStep bsl = new BatchStep(StepType.ImageAnalytics);
 				bsl.SearchDiskPrimaryOriginal = true;
 				this.gBatchProcessForLuminaCheck.AddStep(bsl);
 				this.gBatchProcessForLuminaCheck.MaximumPerformance = true;
@@ -82,7 +82,7 @@ namespace PhotoProjectApp
 			Guid imageKey = currentImgControl.Identifier;
 			switch(bs.Function)
 			{
-				case StepType.EnhanceEdges:
+				case StepType.SmartSharp:
 					this.SS_LastFilter.Text = "Enhance Edges";
 					// PerformSmartSharp returns null on abort; the gAbortFilter check below keeps
 					// that null away from post-processing.
@@ -101,49 +101,49 @@ namespace PhotoProjectApp
 						}
 					}
 					break;
-				case StepType.Sharpen:
+				case StepType.UnSharp:
 					this.SS_LastFilter.Text = "Sharp";
 					KernelBase kb = new UnSharp(bs.FilterSize, bs.fFilterPower);
 					ProcessState pState = new ProcessState();
 					mp = new KernelApplicator(this.gBPlus,kb, pState);
 					DoStandardFiltlerProcs(processBitmap, kb, mp, pState, bs, imageKey, fName, currentImgControl, cs);
 					break;
-				case StepType.Squares:
+				case StepType.ChineeseBoxSharp:
 					this.SS_LastFilter.Text = "Chineese Box";
 					kb = new ChineeseBoxSharp(bs.iFilterPower);
 					pState = new ProcessState();
 					mp = new KernelApplicator(this.gBPlus,kb, pState);
 					DoStandardFiltlerProcs(processBitmap, kb, mp, pState, bs, imageKey, fName, currentImgControl, cs);
 					break;
-				case StepType.SharpCGauss:
+				case StepType.DumbSharp:
 					this.SS_LastFilter.Text = "Sharpen CGauss";
 					kb = new CGaussSharpen(bs.iFilterPower);
 					pState = new ProcessState();
 					mp = new KernelApplicator(this.gBPlus,kb,pState);
 					DoStandardFiltlerProcs(processBitmap, kb, mp, pState, bs, imageKey, fName, currentImgControl, cs);
 					break;
-				case StepType.SharpenTouchUp:
+				case StepType.SharpenStd:
 					this.SS_LastFilter.Text = "Sharpen";
 					kb = new CGaussSharpen(bs.iFilterPower);
 					pState = new ProcessState();
 					mp = new KernelApplicator(this.gBPlus,kb,pState);
 					DoStandardFiltlerProcs(processBitmap, kb, mp, pState, bs, imageKey, fName, currentImgControl, cs);
 					break;
-				case StepType.BlurGauss:
+				case StepType.GaussianBlur:
 					this.SS_LastFilter.Text = "Blur Gauassian";
 					kb = new GaussianBlur(bs.FilterSize, bs.fFilterPower);
 					pState = new ProcessState();
 					mp = new KernelApplicator(this.gBPlus,kb,pState);
 					DoStandardFiltlerProcs(processBitmap, kb, mp, pState, bs, imageKey, fName, currentImgControl, cs);
 					break;
-				case StepType.BlurPlain:
+				case StepType.Blur:
 					this.SS_LastFilter.Text = "Blur";
 					kb = new Blur5x5();
 					pState = new ProcessState();
 					mp = new KernelApplicator(this.gBPlus,kb,pState);
 					DoStandardFiltlerProcs(processBitmap, kb, mp, pState, bs, imageKey, fName, currentImgControl, cs);
 					break;
-				case StepType.AdaptiveDropNoise:
+				case StepType.Repair:
 					this.SS_LastFilter.Text = "Disolve noise";
 					pState = new ProcessState();
 					kb = null;
@@ -157,7 +157,7 @@ namespace PhotoProjectApp
 					mp = new KernelApplicator(this.gBPlus,kb,pState);
 					DoStandardFiltlerProcs(processBitmap, kb, mp, pState, bs, imageKey, fName, currentImgControl, cs);
 					break;
-				case StepType.Average:
+				case StepType.Mean:
 					this.SS_LastFilter.Text = "Average";
 					kb = new MeanKernel(bs.iFilterPower,1);
 					pState = new ProcessState();
@@ -178,7 +178,7 @@ namespace PhotoProjectApp
 					mp = new ConSmoothApplicator(this.gBPlus,bs.iFilterPower, pState);
 					DoStandardFiltlerProcs(processBitmap, kb, mp, pState, bs, imageKey, fName, currentImgControl, cs);
 					break;
-				case StepType.OilEffect:
+				case StepType.Paint:
 					this.SS_LastFilter.Text = "Oil Painting";
 					pState = new ProcessState();
 					kb = null;
@@ -192,28 +192,28 @@ namespace PhotoProjectApp
 					mp = new JitterApplicator(this.gBPlus,(short)bs.iFilterPower, pState);					
 					DoStandardFiltlerProcs(processBitmap, kb, mp, pState, bs, imageKey, fName, currentImgControl, cs);
 					break;
-				case StepType.DeInterlace3:
+				case StepType.Deinterlace3x3:
 					this.SS_LastFilter.Text = "Deinterlace";
 					pState = new ProcessState();
 					kb = new Deinterlace3x3(bs.iFilterPower);
 					mp = new KernelApplicator(this.gBPlus,kb, pState);
 					DoStandardFiltlerProcs(processBitmap, kb, mp, pState, bs, imageKey, fName, currentImgControl, cs);
 					break;
-				case StepType.DeInterlace3b:
+				case StepType.LightDeinterlace:
 					this.SS_LastFilter.Text = "Deinterlace";
 					pState = new ProcessState();
 					kb = new LightDeinterlace(bs.iFilterPower);
 					mp = new KernelApplicator(this.gBPlus,kb, pState);
 					DoStandardFiltlerProcs(processBitmap, kb, mp, pState, bs, imageKey, fName, currentImgControl, cs);
 					break;
-				case StepType.DeInterlace5:
+				case StepType.Deinterlace5x5:
 					this.SS_LastFilter.Text = "Deinterlace";
 					pState = new ProcessState();
 					kb = new Deinterlace5x5(bs.iFilterPower);
 					mp = new KernelApplicator(this.gBPlus,kb, pState);
 					DoStandardFiltlerProcs(processBitmap, kb, mp, pState, bs, imageKey, fName, currentImgControl, cs);
 					break;
-				case StepType.DeInterlace5x5:
+				case StepType.Deinterlace5x5Intense:
 					this.SS_LastFilter.Text = "Deinterlace";
 					kb = new Deinterlace5x5Classic(9);
 					pState = new ProcessState();
@@ -263,7 +263,7 @@ namespace PhotoProjectApp
 						DoPostProcessing(mp.FinishedImage.Bitmap, imageKey, fName, currentImgControl, processBitmap);
 					}
 					break;
-				case StepType.ReopenOriginal:
+				case StepType.CompositeToOriginal:
 					this.SS_LastFilter.Text = "Re-open Some%";
 					pState = new ProcessState();
 					string s = currentImgControl.FileNameFull;
@@ -293,7 +293,7 @@ namespace PhotoProjectApp
 						DoPostProcessing(mp.FinishedImage.Bitmap, imageKey, fName, currentImgControl, processBitmap);
 					}
 					break;
-				case StepType.BlendWithClipboard:
+				case StepType.CompositeToClipBoard:
 					Bitmap cBoardBitmap = null;
 					BitmapPlusRGB bClip;
 					if(Clipboard.ContainsImage())
@@ -473,7 +473,7 @@ namespace PhotoProjectApp
 			Application.DoEvents();
 			this.gBatchProcessForLuminaCheck.AnalyticAdjustmentsOn = true;
 			this.gBatchProcessForLuminaCheck.ResetJob(finishedImage, false, false);
-			BatchStep bs1 = new BatchStep(StepType.EndLumimescence);
+			BatchStep bs1 = new BatchStep(StepType.NoOp);
 			gBatchProcessForLuminaCheck.AddStep(bs1);
 			gBatchProcessForLuminaCheck.ExecuteScript();
 			return gBatchProcessForLuminaCheck.FinishedImage;

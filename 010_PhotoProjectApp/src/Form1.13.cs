@@ -821,7 +821,7 @@ namespace PhotoProjectApp
 
             SetupScriptItems(im);
 
-            BatchStep stp = new BatchStep(StepType.HistogramNormalizeWhite);
+            BatchStep stp = new BatchStep(StepType.WhiteBalance);
             gBatchProcess.AddStep(stp);
 
             PrepareUIForScriptRun();
@@ -858,7 +858,7 @@ namespace PhotoProjectApp
             }
             SetupScriptItems(im);
 
-            BatchStep stp = new BatchStep(StepType.DeBlaster);
+            BatchStep stp = new BatchStep(StepType.DeBrighten);
             stp.fFilterPower = (float)(Convert.ToDouble(SharpnessTB.Value) / 100.0);
             stp.FilterSize = 65;
             gBatchProcess.AddStep(stp);

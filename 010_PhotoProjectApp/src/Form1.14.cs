@@ -145,7 +145,7 @@ namespace PhotoProjectApp
             string filenameWithPath = ActiveImageWindow().FileNameFull;
 
             SetupScriptItems(ActiveImageWindow());
-            BatchStep normalizeIt = new BatchStep(StepType.normalizeImage);
+            BatchStep normalizeIt = new BatchStep(StepType.Normalize);
             // The threshold is twice the slider value. For example, a slider value of 25 gives a
             // threshold of 50.
             normalizeIt.ThresholdValue = SharpnessTB.Value * 2;
@@ -174,7 +174,7 @@ namespace PhotoProjectApp
             string filenameWithPath = ActiveImageWindow().FileNameFull;
 
             SetupScriptItems(ActiveImageWindow());
-            BatchStep contrastIt = new BatchStep(StepType.contrastEQ);
+            BatchStep contrastIt = new BatchStep(StepType.AutoContrast);
             // The contrast step takes the slider value unchanged.
             contrastIt.Param1 = SharpnessTB.Value;
             gBatchProcess.AddStep(contrastIt);
@@ -204,7 +204,7 @@ namespace PhotoProjectApp
 
                 // All three curve parameters come from the same slider value, and the third has
                 // its sign flipped. For example, a value of 10 gives 10, 10 and -10.
-                BatchStep curveUp = new BatchStep(StepType.addCurveElbow);
+                BatchStep curveUp = new BatchStep(StepType.HighLowAdjust);
                 curveUp.Param1 = SharpnessTB.Value;
                 curveUp.Param2 = SharpnessTB.Value;
                 curveUp.Param3 = -SharpnessTB.Value;

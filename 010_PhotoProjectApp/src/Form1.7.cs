@@ -81,7 +81,7 @@ namespace PhotoProjectApp
             // drop into view any lumina differences from taking this snapshot
             // and previous restore.
                 gBatchProcessForLuminaCheck = new BatchProcess(bmp, activeImgWnd.FileNameFull);
-                BatchStep bs = new BatchStep(StepType.tRestoreLuminaOrigFile);
+                BatchStep bs = new BatchStep(StepType.ImageAnalytics);
                 bs.SearchDiskPrimaryOriginal = true;
                 gBatchProcessForLuminaCheck.AddStep(bs);
                 gBatchProcessForLuminaCheck.MaximumPerformance = true;
@@ -235,7 +235,7 @@ namespace PhotoProjectApp
 
         private void BigBoardMedianBtn_Click(object sender, System.EventArgs e)
         {   DisableBigBoardControls();
-            BatchStep bs = new BatchStep(StepType.tMedFilt);
+            BatchStep bs = new BatchStep(StepType.Median);
             if (BigBoardManualCheck.Checked) 
                 bs.iFilterPower = BigBoardFilterSizeTrackBar.Value;    
             else
@@ -251,7 +251,7 @@ namespace PhotoProjectApp
 
         private void BigBoardMeanBtn_Click(object sender, System.EventArgs e)
         {   DisableBigBoardControls();
-            BatchStep bs = new BatchStep(StepType.tMeanFilt);
+            BatchStep bs = new BatchStep(StepType.Mean);
             if (BigBoardManualCheck.Checked) 
                 bs.iFilterPower = BigBoardFilterSizeTrackBar.Value;    
             else
@@ -267,7 +267,7 @@ namespace PhotoProjectApp
 
         private void BigBoardDeinterlaceBtn_Click(object sender, System.EventArgs e)
         {   DisableBigBoardControls();
-            BatchStep bs = new BatchStep(StepType.tDeinterlaceLight);
+            BatchStep bs = new BatchStep(StepType.LightDeinterlace);
             if (BigBoardManualCheck.Checked)
                 bs.iFilterPower = BigBoardFilterSizeTrackBar.Value;
             else
@@ -283,7 +283,7 @@ namespace PhotoProjectApp
 
         private void BigBoardGBlurBtn_Click(object sender, System.EventArgs e)
         {   DisableBigBoardControls();
-            BatchStep bs = new BatchStep(StepType.tGBlur);
+            BatchStep bs = new BatchStep(StepType.GaussianBlur);
             if (BigBoardManualCheck.Checked)
                 bs.FilterSize = BigBoardFilterSizeTrackBar.Value;
             else
@@ -302,7 +302,7 @@ namespace PhotoProjectApp
 
         private void BigBoardUnSharpBtn_Click(object sender, System.EventArgs e)
         {   DisableBigBoardControls();                                     
-            BatchStep bs = new BatchStep(StepType.tUnSharpen);
+            BatchStep bs = new BatchStep(StepType.UnSharp);
             if (BigBoardManualCheck.Checked)
                 bs.FilterSize = BigBoardFilterSizeTrackBar.Value;
             else
@@ -319,7 +319,7 @@ namespace PhotoProjectApp
 
         private void BigBoardSmartSharpBtn_Click(object sender, System.EventArgs e)
         {   DisableBigBoardControls();
-            BatchStep bs = new BatchStep(StepType.tSmartSharp);
+            BatchStep bs = new BatchStep(StepType.SmartSharp);
             if (BigBoardManualCheck.Checked)
                 bs.FilterSize = BigBoardFilterSizeTrackBar.Value;
             else
@@ -337,7 +337,7 @@ namespace PhotoProjectApp
 
         private void BigBoardConSmoothBtn_Click(object sender, System.EventArgs e)
         {   DisableBigBoardControls();
-            BatchStep bs = new BatchStep(StepType.tConSmooth);
+            BatchStep bs = new BatchStep(StepType.ConservativeSmooth);
             if (BigBoardManualCheck.Checked)
                 bs.iFilterPower = BigBoardFilterSizeTrackBar.Value;
             else
@@ -352,7 +352,7 @@ namespace PhotoProjectApp
 
         private void BigBoardUndoSome_Click(object sender, System.EventArgs e)
         {   DisableBigBoardControls();
-            BatchStep bs = new BatchStep(StepType.tUndoSome);
+            BatchStep bs = new BatchStep(StepType.UndoSome);
             // The Undo Some amount from the box is passed as the blend factor.
             bs.fFilterPower = (float)BigBoardUndoSomeUD.Value;
             gPreviewImage = new Bitmap(gBigBoardImgWnd.Bitmap.Width, gBigBoardImgWnd.Bitmap.Height,
@@ -367,7 +367,7 @@ namespace PhotoProjectApp
         private void BigBoardReopenSome_Click(object sender, System.EventArgs e)
         {   // reopen primary file if not to new, otherwise prompts error
             DisableBigBoardControls();
-            BatchStep bs = new BatchStep(StepType.tReopenSome);
+            BatchStep bs = new BatchStep(StepType.CompositeToOriginal);
             bs.fFilterPower = (float)BigBoardReopenSomeUD.Value; 
             gPreviewImage = new Bitmap(gBigBoardImgWnd.Bitmap.Width, gBigBoardImgWnd.Bitmap.Height,
                                                    gBigBoardImgWnd.Bitmap.PixelFormat);
@@ -380,7 +380,7 @@ namespace PhotoProjectApp
 
         private void BigBoardChineeseBoxSharpBtn_Click(object sender, System.EventArgs e)
         {   DisableBigBoardControls();
-            BatchStep bs = new BatchStep(StepType.tChineeseBoxSharpen);
+            BatchStep bs = new BatchStep(StepType.ChineeseBoxSharp);
             if(BigBoardManualCheck.Checked)
                 bs.iFilterPower = BigBoardFilterSizeTrackBar.Value;
             else
@@ -405,7 +405,7 @@ namespace PhotoProjectApp
 
         private void BigBoardRepairBtn_Click(object sender, System.EventArgs e)
         {   DisableBigBoardControls();
-            BatchStep bs = new BatchStep (StepType.tRepair);
+            BatchStep bs = new BatchStep (StepType.Repair);
             if (BigBoardManualCheck.Checked) 
                 bs.fFilterPower = (BigBoardFilterSizeTrackBar.Value) / 100f;
             else
@@ -484,7 +484,7 @@ namespace PhotoProjectApp
             // Undo Some does not refresh the backup. It has to blend against the image as it was
             // before the last real filter, so overwriting the backup here would make it blend the
             // image with itself.
-            if (bs.Function!= StepType.tUndoSome)
+            if (bs.Function!= StepType.UndoSome)
                 gBigBoardBackupImage = Utility.MakeBitmapCopy(activeImgWnd.Bitmap); 
             // start filtering                                                       
             fName = activeImgWnd.FileNameFull;
@@ -495,7 +495,7 @@ namespace PhotoProjectApp
             Guid imageKey = activeImgWnd.Identifier;
             switch (bs.Function) 
             {   
-                case StepType.tSmartSharp: 
+                case StepType.SmartSharp: 
                 {   SS_LastFilter.Text = "Smart Sharpen";
                     // Smart sharpen runs outside the Reiterator loop. On abort it skips
                     // post-processing and leaves the window as it is.
@@ -504,7 +504,7 @@ namespace PhotoProjectApp
                     DoBigBoardPostProcessing(bp, imageKey, fName, activeImgWnd, b);        
                     break;    
                 }       
-                case StepType.tUnSharpen:
+                case StepType.UnSharp:
                 {   SS_LastFilter.Text = "G. Sharp";
                     kb = new UnSharp(bs.FilterSize, bs.fFilterPower);
                     ps = new ProcessState();
@@ -512,21 +512,21 @@ namespace PhotoProjectApp
                     DoBigBoardFiltlerProcs(b, kb, mp, ps, bs, imageKey, fName, activeImgWnd);       
                     break;
                 }
-                case StepType.tChineeseBoxSharpen:
+                case StepType.ChineeseBoxSharp:
                 {   SS_LastFilter.Text = "Chineese BoX";
                     kb = new ChineeseBoxSharp(bs.iFilterPower);
                     ps = new ProcessState();
                     mp = new KernelApplicator(gBigBoardBPlus, kb, ps);
                     DoBigBoardFiltlerProcs(b, kb, mp, ps, bs, imageKey, fName, activeImgWnd);        break;
                 }
-                case StepType.tGBlur:
+                case StepType.GaussianBlur:
                 {   SS_LastFilter.Text = "G.Blur";
                     kb = new GaussianBlur(bs.FilterSize, bs.fFilterPower);
                     ps = new ProcessState();
                     mp = new KernelApplicator(gBigBoardBPlus, kb, ps);
                     DoBigBoardFiltlerProcs(b, kb, mp, ps, bs, imageKey, fName, activeImgWnd);         break;
                 }
-                case StepType.tRepair:
+                case StepType.Repair:
                 { SS_LastFilter.Text = "Repair";
                     ps = new ProcessState();
                     kb = null;
@@ -534,28 +534,28 @@ namespace PhotoProjectApp
                     DoBigBoardFiltlerProcs(b, kb, mp, ps, bs, imageKey, fName, activeImgWnd);          
                     break;
                 }
-                case StepType.tMeanFilt:
+                case StepType.Mean:
                 {   SS_LastFilter.Text = "Mean";
                     kb = new MeanKernel(bs.iFilterPower, 1);
                     ps = new ProcessState();
                     mp = new KernelApplicator(gBigBoardBPlus, kb, ps);
                     DoBigBoardFiltlerProcs(b, kb, mp, ps, bs, imageKey, fName, activeImgWnd);         break;
                 }
-                case StepType.tMedFilt:
+                case StepType.Median:
                 { SS_LastFilter.Text = "Median";
                     ps = new ProcessState();
                     kb = null;
                     mp = new MedianApplicator(gBigBoardBPlus, bs.iFilterPower, ps);
                     DoBigBoardFiltlerProcs(b, kb, mp, ps, bs, imageKey, fName, activeImgWnd);         break;
                 }
-                case StepType.tConSmooth:
+                case StepType.ConservativeSmooth:
                 { SS_LastFilter.Text = "Consrv Smooth";
                     ps = new ProcessState();
                     kb = null;
                     mp = new ConSmoothApplicator(gBigBoardBPlus, bs.iFilterPower, ps);
                     DoBigBoardFiltlerProcs(b, kb, mp, ps, bs, imageKey, fName, activeImgWnd);         break;
                 }
-                case StepType.tDeinterlaceLight:
+                case StepType.LightDeinterlace:
                 { SS_LastFilter.Text = "Light Deinterlace";
                     ps = new ProcessState();
                     kb = new LightDeinterlace(bs.iFilterPower);
@@ -564,7 +564,7 @@ namespace PhotoProjectApp
                 }
                 // Blends the backup taken before the last filter with the current image by the
                 // Undo Some amount.
-                case StepType.tUndoSome:
+                case StepType.UndoSome:
                 { SS_LastFilter.Text = "Undo Some%";
                     ps = new ProcessState();
                     SS_LastFilter.Text = "Undo Some%";
@@ -576,7 +576,7 @@ namespace PhotoProjectApp
                     DoBigBoardFiltlerProcs(b, null, mp, ps, bs, imageKey, fName, activeImgWnd);
                     break;    
                 }
-                case StepType.tReopenSome: 
+                case StepType.CompositeToOriginal: 
                 {   SS_LastFilter.Text = "Re-open Some%";
                     ps = new ProcessState();
                     string reopenFileName = activeImgWnd.FileNameFull;
