@@ -435,7 +435,8 @@ namespace PhotoProjectApp
 
             KV = (string)Microsoft.Win32.Registry.GetValue(RegistryLoc, "KV", "null");
 
-            if (KV == null || KV.Contains("not present"))
+            // a missing value reads as the "null" default given above
+            if (KV == null || KV == "null" || KV.Contains("not present"))
             {
 
                 DateTime dTime = System.DateTime.Now;
@@ -451,7 +452,7 @@ namespace PhotoProjectApp
 
 
             currUTime = (string)Microsoft.Win32.Registry.GetValue(RegistryLoc, "UTIME", "null");
-            if (currUTime == null || currUTime.Contains("not present"))
+            if (currUTime == null || currUTime == "null" || currUTime.Contains("not present"))
             {
 
                 DateTime dTime = System.DateTime.Now;
