@@ -53,7 +53,7 @@ namespace PhotoProjectApp
         {
             if (val < SharpnessTB.Minimum)
             {
-                SharpnessTB.Minimum = min;
+                SharpnessTB.Minimum = val;
             }
             if (val > SharpnessTB.Maximum)
             {

@@ -22,7 +22,7 @@ namespace PhotoProjectApp
 
         private TabControlState gTabControlState = TabControlState.EmptyState;
 
-        private ImageUndoRedoStack gUndoRedoStacks = new ImageUndoRedoStack(@"\TRCSoft\Imaging\Temp\UNDO");
+        private ImageUndoRedoStack gUndoRedoStacks = new ImageUndoRedoStack(gLocalAppRoot + gUndoRedoTempPath);
         private bool gUseRecallFeatures = true;
         private bool gUserMovingFormEnded = true;
 
@@ -853,7 +853,7 @@ namespace PhotoProjectApp
                 catch
                 {
                 }
-                if ((Utility.DetermineFileType(filenames[0]) == Utility.ImageFileType.UnKnown) || (Utility.DetermineFileType(filenames[0]) == Utility.ImageFileType.AudioVideo))
+                if ((Utility.DetermineFileType(filenames[0], true) == Utility.ImageFileType.UnKnown) || (Utility.DetermineFileType(filenames[0], true) == Utility.ImageFileType.AudioVideo))
                 {
                     return;
                 }

@@ -137,7 +137,7 @@ namespace PhotoProjectApp
             // The choice is written to disk straight away, so it survives even if the application
             // does not exit normally.
             gUserPrefsStatic.SlideShowPickFolder = gStartSlideShowFolder;
-            gAppPrefMan.WritePreferenceData();
+            gAppPrefManStatic.WritePreferenceData();
         }
 
         private void pickFolderRadioBtn_CheckedChanged(object sender, EventArgs e)

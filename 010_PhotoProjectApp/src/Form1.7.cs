@@ -64,6 +64,8 @@ namespace PhotoProjectApp
             // Resizing the form now re-centres the board controls instead of running the normal
             // layout.
             OnArrange = new PhotoProjectApp.Arranger(BigBoardArranger);
+            // taken off first, so that each visit leaves exactly one Quit handler
+            BigBoardQuitBtn.Click -= new EventHandler(GoHomeFromBigBoard_Click);
             BigBoardQuitBtn.Click += new EventHandler(GoHomeFromBigBoard_Click);    
             BigBoardUndoSomeUD.Enabled = false;
             BigBoardUndoSomeBtn.Enabled = false;
@@ -90,6 +92,9 @@ namespace PhotoProjectApp
                 bmp = gBatchProcessForLuminaCheck.FinishedImage;
 
                 this.Cursor = Cursors.Default;
+                // the board's starting lumina, which Copy restores toward
+                gBigBoardColorSpace = new ColorSpace();
+                gBigBoardColorSpace.StoreLuminaTable(bmp, ColorSpace.LTableType.Simple3Way);
                 gBigBoardImgWnd.AddImage(bmp, activeImgWnd.FileNameFull);
                 // A photo never saved to disk cannot use Re-open Some, so that button stays off.
                 if (activeImgWnd.IsTopImageNewFile) gBigBoardNoDiskBasedFileExists = true;

@@ -324,9 +324,9 @@ namespace PhotoProjectApp
             // Without an active image window the items are disabled, since they need an image to
             // act on.
             if (ActiveImageWindow() == null)
-                gCurrentFoldoutSection.DisableItems("Most Used");
+                gCurrentFoldoutSection.DisableItems("Scripts-Finishing");
             else
-                gCurrentFoldoutSection.EnableItems("Most Used");
+                gCurrentFoldoutSection.EnableItems("Scripts-Finishing");
         }
         public void AddlSurfaceScripts_Click(object sender, EventArgs e)
         {
@@ -384,9 +384,9 @@ namespace PhotoProjectApp
             backBtn.Click += new EventHandler(GoHomeFromScripts);
             backBtn.Enabled = true;
             if (ActiveImageWindow() == null)
-                gCurrentFoldoutSection.DisableItems("Brute Force Repair");
+                gCurrentFoldoutSection.DisableItems("Brute Force");
             else
-                gCurrentFoldoutSection.EnableItems("Brute Force Repair");
+                gCurrentFoldoutSection.EnableItems("Brute Force");
 
         }
         public void SharpenSoften_Click(object sender, EventArgs e)
@@ -404,9 +404,9 @@ namespace PhotoProjectApp
             backBtn.Enabled = true;
 
             if (ActiveImageWindow() == null)
-                gCurrentFoldoutSection.DisableItems("SharpSoft");
+                gCurrentFoldoutSection.DisableItems("PrimaryFilters");
             else
-                gCurrentFoldoutSection.EnableItems("SharpSoft");
+                gCurrentFoldoutSection.EnableItems("PrimaryFilters");
 
         }
         public void Median_Click(object sender, EventArgs e)
