@@ -257,7 +257,7 @@ namespace PhotoProjectApp
                 return;
 
             // All seven slots get a fresh font on each update. Slot 1, the file name, is then set
-            // bold and underlined. Both fonts are disposed at the end.
+            // bold and underlined. The items keep painting with these fonts, so they stay undisposed.
             Font smallF = new Font("Trebuchet MS",8.0f,FontStyle.Regular);
             gStatusStrip.Items[0].Font = smallF;
             gStatusStrip.Items[1].Font = smallF;
@@ -391,9 +391,6 @@ namespace PhotoProjectApp
                 gStatusStrip.Items[5].Text = s;
             }
 
-            // cleanup
-            smallF.Dispose();
-            fnt1.Dispose();
 
         }
 
