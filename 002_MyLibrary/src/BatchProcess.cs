@@ -642,7 +642,7 @@ namespace MyLibrary {
 
             fileCount = imageFiles.Length;
 			try{
-				currentImage = (Bitmap)Bitmap.FromFile(imageFiles[0], false);
+				currentImage = (Bitmap)Bitmap.FromFile(Utility.PlatformPath(imageFiles[0]), false);
 				
 				} catch {
 				return false;
@@ -734,7 +734,7 @@ namespace MyLibrary {
 				// The next file is loaded only after the previous bitmap is disposed. A load
 				// failure here is not caught and propagates to the caller.
 				if ( nFileIdx < fileCount)  {
-					currentImage = (Bitmap)Bitmap.FromFile(imageFiles[nFileIdx], false);
+					currentImage = (Bitmap)Bitmap.FromFile(Utility.PlatformPath(imageFiles[nFileIdx]), false);
                     updateStatusData.FileName = imageFiles[nFileIdx];
 				
                 }
@@ -1106,7 +1106,7 @@ namespace MyLibrary {
                          }
                      }
                      BlendApplicator blender = 
-                         new BlendApplicator(new BitmapPlusRGB(currentImage), new BitmapPlusRGB((Bitmap)Bitmap.FromFile(fileName)),
+                         new BlendApplicator(new BitmapPlusRGB(currentImage), new BitmapPlusRGB((Bitmap)Bitmap.FromFile(Utility.PlatformPath(fileName))),
                                  s.fFilterPower, pState);
                      Reiterator i = new Reiterator(
                           new OneIteration(blender.ProcessScanLine), s.CyclesPerTimeSlice,
@@ -2062,7 +2062,7 @@ namespace MyLibrary {
                         info = IOExtend.GetInfoOnOriginalFile(locator);
                         if (info == OrigInfo.OriginalExists) {
                             fName = IOExtend.GetOriginalFileName(locator);
-                            temp = (Bitmap)System.Drawing.Bitmap.FromFile(fName);
+                            temp = (Bitmap)System.Drawing.Bitmap.FromFile(Utility.PlatformPath(fName));
                             referenceImage = new BitmapPlusRGB(temp);
                         }
                         else

@@ -43,6 +43,7 @@ namespace MyLibrary
 		public void SaveImage (Bitmap bm, String path, Utility.ImageFileType imgFmt, int quality)
 		{
 			if (bm == null) { return; }
+			path = Utility.PlatformPath (path);
 
 			if (imgFmt == Utility.ImageFileType.Jpg)
 			{
@@ -175,7 +176,7 @@ namespace MyLibrary
 			IOExtend ioe = new IOExtend ();
 			if (ioe.IsPathOnROM (fileNameFull)) { return false; }
 
-			Bitmap bm = (Bitmap) (Image.FromFile(fileNameFull));
+			Bitmap bm = (Bitmap) (Image.FromFile(Utility.PlatformPath(fileNameFull)));
 			Bitmap tBm = Utility.MakeBitmapCopy (bm);
 
 			int saveQuality = 85;

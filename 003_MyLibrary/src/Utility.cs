@@ -92,6 +92,15 @@ namespace MyLibrary
 			return ImageFileType.UnKnown;
 		}
 		/// <summary>
+		/// The path with the platform's separator. Paths joined with backslashes name the same
+		/// file under Mono, whose MONO_IOMAP maps them for file IO but not for GDI+, which loads
+		/// and saves the images; on Windows nothing changes.
+		/// </summary>
+		public static String PlatformPath (String path)
+		{
+			return path == null ? null : path.Replace ('\\', Path.DirectorySeparatorChar);
+		}
+		/// <summary>
 		/// MakeBitmapCopy() takes a bitmap and copies it's pixels to a new bitmap.
 		/// </summary>
 		/// <param name="OriginalBitmap">Input original image to copy.</param>

@@ -285,7 +285,7 @@ namespace PhotoProjectApp
 					}
 					// The file is read from disk on every blend. A missing or unreadable file
 					// throws here.
-					mp = new BlendApplicator(new BitmapPlusRGB((Bitmap)Image.FromFile(s)),this.gBPlus,bs.fFilterPower, pState);
+					mp = new BlendApplicator(new BitmapPlusRGB((Bitmap)Image.FromFile(MyLibrary.Utility.PlatformPath(s))),this.gBPlus,bs.fFilterPower, pState);
 					rit = new Reiterator(new OneIteration(mp.ProcessScanLine),bs.CyclesPerTimeSlice,pState,new AbortProc(mp.Abort));
 					DoImageProc(rit, null, mp, pState);
 					if(!gAbortFilter)

@@ -485,7 +485,7 @@ namespace PhotoProjectApp {
             // The loaded file is copied and then disposed, because Image.FromFile keeps the file
             // locked while the bitmap is alive. The forced collections make sure that lock is
             // released.
-            Bitmap fileLoadBmap = (Bitmap)Bitmap.FromFile(fName);
+            Bitmap fileLoadBmap = (Bitmap)Bitmap.FromFile(MyLibrary.Utility.PlatformPath(fName));
 
             retBmap = Utility.MakeBitmapCopy(fileLoadBmap);
             wrkngImgWnd.ReplaceActiveImage(retBmap, true, fName);
@@ -873,7 +873,7 @@ namespace PhotoProjectApp {
 
             // Unreadable or unsupported files are skipped quietly.
             try {
-                sourceBMap = (Bitmap)Image.FromFile(fName);
+                sourceBMap = (Bitmap)Image.FromFile(MyLibrary.Utility.PlatformPath(fName));
             } catch {
                 return;
             }

@@ -230,7 +230,7 @@ namespace PhotoProjectApp
                             // Image.FromFile keeps the file locked while the bitmap lives. A copy
                             // is handed to the viewer and the original is disposed so the file is
                             // released.
-                            tb = (Bitmap)System.Drawing.Image.FromFile(fName);
+                            tb = (Bitmap)System.Drawing.Image.FromFile(MyLibrary.Utility.PlatformPath(fName));
                         }
                         catch
                         {
@@ -263,7 +263,7 @@ namespace PhotoProjectApp
             {
                 // This branch has no try/catch, unlike the tab branch, so an unreadable file
                 // throws to the caller.
-                Bitmap tb = (Bitmap)System.Drawing.Image.FromFile(fName);
+                Bitmap tb = (Bitmap)System.Drawing.Image.FromFile(MyLibrary.Utility.PlatformPath(fName));
                 Bitmap img = Utility.MakeBitmapCopy(tb);
                 gImgWndUnAttached.AddImage(img);
                 gImgWndUnAttached.FileNameFull = fName;
@@ -287,7 +287,7 @@ namespace PhotoProjectApp
         /// </summary>
         public void AddImageInNewHiddenTab(string fName)
         {
-            Bitmap btemp = (Bitmap)System.Drawing.Image.FromFile(fName);
+            Bitmap btemp = (Bitmap)System.Drawing.Image.FromFile(MyLibrary.Utility.PlatformPath(fName));
             Bitmap b = Utility.MakeBitmapCopy(btemp);
             btemp.Dispose();
             GC.Collect();
@@ -541,7 +541,7 @@ namespace PhotoProjectApp
             }
 
             Bitmap ib;
-            Bitmap imgHold = (Bitmap)System.Drawing.Image.FromFile(fName);
+            Bitmap imgHold = (Bitmap)System.Drawing.Image.FromFile(MyLibrary.Utility.PlatformPath(fName));
             ib = Utility.MakeBitmapCopy(imgHold);
             Guid key = actImgWnd.Identifier;
             // The viewer gets the copy, and the loaded original is disposed after it so the file
@@ -968,8 +968,7 @@ namespace PhotoProjectApp
                 Utility.DetermineFileType(Path.GetExtension(gDirListing[gFileNavigationCursor]));
 
                 Bitmap img;
-                Bitmap tb = (Bitmap)System.Drawing.Image.FromFile(
-                                                gDirListing[gFileNavigationCursor]);
+                Bitmap tb = (Bitmap)System.Drawing.Image.FromFile(MyLibrary.Utility.PlatformPath(gDirListing[gFileNavigationCursor]));
                 img = Utility.MakeBitmapCopy(tb);
 
                 imgWnd viewer = ActiveImageWindow();

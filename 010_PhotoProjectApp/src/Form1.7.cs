@@ -604,7 +604,7 @@ namespace PhotoProjectApp
                     }
                     // The reopened file is the primary source of the blend, and the current image
                     // is the secondary one.
-                    bmp = (Bitmap)Image.FromFile(reopenFileName);
+                    bmp = (Bitmap)Image.FromFile(MyLibrary.Utility.PlatformPath(reopenFileName));
                     mp = new BlendApplicator(new BitmapPlusRGB(bmp), // must be primary src
                             gBigBoardBPlus,
                             bs.fFilterPower, ps);

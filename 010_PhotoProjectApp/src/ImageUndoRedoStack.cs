@@ -284,7 +284,7 @@ namespace PhotoProjectApp
 	  internal void ReloadTempFile(ref StackItem item){
       	if (item.bSavedToDisk){
       	    //reload from disk...
-      		item.prevImage = (Bitmap) Image.FromFile(item.tempFileName);
+      		item.prevImage = (Bitmap) Image.FromFile(MyLibrary.Utility.PlatformPath(item.tempFileName));
       	}//if
       }//ReloadTempFile
 	  

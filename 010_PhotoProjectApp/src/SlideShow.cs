@@ -195,7 +195,7 @@ namespace PhotoProjectApp
             // A file that vanished since the list was built is skipped silently, but the cursor
             // still advances.
             if (File.Exists(gFileList[gFileCursor])){
-			    tNewImage = System.Drawing.Image.FromFile(gFileList[gFileCursor]);
+			    tNewImage = System.Drawing.Image.FromFile(MyLibrary.Utility.PlatformPath(gFileList[gFileCursor]));
 			    // Works from a copy so the source image can be disposed and the file is not held
 			    // open by Image.FromFile.
 			    bmp = MyLibrary.Utility.MakeBitmapCopy((Bitmap) tNewImage);
@@ -263,7 +263,7 @@ namespace PhotoProjectApp
 			    }
 			}
 			// Unlike the forward step, there is no existence check here, so a missing file throws.
-			System.Drawing.Image tNewImage = System.Drawing.Image.FromFile(gFileList[gFileCursor]);
+			System.Drawing.Image tNewImage = System.Drawing.Image.FromFile(MyLibrary.Utility.PlatformPath(gFileList[gFileCursor]));
 			Bitmap bmp = MyLibrary.Utility.MakeBitmapCopy((Bitmap) tNewImage);
 		    tNewImage.Dispose();
 		    GC.Collect();

@@ -735,7 +735,7 @@ namespace MyLibrary {
                         }
 
                     } else {    // we've got a picture file
-                        Image srcImg = Image.FromFile(gThumbsArr[x].path);
+                        Image srcImg = Image.FromFile(Utility.PlatformPath(gThumbsArr[x].path));
                         gThumbsArr[x].thumbsFileIsAnImage = true;
 
                         // Resize to current thumbnailsize with same aspect ratio.
