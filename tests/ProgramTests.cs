@@ -27,8 +27,25 @@ namespace PhotoView.Tests
             for (int i = 0; i < times; i++) { Application.DoEvents(); System.Threading.Thread.Sleep(10); }
         }
 
+        // a message box the test did not expect is closed, so that the run goes on, and reported
+        static readonly System.Collections.Generic.List<string> UnexpectedBoxes = new System.Collections.Generic.List<string>();
+        static Timer watchdog;
+
         static Form1 StartProgram()
         {
+            if (watchdog == null)
+            {
+                watchdog = new Timer { Interval = 250 };
+                watchdog.Tick += (o, e) =>
+                {
+                    foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToArray())
+                    {
+                        UnexpectedBoxes.Add(box.Text);
+                        box.Close();
+                    }
+                };
+                watchdog.Start();
+            }
             var form = new Form1();
             // the test host's own arguments are no image files
             Field<Timer>(form, "WaitForInterfaceSetDelayTimer").Stop();
@@ -158,6 +175,125 @@ namespace PhotoView.Tests
             Field<NumericUpDown>(form, "opacityUD").Value = 0.4M;
             Assert.Equal(40, Field<TrackBar>(form, "opacityTB").Value);
             form.Close();
+        }
+    
+        // answers the next modal dialog from inside its own message loop
+        static void WhenShown<T>(Action<T> act) where T : Form
+        {
+            var t = new Timer { Interval = 100 };
+            t.Tick += (o, e) =>
+            {
+                T dlg = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
+                if (dlg == null) return;
+                t.Stop();
+                act(dlg);
+            };
+            t.Start();
+        }
+
+        static string[] ListedNames(FileSystemNavigator nav) =>
+            Field<ListView>(nav, "filesLv").Items.Cast<ListViewItem>().Select(i => Path.GetFileName((string)i.Tag)).ToArray();
+
+        [Fact]
+        public void SaveAsAnotherFormatThroughTheNavigator()
+        {
+            string dir = ImageFolder("a.png");
+            Form1 form = StartProgram();
+            Call(form, "OpenNewImageInNewTab", Path.Combine(dir, "a.png"));
+            Pump();
+            WhenShown<FileSystemNavigator>(nav =>
+            {
+                nav.UpdatingSelectedFilePath = "copy.jpg";
+                Field<Button>(nav, "OpenSaveBtn").PerformClick();
+            });
+            Call(form, "SaveAsMnuItem_Click", null, EventArgs.Empty);
+            Pump();
+            string saved = Path.Combine(dir, "copy.jpg");
+            Assert.True(File.Exists(saved));
+            using (Image img = Image.FromFile(saved))
+                Assert.Equal(ImageFormat.Jpeg.Guid, img.RawFormat.Guid);
+            Assert.Equal(saved, Utility.PlatformPath(Active(form).FileNameFull));
+            form.Close();
+        }
+
+        [Fact]
+        public void SlideShowStepsThroughTheFolder()
+        {
+            string dir = ImageFolder("a.png", "b.png", "c.png");
+            Form1 form = StartProgram();
+            Call(form, "OpenNewImageInNewTab", Path.Combine(dir, "a.png"));
+            Pump();
+            Call(form, "slideShowCfg_Click", null, EventArgs.Empty);
+            Field<NumericUpDown>(form, "secsPerImageUD").Value = 0.1M;
+            Call(form, "startSlideShowBtn_Click", null, EventArgs.Empty);
+            var shown = new System.Collections.Generic.HashSet<string>();
+            for (int i = 0; i < 60 && shown.Count < 3; i++)
+            {
+                Pump(5);
+                shown.Add(Path.GetFileName(Active(form).FileNameFull));
+            }
+            Assert.Equal(3, shown.Count);
+            Call(form, "SlideShowAutoStartCmd");   // the start/stop toggle ends the show
+            form.Close();
+        }
+
+        [Fact]
+        public void PreferencesAreWrittenAtClosingAndReadAtTheNextStart()
+        {
+            Form1 form = StartProgram();
+            var item = Field<ToolStripMenuItem>(form, "DisableTabCloseOnDoubleClickMnuCmd");
+            bool toggled = !item.Checked;
+            Call(form, "DisableTabCloseOnDoubleClickMnuCmd_Click", null, EventArgs.Empty);
+            form.Close();
+
+            Form1 again = StartProgram();
+            Assert.Equal(toggled, Field<ToolStripMenuItem>(again, "DisableTabCloseOnDoubleClickMnuCmd").Checked);
+            Call(again, "DisableTabCloseOnDoubleClickMnuCmd_Click", null, EventArgs.Empty);
+            again.Close();
+        }
+
+        [Fact]
+        public void NavigatorListsSortsRenamesAndDeletes()
+        {
+            string dir = ImageFolder("img10.png", "img2.png", "img1.png");
+            Form1 form = StartProgram();
+            Call(form, "ManageFilesMenuCmd_Clicked", null, EventArgs.Empty);
+            Pump();
+            FileSystemNavigator nav = Application.OpenForms.OfType<FileSystemNavigator>().Single();
+            Call(nav, "ChangeCWD", dir, true);
+            Pump();
+            Assert.Equal(3, ListedNames(nav).Length);
+
+            Call(nav, "filesLv_ColumnClick", null, new ColumnClickEventArgs(0));
+            string[] once = ListedNames(nav);
+            Call(nav, "filesLv_ColumnClick", null, new ColumnClickEventArgs(0));
+            string[] twice = ListedNames(nav);
+            // natural name order one way, its reverse the other
+            string[] natural = { "img1.png", "img2.png", "img10.png" };
+            Assert.Equal(natural, once[0] == "img1.png" ? once : twice);
+            Assert.Equal(Enumerable.Reverse(once), twice);
+
+            ListView files = Field<ListView>(nav, "filesLv");
+            files.Items.Cast<ListViewItem>().First(i => ((string)i.Tag).EndsWith("img2.png")).Selected = true;
+            WhenShown<RenameFileDialogForm>(dlg => { dlg.textBox1.Text = "renamed.png"; dlg.DialogResult = DialogResult.OK; });
+            Call(nav, "Rename_FILE_filesLvMenu_Click", null, EventArgs.Empty);
+            Pump();
+            Assert.True(File.Exists(Path.Combine(dir, "renamed.png")));
+            Assert.False(File.Exists(Path.Combine(dir, "img2.png")));
+            Assert.Contains("renamed.png", ListedNames(nav));
+
+            foreach (ListViewItem i in files.Items) i.Selected = ((string)i.Tag).EndsWith("img1.png");
+            // in the thumbnail view the grid's selection goes along, as its clicks keep it
+            var thumbs = Field<ThumbGroup>(nav, "thumbPanel");
+            if (Field<bool>(nav, "gThumbViewMode"))
+                thumbs.ForwardSelections(new[] { files.SelectedIndices[0] });
+            Call(nav, "DeleteMnuItem_Click", null, EventArgs.Empty);
+            Pump();
+            Assert.False(File.Exists(Path.Combine(dir, "img1.png")));
+            Assert.DoesNotContain("img1.png", ListedNames(nav));
+            nav.Close();
+            form.Close();
+            Assert.Empty(UnexpectedBoxes);
         }
     }
 }

@@ -549,6 +549,10 @@ namespace PhotoProjectApp
 
         private void Form1_Resize(object sender, EventArgs e)
         {
+            // Auto-scaling in InitializeComponent resizes the form before the preferences are
+            // handed in (Mono's default font differs from the designer's); there is nothing to
+            // record or lay out yet.
+            if (gFilerPrefsStatic == null) return;
             if (this.WindowState == FormWindowState.Maximized)
                 gFilerPrefsStatic.gFormWindowStatePref = FormWindowState.Maximized;
             else if (this.WindowState == FormWindowState.Normal)

@@ -319,7 +319,7 @@ namespace PhotoProjectApp
                         }
                         lvItem.Text = renameFileDialogForm.NewFileNameOnly;
                         lvItem.Tag = newInputFullFilePath.ToString();
-                        filesLv.Items[filesLv.SelectedItems[0].Index] = lvItem;
+                        // lvItem is the listed item itself, so the new Text and Tag already show
                         if (!gThumbViewMode)
                         {
                             filesLv.Refresh();
@@ -418,7 +418,7 @@ namespace PhotoProjectApp
 
             lvItem.Text = renameFileDialogForm.NewFileNameOnly;
             lvItem.Tag = fileNameInputBldr.ToString();
-            filesLv.Items[filesLv.SelectedItems[0].Index] = lvItem;
+            // lvItem is the listed item itself, so the new Text and Tag already show
             if (!gThumbViewMode)
             {
                 filesLv.Refresh();
@@ -871,7 +871,7 @@ namespace PhotoProjectApp
             }
 
             lvItem.Text = fileNameInput;
-            dirsLv.Items[dirsLv.SelectedItems[0].Index] = lvItem;
+            // lvItem is the listed item itself, so the new Text already shows
 
             //scroll the renamed folder into view
             for (int i = 0; i < dirsLv.Items.Count; i++)
