@@ -651,6 +651,7 @@ namespace PhotoProjectApp {
             // CorrelationCnfgPanel
             this.CorrelationCnfgPanel.Name = "CorrelationCnfgPanel";
             this.CorrelationCnfgPanel.Size = new System.Drawing.Size(160, 260);
+            this.CorrelationCnfgPanel.Visible = false;
             this.CorrelationCnfgPanel.Controls.AddRange(new System.Windows.Forms.Control[] {
                 this.CorrelationCfgGB,
                 this.ScriptConfigGBox});
