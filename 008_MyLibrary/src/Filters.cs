@@ -368,22 +368,31 @@ namespace MyLibrary
         // Kernels named by the filters that use them. A power is the centre weight over what the
         // surrounding cells take away or add, so a smaller power gives a stronger effect.
 
-        // 3x3 sharpen: -1 around, centre 8 + power, sum = power
+        // Sharpening: a negative surround, weighted on the centre row and column (side) and
+        // elsewhere (corner), and a centre of what the surround takes away plus the power, so the
+        // kernel sums to the power. 3x3 with -1 all round: 8 + power in the centre.
         public class Sharpen : KernelBase
         {
-            private readonly int _power;
-            public Sharpen(int power) : base(3)
+            private readonly int _power, _side, _corner;
+            public Sharpen(int power) : this(3, power, -1, -1) { }
+            protected Sharpen(int size, int power, int side, int corner) : base(size)
             {
                 _power = power;
+                _side = side;
+                _corner = corner;
                 this._kernel = new int[this._size, this._size];
                 Fill();
             }
             public override void Fill()
             {
+                int r = _size >> 1, surround = 0;
                 for (int i = 0; i < _size; i++)
                     for (int k = 0; k < _size; k++)
-                        this._kernel[i, k] = -1;
-                MiddleCell = _size * _size - 1 + _power;
+                    {
+                        this._kernel[i, k] = (i == r || k == r) ? _side : _corner;
+                        surround += this._kernel[i, k];
+                    }
+                MiddleCell = _power - (surround - _side);
             }
         }
 
@@ -393,61 +402,22 @@ namespace MyLibrary
             public EdgeDetector(int power) : base(power) { }
         }
 
-        // 3x3 with Gaussian-shaped surround: corners -1, sides -2, centre 12 + power
-        public class CGaussSharpen : KernelBase
+        // Gaussian-shaped surround: corners -1, sides -2, centre 12 + power
+        public class CGaussSharpen : Sharpen
         {
-            private readonly int _power;
-            public CGaussSharpen(int power) : base(3)
-            {
-                _power = power;
-                this._kernel = new int[this._size, this._size];
-                Fill();
-            }
-            public override void Fill()
-            {
-                for (int i = 0; i < _size; i++)
-                    for (int k = 0; k < _size; k++)
-                        this._kernel[i, k] = (i == 1 || k == 1) ? -2 : -1;
-                MiddleCell = 12 + _power;
-            }
+            public CGaussSharpen(int power) : base(3, power, -2, -1) { }
         }
 
         // a touch of sharpening: the four side neighbours -1, centre 4 + power
-        public class SoftTouch : KernelBase
+        public class SoftTouch : Sharpen
         {
-            private readonly int _power;
-            public SoftTouch(int power) : base(3)
-            {
-                _power = power;
-                this._kernel = new int[this._size, this._size];
-                Fill();
-            }
-            public override void Fill()
-            {
-                for (int i = 0; i < _size; i++)
-                    for (int k = 0; k < _size; k++)
-                        this._kernel[i, k] = (i == 1 || k == 1) ? -1 : 0;
-                MiddleCell = 4 + _power;
-            }
+            public SoftTouch(int power) : base(3, power, -1, 0) { }
         }
 
         // 5x5 box of -1 around a centre of 24 + power
-        public class ChineeseBoxSharp : KernelBase
+        public class ChineeseBoxSharp : Sharpen
         {
-            private readonly int _power;
-            public ChineeseBoxSharp(int power) : base(5)
-            {
-                _power = power;
-                this._kernel = new int[this._size, this._size];
-                Fill();
-            }
-            public override void Fill()
-            {
-                for (int i = 0; i < _size; i++)
-                    for (int k = 0; k < _size; k++)
-                        this._kernel[i, k] = -1;
-                MiddleCell = _size * _size - 1 + _power;
-            }
+            public ChineeseBoxSharp(int power) : base(5, power, -1, -1) { }
         }
 
         // Gaussian weights scaled to whole numbers, 256 in the centre

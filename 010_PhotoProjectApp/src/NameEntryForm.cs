@@ -6,18 +6,14 @@ namespace PhotoProjectApp
     /// <summary>
     /// The navigator's small name dialogs: a prompt, a text box, OK and Cancel.
     /// </summary>
-    public class NameEntryForm : Form
+    public class NameEntryForm : PlainDialog
     {
         public TextBox textBox1 = new TextBox();
         protected Label promptLabel = new Label();
 
-        public NameEntryForm(string title, string prompt)
+        public NameEntryForm(string title, string prompt) : base(title, 320, 110)
         {
-            Text = title;
-            FormBorderStyle = FormBorderStyle.FixedDialog;
             StartPosition = FormStartPosition.Manual;
-            MinimizeBox = MaximizeBox = ShowInTaskbar = false;
-            ClientSize = new Size(320, 110);
             promptLabel.Text = prompt;
             promptLabel.SetBounds(10, 10, 300, 18);
             textBox1.SetBounds(10, 30, 300, 22);

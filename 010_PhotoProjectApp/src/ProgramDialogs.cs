@@ -7,9 +7,25 @@ using MyLibrary;
 namespace PhotoProjectApp
 {
     /// <summary>
+    /// The look the program's small dialogs share: fixed border, no minimize or maximize, not in
+    /// the task bar.
+    /// </summary>
+    public class PlainDialog : Form
+    {
+        public PlainDialog(string title, int width, int height)
+        {
+            Text = title;
+            FormBorderStyle = FormBorderStyle.FixedDialog;
+            StartPosition = FormStartPosition.CenterParent;
+            MinimizeBox = MaximizeBox = ShowInTaskbar = false;
+            ClientSize = new Size(width, height);
+        }
+    }
+
+    /// <summary>
     /// The About box; it shows the text that the start-up trial check last set.
     /// </summary>
-    public class AboutBox1 : Form
+    public class AboutBox1 : PlainDialog
     {
         private static string gAboutText = "";
 
@@ -18,13 +34,8 @@ namespace PhotoProjectApp
             gAboutText = text;
         }
 
-        public AboutBox1()
+        public AboutBox1() : base("About Image Window", 380, 170)
         {
-            Text = "About Image Window";
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            StartPosition = FormStartPosition.CenterParent;
-            MinimizeBox = MaximizeBox = ShowInTaskbar = false;
-            ClientSize = new Size(380, 170);
             Label info = new Label { Text = "Image Window\r\n\r\n" + gAboutText };
             info.SetBounds(12, 12, 356, 110);
             Button okBtn = new Button { Text = "OK", DialogResult = DialogResult.OK };
@@ -38,19 +49,14 @@ namespace PhotoProjectApp
     /// Registration: a user name and a serial number. A registered or temporary key is stored
     /// where the start-up check reads it; anything else is refused.
     /// </summary>
-    public class RegForm : Form
+    public class RegForm : PlainDialog
     {
         private const string RegistryLoc = "HKEY_CURRENT_USER\\Software\\SystemSoft";
         private readonly TextBox nameBox = new TextBox();
         private readonly TextBox serialBox = new TextBox();
 
-        public RegForm()
+        public RegForm() : base("Register Image Window", 340, 130)
         {
-            Text = "Register Image Window";
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            StartPosition = FormStartPosition.CenterParent;
-            MinimizeBox = MaximizeBox = ShowInTaskbar = false;
-            ClientSize = new Size(340, 130);
             Label nameLbl = new Label { Text = "Name:" };
             nameLbl.SetBounds(12, 15, 90, 18);
             nameBox.SetBounds(104, 12, 224, 22);
@@ -106,7 +112,7 @@ namespace PhotoProjectApp
     /// <summary>
     /// How many video frames to rip, and whether to a folder (in which format) or to new tabs.
     /// </summary>
-    public class RipFramesForm : Form
+    public class RipFramesForm : PlainDialog
     {
         public RadioButton nFramesRBtn = new RadioButton { Text = "Frames:", Checked = true };
         public RadioButton nSecsRBtn = new RadioButton { Text = "Seconds:" };
@@ -118,13 +124,8 @@ namespace PhotoProjectApp
         private readonly ComboBox formatCombo = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList };
         private readonly NumericUpDown qualityUD = new NumericUpDown { Minimum = 1, Maximum = 100, Value = 95 };
 
-        public RipFramesForm()
+        public RipFramesForm() : base("Rip video frames", 360, 200)
         {
-            Text = "Rip video frames";
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            StartPosition = FormStartPosition.CenterParent;
-            MinimizeBox = MaximizeBox = ShowInTaskbar = false;
-            ClientSize = new Size(360, 200);
             nFramesRBtn.SetBounds(12, 12, 90, 20);
             framesUD.SetBounds(104, 12, 80, 20);
             nSecsRBtn.SetBounds(12, 38, 90, 20);
