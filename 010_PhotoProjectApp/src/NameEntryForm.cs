@@ -17,13 +17,8 @@ namespace PhotoProjectApp
             promptLabel.Text = prompt;
             promptLabel.SetBounds(10, 10, 300, 18);
             textBox1.SetBounds(10, 30, 300, 22);
-            Button okBtn = new Button { Text = "OK", DialogResult = DialogResult.OK };
-            okBtn.SetBounds(154, 78, 75, 24);
-            Button cancelBtn = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel };
-            cancelBtn.SetBounds(235, 78, 75, 24);
-            AcceptButton = okBtn;
-            CancelButton = cancelBtn;
-            Controls.AddRange(new Control[] { promptLabel, textBox1, okBtn, cancelBtn });
+            Controls.AddRange(new Control[] { promptLabel, textBox1 });
+            AddOkCancel();
         }
     }
 

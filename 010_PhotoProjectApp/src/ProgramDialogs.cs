@@ -20,6 +20,19 @@ namespace PhotoProjectApp
             MinimizeBox = MaximizeBox = ShowInTaskbar = false;
             ClientSize = new Size(width, height);
         }
+
+        // OK and Cancel at the bottom right; OK returns DialogResult.OK
+        protected Button AddOkCancel()
+        {
+            Button okBtn = new Button { Text = "OK", DialogResult = DialogResult.OK };
+            okBtn.SetBounds(ClientSize.Width - 168, ClientSize.Height - 36, 75, 24);
+            Button cancelBtn = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel };
+            cancelBtn.SetBounds(ClientSize.Width - 87, ClientSize.Height - 36, 75, 24);
+            AcceptButton = okBtn;
+            CancelButton = cancelBtn;
+            Controls.AddRange(new Control[] { okBtn, cancelBtn });
+            return okBtn;
+        }
     }
 
     /// <summary>
@@ -63,14 +76,10 @@ namespace PhotoProjectApp
             Label serialLbl = new Label { Text = "Serial number:" };
             serialLbl.SetBounds(12, 49, 90, 18);
             serialBox.SetBounds(104, 46, 224, 22);
-            Button okBtn = new Button { Text = "OK" };
-            okBtn.SetBounds(172, 94, 75, 24);
+            Controls.AddRange(new Control[] { nameLbl, nameBox, serialLbl, serialBox });
+            Button okBtn = AddOkCancel();
+            okBtn.DialogResult = DialogResult.None;     // closes only once the key is stored
             okBtn.Click += OkBtn_Click;
-            Button cancelBtn = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel };
-            cancelBtn.SetBounds(253, 94, 75, 24);
-            AcceptButton = okBtn;
-            CancelButton = cancelBtn;
-            Controls.AddRange(new Control[] { nameLbl, nameBox, serialLbl, serialBox, okBtn, cancelBtn });
         }
 
         private void OkBtn_Click(object sender, EventArgs e)
@@ -139,14 +148,9 @@ namespace PhotoProjectApp
             Label qualityLbl = new Label { Text = "Jpeg quality:" };
             qualityLbl.SetBounds(204, 129, 80, 18);
             qualityUD.SetBounds(288, 126, 60, 20);
-            Button okBtn = new Button { Text = "OK", DialogResult = DialogResult.OK };
-            okBtn.SetBounds(192, 164, 75, 24);
-            Button cancelBtn = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel };
-            cancelBtn.SetBounds(273, 164, 75, 24);
-            AcceptButton = okBtn;
-            CancelButton = cancelBtn;
             Controls.AddRange(new Control[] { nFramesRBtn, framesUD, nSecsRBtn, secsUD, EntireVidRBtn, toFolderChk,
-                folderBox, formatCombo, qualityLbl, qualityUD, okBtn, cancelBtn });
+                folderBox, formatCombo, qualityLbl, qualityUD });
+            AddOkCancel();
         }
 
         public int FramesForward { get { return (int)framesUD.Value; } }
