@@ -158,6 +158,25 @@ namespace PhotoView.Tests
         }
 
         [Fact]
+        public void ColorLabAppliesItsSliders()
+        {
+            string dir = ImageFolder("a.png");
+            Form1 form = StartProgram();
+            Call(form, "OpenNewImageInNewTab", Path.Combine(dir, "a.png"));
+            Pump();
+            Color before = Active(form).Bitmap.GetPixel(10, 10);
+            Call(form, "ClrConfigurator_Click", null, EventArgs.Empty);
+            var lab = Field<ClrConfigurator>(form, "gConfigurator");
+            lab.Controls.Find("Red", true).OfType<TrackBar>().Single().Value = 60;
+            Call(form, "UpdateColorChanges_Click", null, EventArgs.Empty);
+            Pump();
+            Color after = Active(form).Bitmap.GetPixel(10, 10);
+            Assert.True(after.R > before.R);
+            Assert.InRange(after.B - before.B, -2, 2);
+            form.Close();
+        }
+
+        [Fact]
         public void ResizeAndOpacity()
         {
             string dir = ImageFolder("a.png");
