@@ -112,15 +112,22 @@ namespace PhotoView.Tests
             host.Close();
         }
 
+        // recall on and recording, as the program sets it for image recall
+        static imgWnd RecallingWindow(out Form host)
+        {
+            imgWnd w = Window(out host);
+            w.EnableImageRecallFeatures = true;
+            w.RecallAndRecord = true;
+            w.ImageRecallObject = new ImageRecall();
+            return w;
+        }
+
         [Fact]
         public void ReopenedFileGetsItsRememberedZoom()
         {
             string dir = TestImages.NewFolder();
             string a = SavedImage(dir, "a.png", 80, 60), b = SavedImage(dir, "b.png", 80, 60);
-            imgWnd w = Window(out Form host);
-            w.EnableImageRecallFeatures = true;
-            w.RecallAndRecord = true;
-            w.ImageRecallObject = new ImageRecall();
+            imgWnd w = RecallingWindow(out Form host);
 
             w.AddImage(new Bitmap(a), a);
             w.Zoom = 2f;
@@ -136,10 +143,7 @@ namespace PhotoView.Tests
         {
             string dir = TestImages.NewFolder();
             string a = SavedImage(dir, "a.png", 40, 30), b = SavedImage(dir, "b.png", 40, 30);
-            imgWnd w = Window(out Form host);
-            w.EnableImageRecallFeatures = true;
-            w.RecallAndRecord = true;
-            w.ImageRecallObject = new ImageRecall();
+            imgWnd w = RecallingWindow(out Form host);
             w.AddImage(TestImages.StepEdge(40, 30));
             w.AddImage(new Bitmap(a), a);
 
