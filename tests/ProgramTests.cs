@@ -63,6 +63,15 @@ namespace PhotoView.Tests
             return dir;
         }
 
+        // the program with one of the folder's images open in a tab
+        static Form1 StartWith(string dir, string name)
+        {
+            Form1 form = StartProgram();
+            Call(form, "OpenNewImageInNewTab", Path.Combine(dir, name));
+            Pump();
+            return form;
+        }
+
         static imgWnd Active(Form1 form) => (imgWnd)Call(form, "ActiveImageWindow");
 
         // one value that changes when any pixel does
@@ -94,9 +103,7 @@ namespace PhotoView.Tests
         public void ZoomFitAndStepThroughTheFolder()
         {
             string dir = ImageFolder("a.png", "b.png", "c.png");
-            Form1 form = StartProgram();
-            Call(form, "OpenNewImageInNewTab", Path.Combine(dir, "b.png"));
-            Pump();
+            Form1 form = StartWith(dir, "b.png");
             imgWnd w = Active(form);
             float before = w.Zoom;
             Call(form, "ZoomInCmd");
@@ -121,9 +128,7 @@ namespace PhotoView.Tests
         public void FilterThenUndoAndRedo()
         {
             string dir = ImageFolder("a.png");
-            Form1 form = StartProgram();
-            Call(form, "OpenNewImageInNewTab", Path.Combine(dir, "a.png"));
-            Pump();
+            Form1 form = StartWith(dir, "a.png");
             long original = PixelSum(Active(form).Bitmap);
             Call(form, "SharpenSoften_Click", null, EventArgs.Empty);
             Call(form, "UnSharp_Click", null, EventArgs.Empty);
@@ -144,9 +149,7 @@ namespace PhotoView.Tests
         public void ScriptFromTheScriptsFoldout()
         {
             string dir = ImageFolder("a.png");
-            Form1 form = StartProgram();
-            Call(form, "OpenNewImageInNewTab", Path.Combine(dir, "a.png"));
-            Pump();
+            Form1 form = StartWith(dir, "a.png");
             long original = PixelSum(Active(form).Bitmap);
             Call(form, "MostUsedScripts_Click", null, EventArgs.Empty);
             Call(form, "OilPaintScript_Click", null, EventArgs.Empty);
@@ -161,9 +164,7 @@ namespace PhotoView.Tests
         public void ColorLabAppliesItsSliders()
         {
             string dir = ImageFolder("a.png");
-            Form1 form = StartProgram();
-            Call(form, "OpenNewImageInNewTab", Path.Combine(dir, "a.png"));
-            Pump();
+            Form1 form = StartWith(dir, "a.png");
             Color before = Active(form).Bitmap.GetPixel(10, 10);
             Call(form, "ClrConfigurator_Click", null, EventArgs.Empty);
             var lab = Field<ClrConfigurator>(form, "gConfigurator");
@@ -180,9 +181,7 @@ namespace PhotoView.Tests
         public void ResizeAndOpacity()
         {
             string dir = ImageFolder("a.png");
-            Form1 form = StartProgram();
-            Call(form, "OpenNewImageInNewTab", Path.Combine(dir, "a.png"));
-            Pump();
+            Form1 form = StartWith(dir, "a.png");
             Call(form, "setDefaultSizing_Click", null, EventArgs.Empty);
             Field<NumericUpDown>(form, "NewWidthUD").Value = 32;
             Field<NumericUpDown>(form, "NewHeightUD").Value = 24;
@@ -217,9 +216,7 @@ namespace PhotoView.Tests
         public void SaveAsAnotherFormatThroughTheNavigator()
         {
             string dir = ImageFolder("a.png");
-            Form1 form = StartProgram();
-            Call(form, "OpenNewImageInNewTab", Path.Combine(dir, "a.png"));
-            Pump();
+            Form1 form = StartWith(dir, "a.png");
             WhenShown<FileSystemNavigator>(nav =>
             {
                 nav.UpdatingSelectedFilePath = "copy.jpg";
@@ -239,9 +236,7 @@ namespace PhotoView.Tests
         public void SlideShowStepsThroughTheFolder()
         {
             string dir = ImageFolder("a.png", "b.png", "c.png");
-            Form1 form = StartProgram();
-            Call(form, "OpenNewImageInNewTab", Path.Combine(dir, "a.png"));
-            Pump();
+            Form1 form = StartWith(dir, "a.png");
             Call(form, "slideShowCfg_Click", null, EventArgs.Empty);
             Field<NumericUpDown>(form, "secsPerImageUD").Value = 0.1M;
             Call(form, "startSlideShowBtn_Click", null, EventArgs.Empty);
