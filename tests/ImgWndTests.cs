@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using ImgWindow;
 using MyLibrary;
@@ -97,6 +98,23 @@ namespace PhotoView.Tests
             w.AddMode(imgWnd.SubViewMode.BestFit);
             Assert.InRange(800 * w.Zoom, w.Width - 40, w.Width);
             Assert.True(100 * w.Zoom < w.Height);
+            host.Close();
+        }
+
+        [Fact]
+        public void ScrollBarEventsMoveTheViewByTheBarsChange()
+        {
+            imgWnd w = Window(out Form host);
+            w.AddImage(TestImages.StepEdge(800, 100));
+            w.AddMode(imgWnd.SubViewMode.NoFit);
+            w.ScrollBarsVisible = true;
+            var bar = (HScrollBar)typeof(imgWnd).GetField("hScroll", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(w);
+            MethodInfo scroll = typeof(imgWnd).GetMethod("hScrollBar_Scroll", BindingFlags.Instance | BindingFlags.NonPublic);
+            int before = bar.Value;
+            // one arrow click as Mono raises it: no OldValue, then an EndScroll at the new value
+            scroll.Invoke(w, new object[] { bar, new ScrollEventArgs(ScrollEventType.SmallIncrement, -1, before + 1) });
+            scroll.Invoke(w, new object[] { bar, new ScrollEventArgs(ScrollEventType.EndScroll, -1, before + 1) });
+            Assert.Equal(before + 1, bar.Value);
             host.Close();
         }
 

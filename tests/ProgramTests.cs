@@ -169,11 +169,36 @@ namespace PhotoView.Tests
             Call(form, "ClrConfigurator_Click", null, EventArgs.Empty);
             var lab = Field<ClrConfigurator>(form, "gConfigurator");
             lab.Controls.Find("Red", true).OfType<TrackBar>().Single().Value = 60;
-            Call(form, "UpdateColorChanges_Click", null, EventArgs.Empty);
+            // Accept shows in the LAB as it opens, without scrolling
+            Button accept = lab.Controls.Cast<Control>().SelectMany(c => c.Controls.OfType<Button>()).Single(b => b.Text == "Accept");
+            Assert.True(lab.ClientRectangle.Contains(lab.RectangleToClient(accept.RectangleToScreen(accept.ClientRectangle))));
+            accept.PerformClick();
             Pump();
             Color after = Active(form).Bitmap.GetPixel(10, 10);
             Assert.True(after.R > before.R);
             Assert.InRange(after.B - before.B, -2, 2);
+            form.Close();
+        }
+
+        [Fact]
+        public void MenusZoomBoxAndFilterLabButtonsCanBeReached()
+        {
+            string dir = ImageFolder("a.png");
+            Form1 form = StartWith(dir, "a.png");
+            Field<Button>(form, "toggleOpenToolsBtn").PerformClick();
+            var menu = Field<MenuStrip>(form, "MainMnuStrip");
+            for (int i = 0; i < 100 && !menu.Visible; i++) Pump(1);
+            Assert.All(menu.Items.Cast<ToolStripItem>(), i => Assert.Equal(ToolStripItemPlacement.Main, i.Placement));
+
+            Field<NumericUpDown>(form, "zoomMagnifyUD").Value = 250;
+            Assert.Equal(2.5f, Active(form).Zoom, 2);
+
+            Call(form, "BigBoard_Click", null, EventArgs.Empty);
+            Pump();
+            Rectangle box = Field<GroupBox>(form, "BigBoardGrpBox").Bounds;
+            foreach (string name in new[] { "BigBoardApplyBtn", "BigBoardAbortBtn", "BigBoardCopyBtn", "BigBoardQuitBtn" })
+                Assert.False(box.IntersectsWith(Field<Button>(form, name).Bounds), name);
+            Field<Button>(form, "BigBoardQuitBtn").PerformClick();
             form.Close();
         }
 

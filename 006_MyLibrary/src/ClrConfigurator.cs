@@ -14,13 +14,18 @@ namespace MyLibrary
         public event EventHandler QuitDiscard;
         public event EventHandler AcceptChanges;
 
-        private readonly TrackBar red, green, blue, gamma, contrast, bright, hue, sat, light, shadows, highlights, midtones;
-        private readonly PictureBox preview = new PictureBox();
+        private TrackBar red, green, blue, gamma, contrast, bright, hue, sat, light, shadows, highlights, midtones;
+        private PictureBox preview = new PictureBox();
         private Bitmap gPreviewSource;
 
         public ClrConfigurator()
         {
-            FlowLayoutPanel sliders = new FlowLayoutPanel { Dock = DockStyle.Left, Width = 250, FlowDirection = FlowDirection.TopDown, WrapContents = false, AutoScroll = true };
+            FlowLayoutPanel sliders = new FlowLayoutPanel();
+            sliders.Dock = DockStyle.Left;
+            sliders.Width = 250;
+            sliders.FlowDirection = FlowDirection.TopDown;
+            sliders.WrapContents = false;
+            sliders.AutoScroll = true;
             red = AddSlider(sliders, "Red", 100);
             green = AddSlider(sliders, "Green", 100);
             blue = AddSlider(sliders, "Blue", 100);
@@ -34,26 +39,57 @@ namespace MyLibrary
             highlights = AddSlider(sliders, "Highlights", 100);
             midtones = AddSlider(sliders, "Mid-tones", 100);
 
-            Button acceptBtn = new Button { Text = "Accept" };
-            acceptBtn.Click += (s, e) => { if (AcceptChanges != null) AcceptChanges(this, e); };
-            Button quitBtn = new Button { Text = "Quit" };
-            quitBtn.Click += (s, e) => { if (QuitDiscard != null) QuitDiscard(this, e); };
-            sliders.Controls.Add(acceptBtn);
-            sliders.Controls.Add(quitBtn);
+            // Accept and Quit sit in a row above the sliders, so both show however long the
+            // slider column is.
+            FlowLayoutPanel buttons = new FlowLayoutPanel();
+            buttons.Dock = DockStyle.Top;
+            buttons.Height = 32;
+            Button acceptBtn = new Button();
+            acceptBtn.Text = "Accept";
+            acceptBtn.Click += new EventHandler(AcceptBtn_Click);
+            Button quitBtn = new Button();
+            quitBtn.Text = "Quit";
+            quitBtn.Click += new EventHandler(QuitBtn_Click);
+            buttons.Controls.Add(acceptBtn);
+            buttons.Controls.Add(quitBtn);
 
             preview.Dock = DockStyle.Fill;
             preview.SizeMode = PictureBoxSizeMode.Zoom;
             Controls.Add(preview);
             Controls.Add(sliders);
+            Controls.Add(buttons);
+        }
+
+        private void AcceptBtn_Click(object sender, EventArgs e)
+        {
+            if (AcceptChanges != null) AcceptChanges(this, e);
+        }
+
+        private void QuitBtn_Click(object sender, EventArgs e)
+        {
+            if (QuitDiscard != null) QuitDiscard(this, e);
         }
 
         private TrackBar AddSlider(Control panel, string name, int range)
         {
-            panel.Controls.Add(new Label { Text = name, AutoSize = true });
-            TrackBar tb = new TrackBar { Name = name, Minimum = -range, Maximum = range, TickFrequency = range / 4, Width = 220 };
-            tb.ValueChanged += (s, e) => UpdatePreview();
+            Label label = new Label();
+            label.Text = name;
+            label.AutoSize = true;
+            panel.Controls.Add(label);
+            TrackBar tb = new TrackBar();
+            tb.Name = name;
+            tb.Minimum = -range;
+            tb.Maximum = range;
+            tb.TickFrequency = range / 4;
+            tb.Width = 220;
+            tb.ValueChanged += new EventHandler(Slider_ValueChanged);
             panel.Controls.Add(tb);
             return tb;
+        }
+
+        private void Slider_ValueChanged(object sender, EventArgs e)
+        {
+            UpdatePreview();
         }
 
         public void SetOriginalImage(Bitmap original)

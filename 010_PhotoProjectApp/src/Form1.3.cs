@@ -64,6 +64,9 @@ namespace PhotoProjectApp
             toolPanel.Controls.Add(MainMnuStrip);
             MainMnuStrip.Visible = false;
             MainMnuStrip.Dock = DockStyle.Top;
+            // Every top-level menu shows in the panel's width on two rows. Set after Dock, which
+            // under Mono puts the strip back to a single row.
+            MainMnuStrip.LayoutStyle = ToolStripLayoutStyle.Flow;
 
             toolPanel.Controls.Add(toggleFullScrCtrl);
             toggleFullScrCtrl.Location = new Point(sideButtonsFlowLayout.Width + TEMPORARY_PERIOD, MainMnuStrip.Height + 3);

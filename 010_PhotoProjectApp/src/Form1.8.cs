@@ -525,9 +525,12 @@ namespace PhotoProjectApp
         {
             //Housekeeping consts for code clarity:
             //Dialog locations:
-            gDefSlideShowPanelLocation = new Point(45, 80);
-            gDefOpacityPanelLocation = new Point(45, 80);
-            gDefResamplePanelLocation = new Point(45, 80);
+            // The panels start a row lower than under a one-row menu strip: the strip takes two
+            // rows to show every top-level menu in the tool panel's width.
+            int menuSecondRow = 22;
+            gDefSlideShowPanelLocation = new Point(45, 80 + menuSecondRow);
+            gDefOpacityPanelLocation = new Point(45, 80 + menuSecondRow);
+            gDefResamplePanelLocation = new Point(45, 80 + menuSecondRow);
 
             //Default Foldout panel style for lines across the norm.:
             //Foldout width:
@@ -543,7 +546,7 @@ namespace PhotoProjectApp
             gDefAmbientColor = Color.FromArgb(255, 255, 237);
             // The Startup panel returns to this location whenever a setup panel closes or a menu
             // goes back.
-            gDefFoldoutLocation = new Point(40, 85);  // initial location in gToolPanel
+            gDefFoldoutLocation = new Point(40, 85 + menuSecondRow);  // initial location in gToolPanel
             gDefFoldoutItemFont = new Font("Trebuchet MS", 8.25f, FontStyle.Regular);
             gDefHighlightItemFont = new Font("Trebuchet MS", 9.25f, FontStyle.Bold | FontStyle.Underline);
             gDefFoldoutButtonFont = new Font("Arial Black", 8.75f, FontStyle.Regular);

@@ -648,6 +648,7 @@ namespace PhotoProjectApp {
             this.zoomMagnifyUD.Maximum = 500;
             this.zoomMagnifyUD.Value = 100;
             this.zoomMagnifyUD.SetBounds(106, 20, 50, 20);
+            this.zoomMagnifyUD.ValueChanged += new System.EventHandler(this.zoomMagnifyUD_ValueChanged);
             // CorrelationCnfgPanel
             this.CorrelationCnfgPanel.Name = "CorrelationCnfgPanel";
             this.CorrelationCnfgPanel.Size = new System.Drawing.Size(160, 260);
@@ -972,7 +973,7 @@ namespace PhotoProjectApp {
             // BigBoardGrpBox
             this.BigBoardGrpBox.Name = "BigBoardGrpBox";
             this.BigBoardGrpBox.Text = "Filter LAB";
-            this.BigBoardGrpBox.SetBounds(4, 4, 172, 440);
+            this.BigBoardGrpBox.SetBounds(4, 4, 172, 290);
             this.BigBoardGrpBox.Controls.AddRange(new System.Windows.Forms.Control[] {
                 this.BigBoardMedianBtn,
                 this.BigBoardMeanBtn,
@@ -1081,21 +1082,25 @@ namespace PhotoProjectApp {
             this.BigBoardApplyBtn.Name = "BigBoardApplyBtn";
             this.BigBoardApplyBtn.Text = "Apply";
             this.BigBoardApplyBtn.SetBounds(4, 452, 80, 24);
+            this.BigBoardApplyBtn.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left;
             this.BigBoardApplyBtn.Click += new System.EventHandler(this.BigBoardApplyBtn_Click);
             // BigBoardAbortBtn
             this.BigBoardAbortBtn.Name = "BigBoardAbortBtn";
             this.BigBoardAbortBtn.Text = "Abort";
             this.BigBoardAbortBtn.SetBounds(92, 452, 80, 24);
+            this.BigBoardAbortBtn.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left;
             this.BigBoardAbortBtn.Click += new System.EventHandler(this.BigBoardAbortBtn_Click);
             // BigBoardCopyBtn
             this.BigBoardCopyBtn.Name = "BigBoardCopyBtn";
             this.BigBoardCopyBtn.Text = "Copy";
             this.BigBoardCopyBtn.SetBounds(4, 480, 80, 24);
+            this.BigBoardCopyBtn.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left;
             this.BigBoardCopyBtn.Click += new System.EventHandler(this.BigBoardCopyBtn_Click);
             // BigBoardQuitBtn
             this.BigBoardQuitBtn.Name = "BigBoardQuitBtn";
             this.BigBoardQuitBtn.Text = "Quit";
             this.BigBoardQuitBtn.SetBounds(92, 480, 80, 24);
+            this.BigBoardQuitBtn.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left;
             // statusStrip1
             this.statusStrip1.Name = "statusStrip1";
             this.statusStrip1.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {

@@ -228,7 +228,13 @@ namespace ImgWindow
 			bool viewIndicator;
 			int relative;
 
-			relative = e.NewValue - e.OldValue;
+			// A bar's move counts from the position AdjustScrollBars last gave it: Mono's events
+			// carry no OldValue, and set the bar before a thumb drag's event. The wheel's own
+			// arguments come with no sender.
+			if (sender != null)
+				relative = e.NewValue - sBarComputer.vValue;
+			else
+				relative = e.NewValue - e.OldValue;
 
 			viewIndicator = false;
 
@@ -268,7 +274,10 @@ namespace ImgWindow
 			bool viewIndicator;
 			int relative;
 
-			relative = e.NewValue - e.OldValue;
+			if (sender != null)
+				relative = e.NewValue - sBarComputer.hValue;
+			else
+				relative = e.NewValue - e.OldValue;
 
 			viewIndicator = false;
 
