@@ -84,6 +84,16 @@ namespace PhotoView.Tests
         }
 
         [Fact]
+        public void TrialKeysReadBackAsTrialKeysWhateverTheMillisecond()
+        {
+            // GenerateKey seeds from the clock's millisecond: a second and more of calls meets every seed
+            DateTime end = DateTime.Now.AddMilliseconds(1100);
+            while (DateTime.Now < end)
+                Assert.Equal(PrintingClass.KeyType.UNREGISTEREDKEY,
+                    PrintingClass.GetKeyType(PrintingClass.GenerateKey("root", PrintingClass.KeyType.UNREGISTEREDKEY), "root"));
+        }
+
+        [Fact]
         public void CopyAndMoveAFile()
         {
             string from = TestImages.NewFolder(), to = TestImages.NewFolder();

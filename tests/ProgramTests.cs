@@ -1,10 +1,12 @@
 using System;
+using System.Diagnostics;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using System.Xml.Linq;
 using ImgWindow;
 using MyLibrary;
 using PhotoProjectApp;
@@ -82,6 +84,38 @@ namespace PhotoView.Tests
                 for (int x = 0; x < b.Width; x++)
                     sum = sum * 31 + b.GetPixel(x, y).ToArgb();
             return sum;
+        }
+
+        // the program in a process of its own, in a new home (under Mono the registry lives there)
+        static Process StartInHome(string home, string user)
+        {
+            var info = new ProcessStartInfo("mono", "\"" + typeof(Form1).Assembly.Location + "\"");
+            info.UseShellExecute = false;
+            info.EnvironmentVariables["HOME"] = home;
+            info.EnvironmentVariables["USER"] = user;
+            return Process.Start(info);
+        }
+
+        [Fact]
+        public void FirstStartUnderANameWithASpaceBeginsATrialThatADeletedTimeDoesNotRestart()
+        {
+            string home = TestImages.NewFolder();
+            string values = Path.Combine(home, ".mono/registry/CurrentUser/software/systemsoft/values.xml");
+            Process first = StartInHome(home, "John Smith");
+            for (int i = 0; i < 150 && !File.Exists(values); i++) System.Threading.Thread.Sleep(100);
+            bool ended = first.WaitForExit(4000);
+            if (!ended) first.Kill();
+            Assert.False(ended);
+            XDocument trial = XDocument.Load(values);
+            string kv = trial.Root.Elements("value").Single(v => (string)v.Attribute("name") == "KV").Value;
+            Assert.Equal(PrintingClass.KeyType.UNREGISTEREDKEY, PrintingClass.GetKeyType(kv, "JohnSmith"));
+
+            // only the start time deleted: the next start writes no fresh one
+            trial.Root.Elements("value").Single(v => (string)v.Attribute("name") == "UTIME").Remove();
+            trial.Save(values);
+            Process second = StartInHome(home, "John Smith");
+            if (!second.WaitForExit(10000)) second.Kill();
+            Assert.DoesNotContain("UTIME", File.ReadAllText(values));
         }
 
         [Fact]

@@ -435,14 +435,17 @@ namespace PhotoProjectApp
 
             KV = (string)Microsoft.Win32.Registry.GetValue(RegistryLoc, "KV", "null");
 
-            // a missing value reads as the "null" default given above
-            if (KV == null || KV == "null" || KV.Contains("not present"))
+            // Under Mono a missing key reads as the "null" default given above, not as null; a
+            // value deleted from a key that exists is not missing.
+            bool keyMissing = Microsoft.Win32.Registry.CurrentUser.OpenSubKey("Software\\" + NS_SYSTEM_SOFT) == null;
+            if (KV == null || (KV == "null" && keyMissing) || KV.Contains("not present"))
             {
 
                 DateTime dTime = System.DateTime.Now;
 
                 UTime = dTime.ToString();
-                KeyValue = PrintingClass.GenerateKey(Environment.UserName, PrintingClass.KeyType.UNREGISTEREDKEY);
+                // made from the name as the check below reads it, without spaces, commas and periods
+                KeyValue = PrintingClass.GenerateKey(Environment.UserName.Replace(" ", "").Replace(",", "").Replace(".", ""), PrintingClass.KeyType.UNREGISTEREDKEY);
                 Microsoft.Win32.Registry.SetValue(RegistryLoc, "KV", KeyValue, Microsoft.Win32.RegistryValueKind.String);
                 Microsoft.Win32.Registry.SetValue(RegistryLoc, "UNAME", Environment.UserName, Microsoft.Win32.RegistryValueKind.String);
                 Microsoft.Win32.Registry.SetValue(RegistryLoc, "UTIME", UTime, Microsoft.Win32.RegistryValueKind.String);
@@ -452,7 +455,7 @@ namespace PhotoProjectApp
 
 
             currUTime = (string)Microsoft.Win32.Registry.GetValue(RegistryLoc, "UTIME", "null");
-            if (currUTime == null || currUTime == "null" || currUTime.Contains("not present"))
+            if (currUTime == null || (currUTime == "null" && keyMissing) || currUTime.Contains("not present"))
             {
 
                 DateTime dTime = System.DateTime.Now;

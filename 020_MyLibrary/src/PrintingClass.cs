@@ -74,6 +74,10 @@ namespace MyLibrary
                 {
                     case KeyType.UNREGISTEREDKEY:
                         int randval = rand.Next(0, 15);
+                        // the digit at key position 6 stays below '4', so that GetKeyType never
+                        // reads a trial key as registered
+                        if (i == 5)
+                            randval = randval % 4;
                         randPartVal = randval.ToString("X");
                         ch = randPartVal[0];
                         keyChars[i] = ch;
