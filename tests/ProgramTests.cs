@@ -347,7 +347,19 @@ namespace PhotoView.Tests
             Assert.Equal(Enumerable.Reverse(once), twice);
 
             ListView files = Field<ListView>(nav, "filesLv");
-            files.Items.Cast<ListViewItem>().First(i => ((string)i.Tag).EndsWith("img2.png")).Selected = true;
+            var thumbs = Field<ThumbGroup>(nav, "thumbPanel");
+            // one file selected as a click selects it; in the thumbnail view, on the grid
+            void SelectOnly(string name)
+            {
+                int index = files.Items.Cast<ListViewItem>().First(i => ((string)i.Tag).EndsWith(name)).Index;
+                if (Field<bool>(nav, "gThumbViewMode"))
+                {
+                    thumbs.SelectNone(true);
+                    thumbs.ForwardSelections(new[] { index });
+                }
+                foreach (ListViewItem i in files.Items) i.Selected = i.Index == index;
+            }
+            SelectOnly("img2.png");
             WhenShown<RenameFileDialogForm>(dlg => { dlg.textBox1.Text = "renamed.png"; dlg.DialogResult = DialogResult.OK; });
             Call(nav, "Rename_FILE_filesLvMenu_Click", null, EventArgs.Empty);
             Pump();
@@ -355,15 +367,21 @@ namespace PhotoView.Tests
             Assert.False(File.Exists(Path.Combine(dir, "img2.png")));
             Assert.Contains("renamed.png", ListedNames(nav));
 
-            foreach (ListViewItem i in files.Items) i.Selected = ((string)i.Tag).EndsWith("img1.png");
-            // in the thumbnail view the grid's selection goes along, as its clicks keep it
-            var thumbs = Field<ThumbGroup>(nav, "thumbPanel");
-            if (Field<bool>(nav, "gThumbViewMode"))
-                thumbs.ForwardSelections(new[] { files.SelectedIndices[0] });
+            SelectOnly("img1.png");
             Call(nav, "DeleteMnuItem_Click", null, EventArgs.Empty);
             Pump();
             Assert.False(File.Exists(Path.Combine(dir, "img1.png")));
             Assert.DoesNotContain("img1.png", ListedNames(nav));
+
+            // into a sub-folder, by the name its row shows
+            Directory.CreateDirectory(Path.Combine(dir, "sub folder"));
+            TestImages.StepEdge(8, 8).Save(Path.Combine(dir, "sub folder", "inner.png"), ImageFormat.Png);
+            Call(nav, "ChangeCWD", dir, true);
+            Pump();
+            foreach (ListViewItem i in Field<ListView>(nav, "dirsLv").Items) i.Selected = i.Text == "sub folder";
+            Call(nav, "dirsLv_DoubleClick", null, EventArgs.Empty);
+            Pump();
+            Assert.Equal(new[] { "inner.png" }, ListedNames(nav));
             nav.Close();
             form.Close();
             Assert.Empty(UnexpectedBoxes);

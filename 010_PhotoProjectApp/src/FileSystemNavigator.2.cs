@@ -175,7 +175,7 @@ namespace PhotoProjectApp
 
                 if ((!systemFile && !hiddenFile) || (gFilerPrefsStatic.gShowAllFiles))
                 {
-                    string s2 = s.Substring(s.LastIndexOf("\\") + 1);
+                    string s2 = Path.GetFileName(s);
 
                     ListViewItem lvi = new ListViewItem(s2, 0);
 

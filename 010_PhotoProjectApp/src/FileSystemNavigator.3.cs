@@ -65,12 +65,16 @@ namespace PhotoProjectApp
                 QuickBtnToolStrip.Items.Add(AddNewButton);
                 return;
             }
-            // Each pass removes one item at the start index and the last image in the image list,
-            // so the list shrinks in step with the strip until only the default buttons are left.
+            // Each pass removes one item at the start index until only the default buttons are
+            // left; then the images after the default buttons' ones go. A button whose folder is
+            // gone has no image in the list, so the images are counted apart from the buttons.
             while (QuickBtnToolStrip.Items.Count > startIndex && QuickBtnToolStrip.Items.Count > 0)
             {
                 QuickBtnToolStrip.Items.Remove(QuickBtnToolStrip.Items[startIndex]);
-                QuickBtnToolStrip.ImageList.Images.RemoveAt(QuickBtnToolStrip.Items.Count - 1);
+            }
+            while (QuickBtnToolStrip.ImageList.Images.Count > startIndex)
+            {
+                QuickBtnToolStrip.ImageList.Images.RemoveAt(QuickBtnToolStrip.ImageList.Images.Count - 1);
             }
 
             // User buttons are rebuilt from the stored list after the old ones are cleared, which
@@ -334,15 +338,15 @@ namespace PhotoProjectApp
             folderDlg.Location = loc;
             string newFolderName = "";
             bool openFolder = false;
-            if (folderDlg.ShowDialog() == DialogResult.OK)
+            if (folderDlg.ShowDialog() == DialogResult.OK && !String.IsNullOrEmpty(folderDlg.NewFolderName))
             {
                 newFolderName = folderDlg.NewFolderName;
                 openFolder = folderDlg.OpenFolder;
             }
             else
             {
-                // On cancel the controls disabled above are enabled again before returning; the
-                // success path ends with the same block.
+                // On cancel, or with an empty name, the controls disabled above are enabled again
+                // before returning; the success path ends with the same block.
                 if (gFilerMode != FilerMode.ManageFiles)
                     OpenSaveBtn.Enabled = true;
                 CancelBtn.Enabled = true;
@@ -352,10 +356,6 @@ namespace PhotoProjectApp
                     filesLv.Enabled = true;
                 return;
             }
-
-            // An empty name returns at once, so the file view stays disabled on this path.
-            if (String.IsNullOrEmpty(newFolderName))
-                return;
 
             // Example: a working directory of C:\Pics and the name New gives C:\Pics\New.
             StringBuilder sb = new StringBuilder(gCWD);
@@ -1053,7 +1053,7 @@ namespace PhotoProjectApp
             }
             else
             {
-                shortName = gCWDCopy.Substring(gCWDCopy.LastIndexOf(@"\") + 1);
+                shortName = Path.GetFileName(gCWDCopy);
                 // Long names are cut to the first 6 and last 5 characters joined by a quote mark;
                 // for example "HolidayPictures2014" becomes "Holida'_2014"-style, 12 characters in
                 // all.
@@ -1226,7 +1226,7 @@ namespace PhotoProjectApp
 
         private void Copy_FILES_TO_MnuItem_Click(object sender, EventArgs e)
         {
-            if (filesLv.SelectedItems.Count == 0) return;
+            if (SelectedFilesCount() == 0) return;
 
             string targetPath = "";
             FolderBrowserDialog browser = new FolderBrowserDialog();

@@ -27,7 +27,7 @@ namespace PhotoProjectApp
         /// <param name="e"></param>
         private void Move_FILES_TO_MnuItem_Click(object sender, EventArgs e)
         {
-            if (filesLv.SelectedItems.Count == 0)
+            if (SelectedFilesCount() == 0)
             {
                 return;
             }
@@ -201,7 +201,7 @@ namespace PhotoProjectApp
                 return;
             }
 
-            int selectedCt = filesLv.SelectedItems.Count;
+            int selectedCt = SelectedFilesCount();
             // Zero selected items pass this test, so the SelectedItems[0] access below assumes at
             // least one selection.
             if (selectedCt > 1)
@@ -213,7 +213,11 @@ namespace PhotoProjectApp
 
             string origFullFileName = String.Empty;
 
-            ListViewItem lvItem = filesLv.SelectedItems[0];
+            ListViewItem lvItem;
+            if (gThumbViewMode)
+                lvItem = filesLv.Items[thumbPanel.GetSelectedIndices()[0]];
+            else
+                lvItem = filesLv.SelectedItems[0];
 
             origFullFileName = lvItem.Tag.ToString();
             if (!System.IO.File.Exists(origFullFileName))
@@ -345,7 +349,7 @@ namespace PhotoProjectApp
 
             //now that file conversion is successful (or not needed), attempt to rename...
 
-            StringBuilder fileNameInputBldr = new StringBuilder(origDir + "\\" + fileNameInput);
+            StringBuilder fileNameInputBldr = new StringBuilder(System.IO.Path.Combine(origDir, fileNameInput));
             FileIOPlus testRename = new FileIOPlus();
             // The rename is tried only when the pre-check returns Success; every other result
             // shows its message and leaves the file untouched.
@@ -404,11 +408,11 @@ namespace PhotoProjectApp
             // are rebuilt and the old selection index is selected again.
             if (gThumbViewMode)
             {
-                thumbPanel.RenameItem(filesLv.SelectedItems[0].Index, fileNameInputBldr.ToString());
+                thumbPanel.RenameItem(lvItem.Index, fileNameInputBldr.ToString());
                 if (showExtensionChanged)
                 {
                     //need to refresh the tab...values are out of date
-                    int iSel = filesLv.SelectedItems[0].Index;
+                    int iSel = lvItem.Index;
                     // Rebuilding the views may reorder items, so the selection is restored by
                     // position rather than by name.
                     PopulateViews(gCWD);

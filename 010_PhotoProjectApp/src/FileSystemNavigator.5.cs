@@ -964,10 +964,9 @@ namespace PhotoProjectApp
             string[] aFilesList = System.IO.Directory.GetFiles(SourceFolder);
             string[] aFoldersList = System.IO.Directory.GetDirectories(SourceFolder);
 
-            // SourceFolder.Substring(lastSl) keeps the leading backslash, so appending it straight
-            // to DestinationFolder gives a valid path without adding a separator.
-            int lastSl = SourceFolder.LastIndexOf("\\");
-            string topDirName = SourceFolder.Substring(lastSl);
+            // The folder's own name with a leading backslash, so appending it straight to
+            // DestinationFolder gives a valid path without adding a separator.
+            string topDirName = "\\" + System.IO.Path.GetFileName(SourceFolder);
             StringBuilder nameOfNewDestinationDir = new StringBuilder(DestinationFolder + topDirName);
 
             if (!System.IO.Directory.Exists(nameOfNewDestinationDir.ToString()))

@@ -591,13 +591,12 @@ namespace PhotoProjectApp
         }
 
         /// <summary>
-        /// Same as GetSelectedItemsFromListView, but it takes the file names from the thumbnail
-        /// panel's selection. The count used for the 6-item check still comes from filesLv, whose
-        /// selection is kept in step by ThumbGroup_ThumbSelectionChanged.
+        /// Same as GetSelectedItemsFromListView, but it takes the file names and their count from
+        /// the thumbnail panel's selection.
         /// </summary>
         private void GetSelecteItemsFromThumbGroup()
         {
-            int itemsSelected = filesLv.SelectedIndices.Count;
+            int itemsSelected = SelectedFilesCount();
             if (itemsSelected == 0)
             {
                 return;
@@ -764,6 +763,18 @@ namespace PhotoProjectApp
             thumbPanel.BringToFront();
             thumbPanel.Show();
             ArrangeFNavForm();
+        }
+
+        /// <summary>
+        /// The number of files selected in the view shown. In thumbnail view it is the thumbnail
+        /// panel's count: Mono's ListView counts no selection before it has a window, which
+        /// filesLv never gets in that view, though the thumbnails' clicks mark its items selected.
+        /// </summary>
+        private int SelectedFilesCount()
+        {
+            if (gThumbViewMode)
+                return thumbPanel.SelectedItemsCount;
+            return filesLv.SelectedItems.Count;
         }
 
         private int[] GetFileLvSelectionIndexes()

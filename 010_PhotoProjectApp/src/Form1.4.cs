@@ -602,9 +602,8 @@ namespace PhotoProjectApp {
                 var tempSB = new StringBuilder(saveFileForm.FilerPrefsStatic.gSaveDirectoryName + "\\" +
                              saveFileForm.UpdatingSelectedFilePath);
                 fName = tempSB.ToString();
-                // This check never matches, because the string always contains at least the "\\"
-                // separator.
-                if(fName.CompareTo("") == 0) {
+                // The name the user typed, without the extension the navigator adds to it.
+                if(Path.GetFileNameWithoutExtension(saveFileForm.UpdatingSelectedFilePath).CompareTo("") == 0) {
                     dr_checkValid = MessageBox.Show("Please enter a filename", "FILE NAME IS BLANK", MessageBoxButtons.OKCancel);
                     if(dr_checkValid == DialogResult.Cancel)
                         return;
