@@ -60,19 +60,32 @@ namespace PhotoView.Tests
         }
 
         [Fact]
-        public void ExecuteJobWritesAResultForEachFile()
+        public void ExecuteJobBlursEachFileAndReadsA32BitImageAsIts24BitCopy()
         {
             string dir = TestImages.NewFolder();
-            string[] files = { Path.Combine(dir, "a.png"), Path.Combine(dir, "b.png") };
-            foreach (string f in files)
-                TestImages.StepEdge(10, 6).Save(f, ImageFormat.Png);
-            var batch = new BatchProcess((string[])files.Clone());
+            string[] files = { Path.Combine(dir, "rgb.png"), Path.Combine(dir, "rgba.png") };
+            Bitmap edge = TestImages.StepEdge(10, 6);
+            edge.Save(files[0], ImageFormat.Png);
+            using (var rgba = new Bitmap(10, 6, PixelFormat.Format32bppArgb))
+            {
+                using (Graphics g = Graphics.FromImage(rgba)) g.DrawImage(edge, 0, 0, 10, 6);
+                rgba.Save(files[1], ImageFormat.Png);
+            }
+            // the job writes its results beside the sources and puts their names in the array
+            string[] results = (string[])files.Clone();
+            var batch = new BatchProcess(results);
             batch.MaximumPerformance = true;
             var step = new BatchStep(StepType.GaussianBlur);
             step.FilterSize = 3;
             batch.AddStep(step);
             Assert.True(batch.ExecuteJob());
-            Assert.Equal(4, Directory.GetFiles(dir, "*.png").Length);
+            using (var fromRgb = new Bitmap(results[0]))
+            using (var fromRgba = new Bitmap(results[1]))
+            {
+                Assert.InRange(fromRgb.GetPixel(4, 3).G, 1, 254);
+                for (int x = 0; x < 10; x++)
+                    Assert.Equal(fromRgb.GetPixel(x, 3).ToArgb(), fromRgba.GetPixel(x, 3).ToArgb());
+            }
         }
 
         [Fact]

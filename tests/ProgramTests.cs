@@ -194,6 +194,61 @@ namespace PhotoView.Tests
             form.Close();
         }
 
+        // spread of the green values inside a margin
+        static double Noise(Bitmap b, int margin)
+        {
+            double sum = 0, squares = 0, n = 0;
+            for (int y = margin; y < b.Height - margin; y++)
+                for (int x = margin; x < b.Width - margin; x++) { int v = b.GetPixel(x, y).G; sum += v; squares += v * v; n++; }
+            return Math.Sqrt(squares / n - (sum / n) * (sum / n));
+        }
+
+        [Fact]
+        public void NoiseReduxScriptLowersTheNoiseOfAGreyCard()
+        {
+            // a grey card with Gaussian noise, black and white strips at its sides
+            var random = new Random(1);
+            string dir = TestImages.NewFolder();
+            TestImages.Make(96, 64, (x, y) =>
+            {
+                double noise = Math.Sqrt(-2 * Math.Log(1 - random.NextDouble())) * Math.Cos(2 * Math.PI * random.NextDouble()) * 11;
+                int v = x < 4 ? 0 : x >= 92 ? 255 : Math.Max(0, Math.Min(255, (int)(128 + noise)));
+                return Color.FromArgb(v, v, v);
+            }).Save(Path.Combine(dir, "card.png"), ImageFormat.Png);
+            Form1 form = StartWith(dir, "card.png");
+            double before = Noise(Active(form).Bitmap, 10);
+            Call(form, "VerySubtleNR_Click", null, EventArgs.Empty);
+            Call(form, "DoVerySubtleNR", EventArgs.Empty);
+            Pump();
+            Assert.True(Noise(Active(form).Bitmap, 10) < before * 0.8);
+            form.Close();
+        }
+
+        [Fact]
+        public void BlendWithTheImageInAnotherTab()
+        {
+            string dir = TestImages.NewFolder();
+            TestImages.Make(40, 30, (x, y) => Color.FromArgb(200, 200, 200)).Save(Path.Combine(dir, "light.png"), ImageFormat.Png);
+            TestImages.Make(20, 15, (x, y) => Color.FromArgb(40, 40, 40)).Save(Path.Combine(dir, "dark.png"), ImageFormat.Png);
+            Form1 form = StartWith(dir, "dark.png");
+            Call(form, "OpenNewImageInNewTab", Path.Combine(dir, "light.png"));
+            Pump();
+            WhenShown<TabPickerForm>(dlg =>
+            {
+                ListBox tabs = dlg.Controls.OfType<ListBox>().Single();
+                Assert.Single(tabs.Items);
+                tabs.SelectedIndex = 0;
+                dlg.DialogResult = DialogResult.OK;
+            });
+            Call(form, "CompositeWithAnotherTabImage_Click", null, EventArgs.Empty);
+            Call(form, "DoCompositeWithPickedImage_Click", EventArgs.Empty);
+            Pump();
+            Bitmap result = Active(form).Bitmap;
+            Assert.Equal(new Size(40, 30), result.Size);
+            Assert.InRange(result.GetPixel(20, 15).G, 60, 180);
+            form.Close();
+        }
+
         [Fact]
         public void ColorLabAppliesItsSliders()
         {

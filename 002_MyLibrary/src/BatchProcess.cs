@@ -642,7 +642,8 @@ namespace MyLibrary {
 
             fileCount = imageFiles.Length;
 			try{
-				currentImage = (Bitmap)Bitmap.FromFile(Utility.PlatformPath(imageFiles[0]), false);
+				// a 24-bit copy, as the applicators read three bytes a pixel
+				currentImage = Utility.MakeBitmapCopy((Bitmap)Bitmap.FromFile(Utility.PlatformPath(imageFiles[0]), false));
 				
 				} catch {
 				return false;
@@ -734,7 +735,7 @@ namespace MyLibrary {
 				// The next file is loaded only after the previous bitmap is disposed. A load
 				// failure here is not caught and propagates to the caller.
 				if ( nFileIdx < fileCount)  {
-					currentImage = (Bitmap)Bitmap.FromFile(Utility.PlatformPath(imageFiles[nFileIdx]), false);
+					currentImage = Utility.MakeBitmapCopy((Bitmap)Bitmap.FromFile(Utility.PlatformPath(imageFiles[nFileIdx]), false));
                     updateStatusData.FileName = imageFiles[nFileIdx];
 				
                 }

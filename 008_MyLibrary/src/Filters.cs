@@ -470,9 +470,28 @@ namespace MyLibrary
             public Blur5x5() : base(5, 0) { }
         }
 
-        public class OrthNoiseRedux : OrthogonalKernel
+        // Noise reduction along the centre row and column of a 7x7 kernel, the Orthogonal
+        // filter's size: every weight positive, halving outward from 8 beside the centre, and the
+        // power in the centre, so a larger power smooths less.
+        public class OrthNoiseRedux : KernelBase
         {
-            public OrthNoiseRedux(int power) : base(power) { }
+            private int _power;
+            public OrthNoiseRedux(int power) : base(7)
+            {
+                _power = power;
+                this._kernel = new int[this._size, this._size];
+                Fill();
+            }
+            public override void Fill()
+            {
+                int r = _size >> 1;
+                for (int d = 1; d <= r; d++)
+                {
+                    this._kernel[r - d, r] = this._kernel[r + d, r] = 16 >> d;
+                    this._kernel[r, r - d] = this._kernel[r, r + d] = 16 >> d;
+                }
+                MiddleCell = _power;
+            }
         }
 
         // Deinterlace kernels mix each line with the lines above and below: k[row, col], the first

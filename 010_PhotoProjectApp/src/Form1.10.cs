@@ -1003,9 +1003,43 @@ namespace PhotoProjectApp
         }
         internal void CompositeWithAnotherTabImage_Click(object sender, EventArgs e)
         {
+            // the image shown in a tab the user picks, among the tabs other than the active one
+            ImgWindow.imgWnd active = ActiveImageWindow();
+            if (active == null)
+                return;
+            TabPickerForm picker = new TabPickerForm();
+            foreach (TabPage tp in tabControl1.TabPages)
+            {
+                ImageTabPageInfo info = tp.Tag as ImageTabPageInfo;
+                if ((info != null) && (info.imgwnd != null) && (info.imgwnd != active) && (info.imgwnd.ImageCount != 0))
+                    picker.AddTab(tp.Text, info.imgwnd);
+            }
+            if ((picker.ShowDialog() != DialogResult.OK) || (picker.PickedWindow == null))
+                return;
+            SetUpBlendWithPickedImage(MyLibrary.Utility.MakeBitmapCopy(picker.PickedWindow.Bitmap), " Blend with Tab Image ");
         }
         internal void CompositeWithPickFile_Click(object sender, EventArgs e)
         {
+            // an image file the user picks in the navigator, opened as File > Add image(s) opens it
+            FileSystemNavigator fs = NewOpenNavigator();
+            if ((fs.ShowDialog() != DialogResult.OK) || (fs.SelectedFiles.Length == 0) || (fs.SelectedFiles[0] == null))
+                return;
+            Bitmap fileLoadBmap = (Bitmap)Bitmap.FromFile(MyLibrary.Utility.PlatformPath(fs.SelectedFiles[0]));
+            SetUpBlendWithPickedImage(MyLibrary.Utility.MakeBitmapCopy(fileLoadBmap), " Blend with File ");
+            fileLoadBmap.Dispose();
+        }
+
+        /// <summary>
+        /// Sets the panel up as the clipboard blend does, for an image picked from a tab or a file;
+        /// its Apply then blends the active image with that one.
+        /// </summary>
+        private void SetUpBlendWithPickedImage(Bitmap picked, string caption)
+        {
+            gBlendWithBitmap = picked;
+            CompositeWithClipBoardImage_Click(null, EventArgs.Empty);
+            CorrelationCfgGB.Text = caption;
+            this.ApplyCorrelationCtrl.ClearClickDelegates();
+            ApplyCorrelationCtrl.ClickEvent += this.DoCompositeWithPickedImage_Click;
         }
         internal void CompositeWithBuffer_Click(object sender, EventArgs e)
         {

@@ -560,6 +560,27 @@ namespace PhotoProjectApp
             GC.Collect(); GC.WaitForPendingFinalizers(); GC.Collect();
         }
 
+        private void DoCompositeWithPickedImage_Click(System.EventArgs e)
+        {
+            MyLibrary.BatchStep Step;
+            Step = new MyLibrary.BatchStep(MyLibrary.StepType.Blend);
+            // The blend weight against the picked image is the track bar value divided by 100.
+            Step.fFilterPower = (float)FilterSizeTrackBar.Value / 100;
+
+            ApplyCorrelationCtrl.ClickEvent -= new ClickDelegate(DoCompositeWithPickedImage_Click);
+            ApplyCorrelationCtrl.ClickEvent += new ClickDelegate(AbortFilter);
+            ApplyCorrelationCtrl.Text = "Abort";
+            ApplyImageEnhancement(Step);
+
+            if (gAbortFilter)
+            {
+                gAbortFilter = false;
+            }
+            ApplyCorrelationCtrl.Text = "Apply";
+            ApplyCorrelationCtrl.ClickEvent -= new ClickDelegate(AbortFilter);
+            ApplyCorrelationCtrl.ClickEvent += new ClickDelegate(DoCompositeWithPickedImage_Click);
+        }
+
         private void DoCompositeToClipboard_Click(System.EventArgs e)
         {
             MyLibrary.BatchStep Step;

@@ -330,6 +330,19 @@ namespace PhotoProjectApp
 					// since this line runs either way.
 					cBoardBitmap.Dispose();
 					break;
+				case StepType.Blend:
+					// with the image picked from another tab or a file, weighted as the clipboard
+					// blend weighs its image; the open image keeps its size
+					this.SS_LastFilter.Text = "Blend To Image";
+					pState = new ProcessState();
+					mp = new BlendApplicator(this.gBPlus,new BitmapPlusRGB(MyLibrary.Utility.MakeBitmapCopy(gBlendWithBitmap)),1f - bs.fFilterPower, pState);
+					rit = new Reiterator(new OneIteration(mp.ProcessScanLine),bs.CyclesPerTimeSlice,pState,new AbortProc(mp.Abort));
+					DoImageProc(rit, null, mp, pState);
+					if(!gAbortFilter)
+					{
+						DoPostProcessing(mp.FinishedImage.Bitmap, imageKey, fName, currentImgControl, processBitmap);
+					}
+					break;
 				// These step types are batch or UI commands with no direct filter work here, so
 				// they do nothing.
 				case StepType.SmartScriptSharp:

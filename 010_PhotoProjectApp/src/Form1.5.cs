@@ -126,7 +126,8 @@ namespace PhotoProjectApp
             AddImageCmd();
         }
 
-        private void AddImageCmd()
+        // a navigator in open mode with the user's quick buttons and preferences
+        private FileSystemNavigator NewOpenNavigator()
         {
             FileSystemNavigator fs = new FileSystemNavigator();
             fs.SetFilerMode = FilerMode.Open;
@@ -139,6 +140,12 @@ namespace PhotoProjectApp
 
             // File Filter for only recognized file types...
             InitNavigationFileList(fs);
+            return fs;
+        }
+
+        private void AddImageCmd()
+        {
+            FileSystemNavigator fs = NewOpenNavigator();
             fs.TopMost = false;
             fs.MasterForm = this;
             fs.HowHandleShutDown = FileSystemNavigator.FormClosingBehavior.RestoreMasterFormOpacity;

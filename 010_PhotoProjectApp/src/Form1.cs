@@ -198,6 +198,8 @@ namespace PhotoProjectApp {
             private Label gDirectionOfEffectLabel;
 
             private MyLibrary.BitmapPlusRGB gBPlus;
+            // the image from another tab or a file that the blend panel's Apply blends with
+            private Bitmap gBlendWithBitmap;
 
             private MyLibrary.BatchProcess gBatchProcessForLuminaCheck;
 

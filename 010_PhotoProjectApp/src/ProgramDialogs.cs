@@ -160,4 +160,37 @@ namespace PhotoProjectApp
         public Utility.ImageFileType RipToDiskImageFormat { get { return (Utility.ImageFileType)formatCombo.SelectedItem; } }
         public string TargetFolder { get { return folderBox.Text; } }
     }
+
+    /// <summary>
+    /// Lists other tabs by their captions, for the blend with the image in another tab.
+    /// </summary>
+    public class TabPickerForm : PlainDialog
+    {
+        private ListBox tabsLb = new ListBox();
+        private System.Collections.ArrayList gWindows = new System.Collections.ArrayList();
+
+        public TabPickerForm() : base("Blend with the image in a tab", 300, 220)
+        {
+            tabsLb.SetBounds(10, 10, 280, 160);
+            Controls.Add(tabsLb);
+            AddOkCancel();
+        }
+
+        public void AddTab(string caption, ImgWindow.imgWnd window)
+        {
+            tabsLb.Items.Add(caption);
+            gWindows.Add(window);
+        }
+
+        // the image window of the tab picked, or null when none is
+        public ImgWindow.imgWnd PickedWindow
+        {
+            get
+            {
+                if (tabsLb.SelectedIndex < 0)
+                    return null;
+                return (ImgWindow.imgWnd)gWindows[tabsLb.SelectedIndex];
+            }
+        }
+    }
 }
