@@ -347,6 +347,26 @@ namespace PhotoView.Tests
         }
 
         [Fact]
+        public void MediaPlayerButtonsReachTheirHandlers()
+        {
+            Form1 form = StartProgram();
+            Call(form, "OpenIWPlayerCmd_Clicked", null, EventArgs.Empty);
+            Pump();
+            Control player = Field<Control>(form, "gcMediaCtrl");
+            object prefs = Field<object>(form, "gMediaPrefs");
+            bool fit = Field<bool>(prefs, "fitToScreen");
+            player.Controls.OfType<Button>().Single(b => b.Text == "Fit").PerformClick();
+            Assert.Equal(!fit, Field<bool>(prefs, "fitToScreen"));
+
+            bool ripDialogShown = false;
+            WhenShown<RipFramesForm>(dlg => { ripDialogShown = true; dlg.DialogResult = DialogResult.Cancel; });
+            player.Controls.OfType<Button>().Single(b => b.Text == "Rip frames").PerformClick();
+            Assert.True(ripDialogShown);
+            player.Controls.OfType<Button>().Single(b => b.Text == "Exit").PerformClick();
+            form.Close();
+        }
+
+        [Fact]
         public void SlideShowStepsThroughTheFolder()
         {
             string dir = ImageFolder("a.png", "b.png", "c.png");

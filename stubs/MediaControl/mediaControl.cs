@@ -1,6 +1,8 @@
 // Stand-in for the media player panel. Playing video and ripping its frames needs a media engine
 // that this machine lacks, so this panel plays nothing and rips no frames: it shows the media
-// file's name where the picture would be. The sizing and full-screen work of InsPanel, which it
+// file's name where the picture would be, and a rip answers noMediaEngine. Its buttons stand for
+// the player's own controls and raise the events a player raises from them (Fit, Repeat,
+// Continuous, Docking, Rip frames, Exit). The sizing and full-screen work of InsPanel, which it
 // derives from, runs for real.
 using System;
 using System.Drawing;
@@ -28,24 +30,96 @@ namespace MediaControl
         public event SimpleNotification NewInitialFolder, UIEventToggleFit, UIEventToggleRepeat,
             UIEventToggleContinuousPlay, UIEventDockingChanged, RippedFrameNotify, UIEventRipVideoFrames;
 
-        private readonly Label gMediaNameLabel = new Label();
-        private Utility.ImageFileType gRipFormat = Utility.ImageFileType.Bmp;
-        private int gJpegQuality = 100;
+        private Label gMediaNameLabel = new Label();
+        private bool gAutoRepeat;
+        private bool gContinousPlayMode;
+        private bool gFitToScreen;
+        private string gInitialFolder;
 
-        public bool AutoRepeat { get; set; }
-        public bool ContinousPlayMode { get; set; }
-        public bool FitToScreen { get; set; }
-        public string InitialFolder { get; set; }
+        public bool AutoRepeat
+        {
+            get { return gAutoRepeat; }
+            set { gAutoRepeat = value; }
+        }
+
+        public bool ContinousPlayMode
+        {
+            get { return gContinousPlayMode; }
+            set { gContinousPlayMode = value; }
+        }
+
+        public bool FitToScreen
+        {
+            get { return gFitToScreen; }
+            set { gFitToScreen = value; }
+        }
+
+        public string InitialFolder
+        {
+            get { return gInitialFolder; }
+            set { gInitialFolder = value; }
+        }
 
         public mediaControl()
         {
             Height = 32;
-            Button exitBtn = new Button { Text = "Exit", Dock = DockStyle.Right };
-            exitBtn.Click += (s, e) => { if (OnExitCmd != null) OnExitCmd(this, e); };
-            Controls.Add(exitBtn);
+            // docked right one after another, so the first added is the rightmost
+            AddButton("Exit", new EventHandler(ExitBtn_Click));
+            AddButton("Rip frames", new EventHandler(RipFramesBtn_Click));
+            AddButton("Docking", new EventHandler(DockingBtn_Click));
+            AddButton("Continuous", new EventHandler(ContinuousBtn_Click));
+            AddButton("Repeat", new EventHandler(RepeatBtn_Click));
+            AddButton("Fit", new EventHandler(FitBtn_Click));
             gMediaNameLabel.Dock = DockStyle.Fill;
             gMediaNameLabel.TextAlign = ContentAlignment.MiddleCenter;
             gMediaNameLabel.ForeColor = Color.White;
+        }
+
+        private void AddButton(string text, EventHandler click)
+        {
+            Button btn = new Button();
+            btn.Text = text;
+            btn.Dock = DockStyle.Right;
+            btn.Click += click;
+            Controls.Add(btn);
+        }
+
+        private void ExitBtn_Click(object sender, EventArgs e)
+        {
+            if (OnExitCmd != null) OnExitCmd(this, e);
+        }
+
+        private void FitBtn_Click(object sender, EventArgs e)
+        {
+            gFitToScreen = !gFitToScreen;
+            if (UIEventToggleFit != null) UIEventToggleFit(this);
+        }
+
+        private void RepeatBtn_Click(object sender, EventArgs e)
+        {
+            gAutoRepeat = !gAutoRepeat;
+            if (UIEventToggleRepeat != null) UIEventToggleRepeat(this);
+        }
+
+        private void ContinuousBtn_Click(object sender, EventArgs e)
+        {
+            gContinousPlayMode = !gContinousPlayMode;
+            if (UIEventToggleContinuousPlay != null) UIEventToggleContinuousPlay(this);
+        }
+
+        // the tool bar moves to the other edge of the window
+        private void DockingBtn_Click(object sender, EventArgs e)
+        {
+            if (Dock == DockStyle.Bottom)
+                Dock = DockStyle.Top;
+            else
+                Dock = DockStyle.Bottom;
+            if (UIEventDockingChanged != null) UIEventDockingChanged(this);
+        }
+
+        private void RipFramesBtn_Click(object sender, EventArgs e)
+        {
+            if (UIEventRipVideoFrames != null) UIEventRipVideoFrames(this);
         }
 
         public override void InitializeDisplay(Form MainForm, ScrollableControl BackgroundPane)
@@ -56,7 +130,10 @@ namespace MediaControl
 
         public void SetMediaFile(string path, bool showName)
         {
-            gMediaNameLabel.Text = showName ? System.IO.Path.GetFileName(path) : "";
+            if (showName)
+                gMediaNameLabel.Text = System.IO.Path.GetFileName(path);
+            else
+                gMediaNameLabel.Text = "";
         }
 
         public void StartPlayer() { }
@@ -64,8 +141,9 @@ namespace MediaControl
         public void ReturnToStart() { }
         public void ResetMediaFile() { }
 
-        public void SetRipToDiskImageFormat(Utility.ImageFileType format) { gRipFormat = format; }
-        public void SetJpegFormatQuality(int quality) { gJpegQuality = quality; }
+        // no engine: the format and quality a rip would use are not kept
+        public void SetRipToDiskImageFormat(Utility.ImageFileType format) { }
+        public void SetJpegFormatQuality(int quality) { }
 
         // no engine, so no frame is written
         public void RipToDisk(string folder, int count, RipMetrics metrics) { }
