@@ -1662,7 +1662,7 @@ namespace MyLibrary {
                     greyedArr = kernelApp.FinishedArr;
                     pstate = new ProcessState();
                     LogMixer oAdder = new LogMixer(greyedArr, original, s.fFilterPower, pstate);
-                    oAdder.LogicalOp = LogMixer.LogicApplication.Subtract;
+                    oAdder.LogicalOp = LogMixer.LogicApplication.SUBTRACTOR;
                     i = new Reiterator(
                         new OneIteration(oAdder.ProcessScanLine), s.CyclesPerTimeSlice,
                         pstate, new AbortProc(oAdder.Abort));
@@ -1730,7 +1730,7 @@ namespace MyLibrary {
                     byte[] grrGrBrBtArr = oR.ToGrayScaleArr();
                     ProcessState pstate = new ProcessState();
                     LogMixer sbtractr = new LogMixer(grrGrBrBtArr, oR, s.fFilterPower, pstate);
-                    sbtractr.LogicalOp = LogMixer.LogicApplication.Add;
+                    sbtractr.LogicalOp = LogMixer.LogicApplication.ADD;
                     Reiterator i = new Reiterator(
                           new OneIteration(sbtractr.ProcessScanLine), s.CyclesPerTimeSlice,
                           pstate, new AbortProc(sbtractr.Abort));

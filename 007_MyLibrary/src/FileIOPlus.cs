@@ -1,5 +1,4 @@
 using System;
-using static MyLibrary.Utility;
 
 namespace MyLibrary
 {

@@ -1,5 +1,4 @@
 using System.Drawing.Imaging;
-using static MyLibrary.ColorSpace;
 
 namespace MyLibrary
 {

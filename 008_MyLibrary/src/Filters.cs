@@ -127,13 +127,9 @@ namespace MyLibrary
             }
         }      
 
-        // what every kernel offers its applicators
+        // the type every kernel has; nothing is called through it
         public interface IKernel
         {
-            int[,] Kernel { get; }
-            int Size { get; set; }
-            int RenormFactor { get; }
-            void Fill();
         }
 
         // 2D:
@@ -373,7 +369,7 @@ namespace MyLibrary
         // kernel sums to the power. 3x3 with -1 all round: 8 + power in the centre.
         public class Sharpen : KernelBase
         {
-            private readonly int _power, _side, _corner;
+            private int _power, _side, _corner;
             public Sharpen(int power) : this(3, power, -1, -1) { }
             protected Sharpen(int size, int power, int side, int corner) : base(size)
             {
@@ -423,7 +419,7 @@ namespace MyLibrary
         // Gaussian weights scaled to whole numbers, 256 in the centre
         public class GaussianBlur : KernelBase
         {
-            protected readonly double _sigma;
+            protected double _sigma;
             public GaussianBlur(int size, double sigma) : base(size)
             {
                 _sigma = sigma;
@@ -498,9 +494,9 @@ namespace MyLibrary
         // index vertical. The centre line keeps only the centre pixel, weighted by the power.
         public class Deinterlace3x3 : KernelBase
         {
-            private readonly int _power;
+            private int _power;
             protected int[][] _rows;    // the weights of the rows above and below the centre line
-            public Deinterlace3x3(int power) : this(3, power, new[] { new[] { 1, 2, 1 } }) { }
+            public Deinterlace3x3(int power) : this(3, power, new int[][] { new int[] { 1, 2, 1 } }) { }
             protected Deinterlace3x3(int size, int power, int[][] rows) : base(size)
             {
                 _power = power;
@@ -522,25 +518,25 @@ namespace MyLibrary
 
         public class LightDeinterlace : Deinterlace3x3
         {
-            public LightDeinterlace(int power) : base(3, power, new[] { new[] { 0, 1, 0 } }) { }
+            public LightDeinterlace(int power) : base(3, power, new int[][] { new int[] { 0, 1, 0 } }) { }
         }
 
         public class Deinterlace5x5 : Deinterlace3x3
         {
             public Deinterlace5x5(int power)
-                : base(5, power, new[] { new[] { 1, 2, 2, 2, 1 }, new[] { 0, 1, 1, 1, 0 } }) { }
+                : base(5, power, new int[][] { new int[] { 1, 2, 2, 2, 1 }, new int[] { 0, 1, 1, 1, 0 } }) { }
         }
 
         public class Deinterlace5x5Classic : Deinterlace3x3
         {
             public Deinterlace5x5Classic(int power)
-                : base(5, power, new[] { new[] { 2, 2, 2, 2, 2 }, new[] { 1, 1, 1, 1, 1 } }) { }
+                : base(5, power, new int[][] { new int[] { 2, 2, 2, 2, 2 }, new int[] { 1, 1, 1, 1, 1 } }) { }
         }
 
         // vertical mix with a little of the centre line's neighbours
         public class MixedDeinterlace : Deinterlace3x3
         {
-            public MixedDeinterlace() : base(3, 4, new[] { new[] { 1, 2, 1 } }) { }
+            public MixedDeinterlace() : base(3, 4, new int[][] { new int[] { 1, 2, 1 } }) { }
             public override void Fill()
             {
                 base.Fill();

@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using static MyLibrary.ColorSpace;
 
 namespace MyLibrary
 {
@@ -77,12 +76,12 @@ namespace MyLibrary
 		/// <summary>
 		/// YUV struct for YUV calculations
 		/// </summary>
-		protected YUVStruct yuv;
+		protected ColorSpace.YUVStruct yuv;
 		/// <summary>
 		/// HSL struct for HSL calculations
 		/// not currently used
 		/// </summary>
-		protected HSLStruct hsl;
+		protected ColorSpace.HSLStruct hsl;
 
 		/// <summary>
 		/// local variable to hold actual gray calculation
@@ -141,7 +140,7 @@ namespace MyLibrary
 		/// <param name="newRGB">newRGB is the new pixel byte</param>
 		/// <param name="originalRGB">originalSTRUCT is the original pixel struct</param>
 		/// <returns>returns a bool whether to use new color value or the original</returns>
-		protected internal virtual unsafe bool UseOriginalPixel(RGBStruct newRGB, byte* originalRGB)
+		protected internal virtual unsafe bool UseOriginalPixel(ColorSpace.RGBStruct newRGB, byte* originalRGB)
 		{
 			// The result means "keep the source pixel"; false keeps the new value.
 			bool useOriginal = false;
@@ -172,7 +171,7 @@ namespace MyLibrary
 		/// <param name="originalYUV">original YUV Yuv value</param>
 		/// <returns>true to use original pixel, false to use new</returns>
 		/// </summary>
-		protected internal virtual unsafe bool UseOriginalPixel(ref YUVStruct newYUV, byte* originalYUV)
+		protected internal virtual unsafe bool UseOriginalPixel(ref ColorSpace.YUVStruct newYUV, byte* originalYUV)
 		{
 			bool useOriginal = false;
 			if( _applyThreshold )

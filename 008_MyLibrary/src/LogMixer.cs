@@ -16,8 +16,8 @@ namespace MyLibrary
             SourceOnly,
             undefined,
             Invert,
-            Subtract,
-            Add
+            SUBTRACTOR,
+            ADD
         };
 
         private LogicApplication _logicApp = LogicApplication.undefined;
@@ -125,11 +125,11 @@ namespace MyLibrary
                 case LogicApplication.Invert:
                     b = (byte)(255 - byte1);
                     break;
-                // Subtract takes the screen from the source and Add puts it on, clipped to 0..255.
-                case LogicApplication.Subtract:
+                // SUBTRACTOR takes the screen from the source and ADD puts it on, clipped to 0..255.
+                case LogicApplication.SUBTRACTOR:
                     b = (byte)System.Math.Max(0, byte1 - byte2);
                     break;
-                case LogicApplication.Add:
+                case LogicApplication.ADD:
                     b = (byte)System.Math.Min(255, byte1 + byte2);
                     break;
                 case LogicApplication.SourceOnly:

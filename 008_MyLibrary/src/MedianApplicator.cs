@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using System.Drawing.Imaging;
-using static MyLibrary.ColorSpace;
 
 namespace MyLibrary {
 /// <summary>

@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Threading;
 using System.Drawing.Imaging;
-using static MyLibrary.ColorSpace;
 
 
 namespace MyLibrary

@@ -1,7 +1,6 @@
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.ComponentModel;
-using static MyLibrary.ColorSpace;
 
 namespace MyLibrary {
 	/// <summary>

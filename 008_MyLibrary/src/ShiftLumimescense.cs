@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 
-using static MyLibrary.ColorSpace;
 
 namespace MyLibrary {
     // Dilate adds luminance (window maximum), Erode subtracts it (window minimum)

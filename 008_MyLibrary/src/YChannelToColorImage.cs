@@ -1,6 +1,5 @@
 using System.Drawing;
 using System.Drawing.Imaging;
-using static MyLibrary.ColorSpace;
 
 namespace MyLibrary
 {

@@ -15,7 +15,7 @@ namespace PhotoProjectApp
             HudBestFitBtnClicked, HudOneToOneBtnClicked, HudDeleteBtnClicked, HudMarkFileBtnClicked, HudToggleScrollBarsBtnClicked;
         public event HudLocationChangedDlg HudLocationChanged;
 
-        private readonly FlowLayoutPanel buttons = new FlowLayoutPanel();
+        private FlowLayoutPanel buttons = new FlowLayoutPanel();
 
         public HeadsUpForm()
         {
@@ -28,28 +28,43 @@ namespace PhotoProjectApp
             AutoSizeMode = AutoSizeMode.GrowAndShrink;
             buttons.AutoSize = true;
             buttons.FlowDirection = FlowDirection.TopDown;
-            buttons.DoubleClick += (s, e) => Raise(HudDoubleClicked);
+            buttons.DoubleClick += new EventHandler(Buttons_DoubleClick);
             Controls.Add(buttons);
-            AddButton("Open", () => Raise(HudOpenFileBtnClicked));
-            AddButton("Previous", () => Raise(HudPrevBtnClicked));
-            AddButton("Next", () => Raise(HudNextBtnClicked));
-            AddButton("Zoom in", () => Raise(HudZoomInBtnClicked));
-            AddButton("Zoom out", () => Raise(HudZoomOutBtnClicked));
-            AddButton("Best fit", () => Raise(HudBestFitBtnClicked));
-            AddButton("1:1", () => Raise(HudOneToOneBtnClicked));
-            AddButton("To width", () => Raise(HudToWidthBtnClicked));
-            AddButton("To height", () => Raise(HudToHeightBtnClicked));
-            AddButton("Scroll bars", () => Raise(HudToggleScrollBarsBtnClicked));
-            AddButton("Status bar", () => Raise(HudHideStatBarBtnClicked));
-            AddButton("Mark", () => Raise(HudMarkFileBtnClicked));
-            AddButton("Delete", () => Raise(HudDeleteBtnClicked));
+            foreach (string text in new string[] { "Open", "Previous", "Next", "Zoom in", "Zoom out", "Best fit", "1:1",
+                "To width", "To height", "Scroll bars", "Status bar", "Mark", "Delete" })
+            {
+                Button b = new Button();
+                b.Text = text;
+                b.Width = 80;
+                b.Click += new EventHandler(Button_Click);
+                buttons.Controls.Add(b);
+            }
         }
 
-        private void AddButton(string text, Action click)
+        private void Buttons_DoubleClick(object sender, EventArgs e)
         {
-            Button b = new Button { Text = text, Width = 80 };
-            b.Click += (s, e) => click();
-            buttons.Controls.Add(b);
+            Raise(HudDoubleClicked);
+        }
+
+        // each button raises the event of its caption
+        private void Button_Click(object sender, EventArgs e)
+        {
+            switch (((Button)sender).Text)
+            {
+                case "Open": Raise(HudOpenFileBtnClicked); break;
+                case "Previous": Raise(HudPrevBtnClicked); break;
+                case "Next": Raise(HudNextBtnClicked); break;
+                case "Zoom in": Raise(HudZoomInBtnClicked); break;
+                case "Zoom out": Raise(HudZoomOutBtnClicked); break;
+                case "Best fit": Raise(HudBestFitBtnClicked); break;
+                case "1:1": Raise(HudOneToOneBtnClicked); break;
+                case "To width": Raise(HudToWidthBtnClicked); break;
+                case "To height": Raise(HudToHeightBtnClicked); break;
+                case "Scroll bars": Raise(HudToggleScrollBarsBtnClicked); break;
+                case "Status bar": Raise(HudHideStatBarBtnClicked); break;
+                case "Mark": Raise(HudMarkFileBtnClicked); break;
+                case "Delete": Raise(HudDeleteBtnClicked); break;
+            }
         }
 
         private static void Raise(HUDControlClickedDlg handler)

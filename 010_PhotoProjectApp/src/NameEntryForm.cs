@@ -24,14 +24,12 @@ namespace PhotoProjectApp
 
     public class RenameFileDialogForm : NameEntryForm
     {
-        private string gOriginalPath;
-
         public RenameFileDialogForm() : base("Rename file", "New name:") { }
 
+        // the name shown to start from
         public string FileOriginalFullPath
         {
-            get { return gOriginalPath; }
-            set { gOriginalPath = value; textBox1.Text = System.IO.Path.GetFileName(value); }
+            set { textBox1.Text = System.IO.Path.GetFileName(value); }
         }
 
         // the new name with its extension
@@ -43,14 +41,12 @@ namespace PhotoProjectApp
 
     public class RenameFolderDialogForm : NameEntryForm
     {
-        private string gOriginalFolder;
-
         public RenameFolderDialogForm() : base("Rename folder", "New folder name:") { }
 
+        // the name shown to start from
         public string OriginalFolderName
         {
-            get { return gOriginalFolder; }
-            set { gOriginalFolder = value; textBox1.Text = System.IO.Path.GetFileName(value.TrimEnd('\\', '/')); }
+            set { textBox1.Text = System.IO.Path.GetFileName(value.TrimEnd('\\', '/')); }
         }
 
         // the name only; the caller joins it to the current folder
@@ -67,7 +63,6 @@ namespace PhotoProjectApp
         public string DefaultFolderName
         {
             get { return textBox1.Text; }
-            set { textBox1.Text = value; }
         }
     }
 }

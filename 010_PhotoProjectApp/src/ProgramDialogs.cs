@@ -17,16 +17,22 @@ namespace PhotoProjectApp
             Text = title;
             FormBorderStyle = FormBorderStyle.FixedDialog;
             StartPosition = FormStartPosition.CenterParent;
-            MinimizeBox = MaximizeBox = ShowInTaskbar = false;
+            MinimizeBox = false;
+            MaximizeBox = false;
+            ShowInTaskbar = false;
             ClientSize = new Size(width, height);
         }
 
         // OK and Cancel at the bottom right; OK returns DialogResult.OK
         protected Button AddOkCancel()
         {
-            Button okBtn = new Button { Text = "OK", DialogResult = DialogResult.OK };
+            Button okBtn = new Button();
+            okBtn.Text = "OK";
+            okBtn.DialogResult = DialogResult.OK;
             okBtn.SetBounds(ClientSize.Width - 168, ClientSize.Height - 36, 75, 24);
-            Button cancelBtn = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel };
+            Button cancelBtn = new Button();
+            cancelBtn.Text = "Cancel";
+            cancelBtn.DialogResult = DialogResult.Cancel;
             cancelBtn.SetBounds(ClientSize.Width - 87, ClientSize.Height - 36, 75, 24);
             AcceptButton = okBtn;
             CancelButton = cancelBtn;
@@ -49,11 +55,15 @@ namespace PhotoProjectApp
 
         public AboutBox1() : base("About Image Window", 380, 170)
         {
-            Label info = new Label { Text = "Image Window\r\n\r\n" + gAboutText };
+            Label info = new Label();
+            info.Text = "Image Window\r\n\r\n" + gAboutText;
             info.SetBounds(12, 12, 356, 110);
-            Button okBtn = new Button { Text = "OK", DialogResult = DialogResult.OK };
+            Button okBtn = new Button();
+            okBtn.Text = "OK";
+            okBtn.DialogResult = DialogResult.OK;
             okBtn.SetBounds(293, 134, 75, 24);
-            AcceptButton = CancelButton = okBtn;
+            AcceptButton = okBtn;
+            CancelButton = okBtn;
             Controls.AddRange(new Control[] { info, okBtn });
         }
     }
@@ -65,21 +75,23 @@ namespace PhotoProjectApp
     public class RegForm : PlainDialog
     {
         private const string RegistryLoc = "HKEY_CURRENT_USER\\Software\\SystemSoft";
-        private readonly TextBox nameBox = new TextBox();
-        private readonly TextBox serialBox = new TextBox();
+        private TextBox nameBox = new TextBox();
+        private TextBox serialBox = new TextBox();
 
         public RegForm() : base("Register Image Window", 340, 130)
         {
-            Label nameLbl = new Label { Text = "Name:" };
+            Label nameLbl = new Label();
+            nameLbl.Text = "Name:";
             nameLbl.SetBounds(12, 15, 90, 18);
             nameBox.SetBounds(104, 12, 224, 22);
-            Label serialLbl = new Label { Text = "Serial number:" };
+            Label serialLbl = new Label();
+            serialLbl.Text = "Serial number:";
             serialLbl.SetBounds(12, 49, 90, 18);
             serialBox.SetBounds(104, 46, 224, 22);
             Controls.AddRange(new Control[] { nameLbl, nameBox, serialLbl, serialBox });
             Button okBtn = AddOkCancel();
             okBtn.DialogResult = DialogResult.None;     // closes only once the key is stored
-            okBtn.Click += OkBtn_Click;
+            okBtn.Click += new EventHandler(OkBtn_Click);
         }
 
         private void OkBtn_Click(object sender, EventArgs e)
@@ -123,18 +135,33 @@ namespace PhotoProjectApp
     /// </summary>
     public class RipFramesForm : PlainDialog
     {
-        public RadioButton nFramesRBtn = new RadioButton { Text = "Frames:", Checked = true };
-        public RadioButton nSecsRBtn = new RadioButton { Text = "Seconds:" };
-        public RadioButton EntireVidRBtn = new RadioButton { Text = "Entire video" };
-        private readonly NumericUpDown framesUD = new NumericUpDown { Minimum = 1, Maximum = 100000, Value = 20 };
-        private readonly NumericUpDown secsUD = new NumericUpDown { Minimum = 1, Maximum = 36000, Value = 1 };
-        private readonly CheckBox toFolderChk = new CheckBox { Text = "Rip to folder:" };
-        private readonly TextBox folderBox = new TextBox();
-        private readonly ComboBox formatCombo = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList };
-        private readonly NumericUpDown qualityUD = new NumericUpDown { Minimum = 1, Maximum = 100, Value = 95 };
+        public RadioButton nFramesRBtn = new RadioButton();
+        public RadioButton nSecsRBtn = new RadioButton();
+        public RadioButton EntireVidRBtn = new RadioButton();
+        private NumericUpDown framesUD = new NumericUpDown();
+        private NumericUpDown secsUD = new NumericUpDown();
+        private CheckBox toFolderChk = new CheckBox();
+        private TextBox folderBox = new TextBox();
+        private ComboBox formatCombo = new ComboBox();
+        private NumericUpDown qualityUD = new NumericUpDown();
 
         public RipFramesForm() : base("Rip video frames", 360, 200)
         {
+            nFramesRBtn.Text = "Frames:";
+            nFramesRBtn.Checked = true;
+            nSecsRBtn.Text = "Seconds:";
+            EntireVidRBtn.Text = "Entire video";
+            framesUD.Minimum = 1;
+            framesUD.Maximum = 100000;
+            framesUD.Value = 20;
+            secsUD.Minimum = 1;
+            secsUD.Maximum = 36000;
+            secsUD.Value = 1;
+            toFolderChk.Text = "Rip to folder:";
+            formatCombo.DropDownStyle = ComboBoxStyle.DropDownList;
+            qualityUD.Minimum = 1;
+            qualityUD.Maximum = 100;
+            qualityUD.Value = 95;
             nFramesRBtn.SetBounds(12, 12, 90, 20);
             framesUD.SetBounds(104, 12, 80, 20);
             nSecsRBtn.SetBounds(12, 38, 90, 20);
@@ -145,7 +172,8 @@ namespace PhotoProjectApp
             formatCombo.Items.AddRange(new object[] { Utility.ImageFileType.Jpg, Utility.ImageFileType.Bmp, Utility.ImageFileType.Png, Utility.ImageFileType.Tif });
             formatCombo.SelectedIndex = 0;
             formatCombo.SetBounds(114, 126, 80, 22);
-            Label qualityLbl = new Label { Text = "Jpeg quality:" };
+            Label qualityLbl = new Label();
+            qualityLbl.Text = "Jpeg quality:";
             qualityLbl.SetBounds(204, 129, 80, 18);
             qualityUD.SetBounds(288, 126, 60, 20);
             Controls.AddRange(new Control[] { nFramesRBtn, framesUD, nSecsRBtn, secsUD, EntireVidRBtn, toFolderChk,

@@ -20,8 +20,8 @@ namespace MyLibrary
 
         public event MemConditionsCallback MemConditionsEvent;
 
-        private readonly int _samplingRate;
-        private readonly TimeServer _timeServ;
+        private int _samplingRate;
+        private TimeServer _timeServ;
         private byte[] _ballast;
 
         public MemoryManager(int milliSecondSamplingRate, TimeServer TimeService)

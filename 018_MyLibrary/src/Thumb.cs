@@ -18,6 +18,12 @@ namespace MyLibrary {
 
         private Bitmap gImage;
         private bool gSelected;
+        private string gFileName;
+        private bool gThumbsFileIsAnImage;
+        private int gIndexNo;
+        private DateTime gImageDate;
+        private long gImageBytes;
+        private Size gImageSize;
 
         public event ThumbDoubledClicked ThumbDoubleClicked;
         public event MouseHoveringDelegate MouseHovering;
@@ -28,12 +34,35 @@ namespace MyLibrary {
                      ControlStyles.UserPaint | ControlStyles.StandardDoubleClick, true);
         }
 
-        public string FileName { get; set; }
-        public bool ThumbsFileIsAnImage { get; set; }
-        public int IndexNo { get; set; }
-        public DateTime ImageDate { get; set; }
-        public long ImageBytes { get; set; }
-        public Size ImageSize { get; set; }
+        public string FileName {
+            get { return gFileName; }
+            set { gFileName = value; }
+        }
+
+        public bool ThumbsFileIsAnImage {
+            get { return gThumbsFileIsAnImage; }
+            set { gThumbsFileIsAnImage = value; }
+        }
+
+        public int IndexNo {
+            get { return gIndexNo; }
+            set { gIndexNo = value; }
+        }
+
+        public DateTime ImageDate {
+            get { return gImageDate; }
+            set { gImageDate = value; }
+        }
+
+        public long ImageBytes {
+            get { return gImageBytes; }
+            set { gImageBytes = value; }
+        }
+
+        public Size ImageSize {
+            get { return gImageSize; }
+            set { gImageSize = value; }
+        }
 
         public Bitmap Image {
             get { return gImage; }
@@ -55,7 +84,10 @@ namespace MyLibrary {
                             imageArea.Y + (imageArea.Height - gImage.Height) / 2, gImage.Width, gImage.Height);
             }
             Rectangle label = new Rectangle(0, Height - LabelAreaHeight, Width, LabelAreaHeight);
-            TextRenderer.DrawText(g, Path.GetFileName(FileName ?? ""), Font, label,
+            string name = "";
+            if (gFileName != null)
+                name = Path.GetFileName(gFileName);
+            TextRenderer.DrawText(g, name, Font, label,
                 gSelected ? SystemColors.HighlightText : ForeColor,
                 TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis);
             g.DrawRectangle(SystemPens.ControlDark, 0, 0, Width - 1, Height - 1);

@@ -700,7 +700,8 @@ namespace MyLibrary {
                     string ext = System.IO.Path.GetExtension(gThumbsArr[x].path);
                     Utility.ImageFileType f = Utility.DetermineFileType(ext);
                     
-                    if (f == Utility.ImageFileType.UnKnown) {
+                    if (f == Utility.ImageFileType.UnKnown ||
+                        f == Utility.ImageFileType.AudioVideo) {
                             gThumbsArr[x].thumbsFileIsAnImage = false;
 
                         try {               // show shell icon

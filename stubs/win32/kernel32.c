@@ -1,7 +1,7 @@
 /*
  * Stand-in for the two KERNEL32 functions that PerformanceClock (021) imports, for Linux and Mono.
  * This is not Windows code: it answers from the monotonic clock, counting nanoseconds.
- * Built into libKERNEL32.so beside PhotoView.dll by PhotoView.csproj.
+ * Built into libKERNEL32.so beside PhotoView.exe by PhotoView.csproj.
  */
 #include <time.h>
 

@@ -1,3 +1,5 @@
+// Stand-in for the Windows shell's icon lookup (SHGetFileInfo), which this platform has not: the
+// icons come from Windows Forms' own SystemIcons and Icon.ExtractAssociatedIcon.
 using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
@@ -13,7 +15,7 @@ namespace MyLibrary
     {
         public enum FolderID { CSIDL_DRIVES }
 
-        private static readonly ImageList gSmallIcons = NewIconList();
+        private static ImageList gSmallIcons = NewIconList();
 
         private static ImageList NewIconList()
         {
@@ -75,7 +77,9 @@ namespace MyLibrary
             catch
             {
             }
-            return icon ?? SystemIcons.Application;
+            if (icon == null)
+                icon = SystemIcons.Application;
+            return icon;
         }
     }
 }
