@@ -88,48 +88,66 @@ namespace PhotoView.Tests
             }
         }
 
+        // one step run as the scripts run theirs
+        static Bitmap RunStep(Bitmap source, BatchStep step)
+        {
+            var batch = ScriptBatch(Utility.MakeBitmapCopy(source));
+            batch.AddStep(step);
+            Assert.True(batch.ExecuteScript());
+            return batch.FinishedImage;
+        }
+
         [Fact]
         public void DeBrightenDarkensAndToGrayScaleBrightens()
         {
             var src = TestImages.Make(12, 8, (x, y) => Color.FromArgb(120, 120, 120));
-            var batch = ScriptBatch(Utility.MakeBitmapCopy(src));
             var step = new BatchStep(StepType.DeBrighten);
             step.FilterSize = 3;
             step.fFilterPower = 0.5f;
-            batch.AddStep(step);
-            Assert.True(batch.ExecuteScript());
-            Assert.True(batch.FinishedImage.GetPixel(6, 4).G < 100);
-
-            batch = ScriptBatch(Utility.MakeBitmapCopy(src));
+            Assert.True(RunStep(src, step).GetPixel(6, 4).G < 100);
             step = new BatchStep(StepType.ToGrayScale);
             step.fFilterPower = 0.5f;
-            batch.AddStep(step);
-            Assert.True(batch.ExecuteScript());
-            Assert.True(batch.FinishedImage.GetPixel(6, 4).G > 140);
-        }
-
-        static Bitmap Apply(Bitmap src, KernelBase kernel)
-        {
-            var state = new ProcessState();
-            return TestImages.Run(new KernelApplicator(new BitmapPlusRGB(src), kernel, state), state);
+            Assert.True(RunStep(src, step).GetPixel(6, 4).G > 140);
         }
 
         [Fact]
-        public void SharpenOvershootsAStepEdgeAndGaussianBlurSoftensIt()
+        public void SharpenStepsOvershootAStepEdgeAndBlurStepsSoftenIt()
         {
             var src = TestImages.Make(10, 6, (x, y) => x < 5 ? Color.FromArgb(64, 64, 64) : Color.FromArgb(192, 192, 192));
-            Bitmap sharp = Apply(src, new Sharpen(2));
+            var step = new BatchStep(StepType.SharpenStd);
+            step.iFilterPower = 2;
+            Bitmap sharp = RunStep(src, step);
             Assert.True(sharp.GetPixel(4, 3).G < 64);
             Assert.True(sharp.GetPixel(5, 3).G > 192);
             Assert.Equal(64, sharp.GetPixel(1, 3).G);
 
-            Bitmap unsharp = Apply(src, new UnSharp(5, 1.0));
-            Assert.True(unsharp.GetPixel(4, 3).G < 64);
-            Assert.True(unsharp.GetPixel(5, 3).G > 192);
+            foreach (StepType type in new[] { StepType.UnSharp, StepType.GaussianBlur, StepType.Mean })
+            {
+                step = new BatchStep(type);
+                step.FilterSize = 5;
+                step.fFilterPower = 1.0f;
+                Bitmap result = RunStep(src, step);
+                if (type == StepType.UnSharp)
+                    Assert.True(result.GetPixel(4, 3).G < 64 && result.GetPixel(5, 3).G > 192);
+                else
+                    Assert.True(result.GetPixel(4, 3).G > 64 && result.GetPixel(5, 3).G < 192, type.ToString());
+            }
+        }
 
-            Bitmap blurred = Apply(src, new GaussianBlur(5, 1.0));
-            Assert.InRange(blurred.GetPixel(4, 3).G, 65, 191);
-            Assert.InRange(blurred.GetPixel(5, 3).G, 65, 191);
+        [Fact]
+        public void MedianRemovesASpeckAndErodeInYuvKeepsTheFirstPixelOfARow()
+        {
+            var speck = TestImages.Make(7, 7, (x, y) => x == 3 && y == 3 ? Color.White : Color.Gray);
+            var step = new BatchStep(StepType.Median);
+            step.FilterSize = 3;
+            Assert.Equal(Color.Gray.ToArgb(), RunStep(speck, step).GetPixel(3, 3).ToArgb());
+
+            step = new BatchStep(StepType.Erode);
+            step.FilterSize = 3;
+            step.Use_YUV_ColorSpace = true;
+            Bitmap eroded = RunStep(TestImages.Make(6, 4, (x, y) => Color.FromArgb(200, 200, 200)), step);
+            Assert.InRange(eroded.GetPixel(0, 2).G, 190, 210);
+            Assert.InRange(eroded.GetPixel(3, 2).G, 190, 210);
         }
     }
 }

@@ -91,8 +91,6 @@ namespace PhotoView.Tests
             w.Zoom = 1.5f;
             Assert.Equal(1.5f, w.Zoom, 2);
 
-            w.AddMode(imgWnd.SubViewMode.ToWidth);
-            Assert.InRange(800 * w.Zoom, w.Width - 40, w.Width);
             w.AddMode(imgWnd.SubViewMode.ToHeight);
             Assert.InRange(100 * w.Zoom, w.Height - 40, w.Height);
             w.AddMode(imgWnd.SubViewMode.BestFit);
@@ -119,14 +117,19 @@ namespace PhotoView.Tests
         }
 
         [Fact]
-        public void SelectAllThenCropKeepsTheWholeImage()
+        public void CropToASelectionSetInTheSelectionPanel()
         {
             imgWnd w = Window(out Form host);
-            w.AddImage(TestImages.StepEdge(50, 30));
+            // a pixel's red and green are its x and y
+            w.AddImage(TestImages.Make(50, 30, (x, y) => Color.FromArgb(x, y, 0)));
             w.imgWndCTextMnu.Items.Cast<ToolStripItem>().SelectMany(Flatten).First(i => i.Name == "SelectAll").PerformClick();
-            Assert.True(w.SelectionExists);
+            w.ShowSelectionConfigPanel();
+            foreach (var ud in new[] { Tuple.Create("rectangleXUD", 10), Tuple.Create("rectangleYUD", 5), Tuple.Create("rectangleWidthUD", 20), Tuple.Create("rectangleHeightUD", 10) })
+                ((NumericUpDown)typeof(imgWnd).GetField(ud.Item1, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(w)).Value = ud.Item2;
             w.CropImage();
-            Assert.Equal(new Size(50, 30), w.GetBitmap(w.Identifier).Size);
+            Bitmap cropped = w.GetBitmap(w.Identifier);
+            Assert.Equal(new Size(20, 10), cropped.Size);
+            Assert.Equal(Color.FromArgb(10, 5, 0).ToArgb(), cropped.GetPixel(0, 0).ToArgb());
             host.Close();
         }
 

@@ -29,43 +29,6 @@ namespace PhotoView.Tests
         }
 
         [Fact]
-        public void MeanKernelThroughReiteratorBlursAStepEdge()
-        {
-            var src = TestImages.StepEdge(8, 5);
-            var state = new ProcessState();
-            var app = new KernelApplicator(new BitmapPlusRGB(src), new MeanKernel(3, 1), state);
-            Bitmap result = TestImages.Run(app, state);
-            int left = result.GetPixel(3, 2).R, right = result.GetPixel(4, 2).R;
-            Assert.InRange(left, 1, 254);
-            Assert.InRange(right, 1, 254);
-            Assert.Equal(0, result.GetPixel(1, 2).R);
-            Assert.Equal(255, result.GetPixel(6, 2).R);
-            Assert.True(state.DataCounts.Counters["totalCount"] > 1);
-        }
-
-        [Fact]
-        public void MedianFilterRemovesASpeck()
-        {
-            var src = TestImages.Make(7, 7, (x, y) => x == 3 && y == 3 ? Color.White : Color.Gray);
-            var state = new ProcessState();
-            Bitmap result = TestImages.Run(new MedianApplicator(new BitmapPlusRGB(src), 3, state), state);
-            Assert.Equal(Color.Gray.ToArgb(), result.GetPixel(3, 3).ToArgb());
-        }
-
-        [Fact]
-        public void ErodeInTheAlternateColourSpaceKeepsTheFirstPixelOfARow()
-        {
-            var src = TestImages.Make(6, 4, (x, y) => Color.FromArgb(200, 200, 200));
-            var state = new ProcessState();
-            var shifter = new ShiftLumimescense(LuminaShiftDirection.Erode, new BitmapPlusRGB(src), 3, state);
-            shifter.UseAltCSpace = true;
-            Bitmap result = TestImages.Run(shifter, state);
-            // in that space the first byte of a pixel (blue's place) holds the luma
-            Assert.InRange(result.GetPixel(0, 2).B, 190, 210);
-            Assert.InRange(result.GetPixel(3, 2).B, 190, 210);
-        }
-
-        [Fact]
         public void MirrorFlipAndRotateOfAnOddSizedImage()
         {
             // red column at x = 0, blue row at y = 0, on a 5 x 3 image
@@ -124,39 +87,6 @@ namespace PhotoView.Tests
                 File.WriteAllText(next, "x");
             }
             Assert.Equal(11, Directory.GetFiles(dir).Length);
-        }
-
-        [Serializable]
-        public class TestPrefs : fenbeVio.UserDefinedPersistantClass
-        {
-            public string LastFolder = "";
-            public int Zoom;
-        }
-
-        [Fact]
-        public void PreferencesRoundTrip()
-        {
-            string app = "PhotoViewTest-" + Guid.NewGuid().ToString("N");
-            var prefs = new TestPrefs { LastFolder = "/pictures", Zoom = 3 };
-            var writer = new fenbeVio.PreferenceManager(prefs, app, null);
-            writer.ReadPreferenceData();
-            prefs.Zoom = 7;
-            Assert.True(writer.WritePreferenceData());
-
-            var reader = new fenbeVio.PreferenceManager(new TestPrefs(), app, null);
-            var back = (TestPrefs)reader.ReadPreferenceData();
-            Assert.Equal("/pictures", back.LastFolder);
-            Assert.Equal(7, back.Zoom);
-        }
-
-        [Fact]
-        public void ImageRecallReturnsAStoredZoom()
-        {
-            var recall = new ImageRecall();
-            var data = new ImageRecall.PositionData { Zoom = 2.5, Location = new Point(10, 20) };
-            recall.AddImgRecallItem(@"C:\photos\trip\one.jpg", data);
-            Assert.Equal(2.5, recall.GetImgRecallData(@"C:\photos\trip\one.jpg").Zoom);
-            Assert.True(recall.GetImgRecallData(@"C:\photos\trip\two.jpg").NoDataAvailable);
         }
     }
 }

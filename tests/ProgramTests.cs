@@ -15,8 +15,17 @@ using Xunit;
 namespace PhotoView.Tests
 {
     // Form1 as Program.Main builds it, driven through the handlers its controls are wired to
-    public class ProgramTests
+    public class ProgramTests : IDisposable
     {
+        // a message box that came up during a test fails it
+        public void Dispose()
+        {
+            Pump(30);
+            string[] boxes = UnexpectedBoxes.ToArray();
+            UnexpectedBoxes.Clear();
+            Assert.Empty(boxes);
+        }
+
         const BindingFlags Any = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
 
         static object Call(object o, string method, params object[] args) =>
@@ -459,7 +468,6 @@ namespace PhotoView.Tests
             Assert.Equal(new[] { "inner.png" }, ListedNames(nav));
             nav.Close();
             form.Close();
-            Assert.Empty(UnexpectedBoxes);
         }
     }
 }

@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
-using MyLibrary;
 
 namespace PhotoView.Tests
 {
@@ -27,15 +26,6 @@ namespace PhotoView.Tests
             string dir = Path.Combine(Path.GetTempPath(), "pvtest-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
             return dir;
-        }
-
-        // runs an applicator through Reiterator as BatchProcess does
-        public static Bitmap Run(ModelProcessor mp, ProcessState state)
-        {
-            var it = new Reiterator(new OneIteration(mp.ProcessScanLine), 2, state, new AbortProc(mp.Abort));
-            while (it.StillProcessing)
-                it.DoSomeProcessing();
-            return mp.FinishedImage.Bitmap;
         }
     }
 }
