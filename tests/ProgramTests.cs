@@ -301,6 +301,23 @@ namespace PhotoView.Tests
         }
 
         [Fact]
+        public void ToolSectionOpensAgainAfterItWasFolded()
+        {
+            string dir = ImageFolder("a.png");
+            Form1 form = StartWith(dir, "a.png");
+            Field<Button>(form, "toggleOpenToolsBtn").PerformClick();
+            Pump(30);
+            var foldout = Field<FoldoutPanelMenu>(form, "StartupFoldout");
+            Panel layers = foldout.LayoutBase.Controls.OfType<Panel>().Single(p => p.Name == "Layers");
+            // open, fold, open, with the window system's notices taken in between
+            for (int i = 0; i < 3; i++) { layers.Controls.OfType<Button>().Single().PerformClick(); Pump(20); }
+            Assert.Equal(0, layers.Left);
+            Assert.All(layers.Controls.OfType<DesignerLabel>(), l => Assert.True(l.Visible && l.Height > 0 && l.Bottom <= layers.Height));
+            Assert.True(layers.Bottom <= foldout.Height);
+            form.Close();
+        }
+
+        [Fact]
         public void ResizeAndOpacity()
         {
             string dir = ImageFolder("a.png");

@@ -236,9 +236,9 @@ namespace MyLibrary
                             foreach (DesignerLabel l in ttf.labels)
                             {
                                 l.Visible = false;
-                                l.Location = new Point(0, 0);
                                 pp.Height = pp.Height - l.Height;
                                 l.Height = 0;
+                                l.Location = new Point(0, 0);
                             }
                             pp.Height = pp.Height - pad;
                         }
@@ -281,9 +281,9 @@ namespace MyLibrary
                                     else
                                     {
                                         ll.Visible = false;
-                                        ll.Location = new Point(0, 0);
                                         p.Height = p.Height - ll.Height;
                                         ll.Height = 0;
+                                        ll.Location = new Point(0, 0);
                                     }
                                 }
                                 // The pad is added once when opening and removed once when
