@@ -426,6 +426,55 @@ namespace PhotoView.Tests
             again.Close();
         }
 
+        // files selected as clicks select them; in the thumbnail view, on the grid
+        static void SelectOnly(FileSystemNavigator nav, params string[] names)
+        {
+            ListView files = Field<ListView>(nav, "filesLv");
+            int[] indices = files.Items.Cast<ListViewItem>().Where(i => names.Contains(Path.GetFileName((string)i.Tag))).Select(i => i.Index).ToArray();
+            if (Field<bool>(nav, "gThumbViewMode"))
+            {
+                Field<ThumbGroup>(nav, "thumbPanel").SelectNone(true);
+                Field<ThumbGroup>(nav, "thumbPanel").ForwardSelections(indices);
+            }
+            foreach (ListViewItem i in files.Items) i.Selected = indices.Contains(i.Index);
+        }
+
+        [Fact]
+        public void FileOpenInThumbnailsConvertsOnRenameAndCopiesIntoASubFolder()
+        {
+            string dir = ImageFolder("a.png", "b.png", "c.png");
+            Directory.CreateDirectory(Path.Combine(dir, "sub"));
+            Form1 form = StartProgram();
+            // File > Open starts in the folder last opened, with its thumbnails built before it shows
+            object filer = Field<object>(Field<object>(form, "gUserPrefsStatic"), "gFilerPrefsStatic");
+            filer.GetType().GetField("gOpenDirectoryName").SetValue(filer, dir);
+            Exception thrown = null;
+            string[] pasted = null;
+            WhenShown<FileSystemNavigator>(nav =>
+            {
+                try
+                {
+                    SelectOnly(nav, "c.png");
+                    WhenShown<RenameFileDialogForm>(dlg => { dlg.textBox1.Text = "c.jpg"; dlg.DialogResult = DialogResult.OK; });
+                    Call(nav, "Rename_FILE_filesLvMenu_Click", null, EventArgs.Empty);
+                    SelectOnly(nav, "a.png", "c.jpg");
+                    Call(nav, "CopyFilesMnuItem_Click", null, EventArgs.Empty);
+                    Call(nav, "ChangeCWD", Path.Combine(dir, "sub"), true);
+                    Call(nav, "PasteFILES_OR_FOLDERS_MnuItem_Click", null, EventArgs.Empty);
+                    Pump(50);
+                    pasted = ListedNames(nav);
+                }
+                catch (Exception e) { thrown = e; }
+                nav.Close();
+            });
+            Call(form, "OpenImageMnu_Click", null, EventArgs.Empty);
+            Assert.Null(thrown);
+            using (Image img = Image.FromFile(Path.Combine(dir, "c.jpg")))
+                Assert.Equal(ImageFormat.Jpeg.Guid, img.RawFormat.Guid);
+            Assert.Equal(new[] { "a.png", "c.jpg" }, pasted.OrderBy(n => n));
+            form.Close();
+        }
+
         [Fact]
         public void NavigatorListsSortsRenamesAndDeletes()
         {
@@ -447,20 +496,7 @@ namespace PhotoView.Tests
             Assert.Equal(natural, once[0] == "img1.png" ? once : twice);
             Assert.Equal(Enumerable.Reverse(once), twice);
 
-            ListView files = Field<ListView>(nav, "filesLv");
-            var thumbs = Field<ThumbGroup>(nav, "thumbPanel");
-            // one file selected as a click selects it; in the thumbnail view, on the grid
-            void SelectOnly(string name)
-            {
-                int index = files.Items.Cast<ListViewItem>().First(i => ((string)i.Tag).EndsWith(name)).Index;
-                if (Field<bool>(nav, "gThumbViewMode"))
-                {
-                    thumbs.SelectNone(true);
-                    thumbs.ForwardSelections(new[] { index });
-                }
-                foreach (ListViewItem i in files.Items) i.Selected = i.Index == index;
-            }
-            SelectOnly("img2.png");
+            SelectOnly(nav, "img2.png");
             WhenShown<RenameFileDialogForm>(dlg => { dlg.textBox1.Text = "renamed.png"; dlg.DialogResult = DialogResult.OK; });
             Call(nav, "Rename_FILE_filesLvMenu_Click", null, EventArgs.Empty);
             Pump();
@@ -468,7 +504,7 @@ namespace PhotoView.Tests
             Assert.False(File.Exists(Path.Combine(dir, "img2.png")));
             Assert.Contains("renamed.png", ListedNames(nav));
 
-            SelectOnly("img1.png");
+            SelectOnly(nav, "img1.png");
             Call(nav, "DeleteMnuItem_Click", null, EventArgs.Empty);
             Pump();
             Assert.False(File.Exists(Path.Combine(dir, "img1.png")));

@@ -319,7 +319,7 @@ namespace PhotoProjectApp
                         }
                         if (gThumbViewMode)
                         {
-                            thumbPanel.RenameItem(filesLv.SelectedItems[0].Index, newInputFullFilePath);
+                            thumbPanel.RenameItem(lvItem.Index, newInputFullFilePath);
                         }
                         lvItem.Text = renameFileDialogForm.NewFileNameOnly;
                         lvItem.Tag = newInputFullFilePath.ToString();
@@ -442,7 +442,7 @@ namespace PhotoProjectApp
         {
 
             //has to be 1 file or more selected
-            if (filesLv.SelectedItems.Count == 0)
+            if (SelectedFilesCount() == 0)
             {
                 return;
             }
@@ -457,7 +457,13 @@ namespace PhotoProjectApp
 
             Clipboard.Clear();
 
-            foreach (int idx in filesLv.SelectedIndices)
+            // in thumbnail view the thumbnails hold the selection (see SelectedFilesCount)
+            ICollection selectedIndices = filesLv.SelectedIndices;
+            if (gThumbViewMode)
+            {
+                selectedIndices = thumbPanel.GetSelectedIndices();
+            }
+            foreach (int idx in selectedIndices)
             {
                 fileDropList.Add((string)filesLv.Items[idx].Tag);
                 // Items are greyed and given image index 1 to mark them as cut until they are
@@ -494,7 +500,7 @@ namespace PhotoProjectApp
         /// <param name="e"></param>
         private void CopyFilesMnuItem_Click(object sender, EventArgs e)
         {
-            if (filesLv.SelectedItems.Count == 0)
+            if (SelectedFilesCount() == 0)
             {
                 return;
             }
@@ -508,7 +514,13 @@ namespace PhotoProjectApp
 
             Clipboard.Clear();
 
-            foreach (int idx in filesLv.SelectedIndices)
+            // in thumbnail view the thumbnails hold the selection (see SelectedFilesCount)
+            ICollection selectedIndices = filesLv.SelectedIndices;
+            if (gThumbViewMode)
+            {
+                selectedIndices = thumbPanel.GetSelectedIndices();
+            }
+            foreach (int idx in selectedIndices)
             {
                 fileDropList.Add((string)filesLv.Items[idx].Tag);
             }
