@@ -390,6 +390,13 @@ namespace PhotoView.Tests
             Assert.True(ripDialogShown);
             player.Controls.OfType<Button>().Single(b => b.Text == "Exit").PerformClick();
             form.Close();
+
+            // the setting is read back at the next start, and put back as it was
+            Form1 again = StartProgram();
+            Call(again, "OpenIWPlayerCmd_Clicked", null, EventArgs.Empty);
+            Assert.Equal(!fit, Field<bool>(Field<object>(again, "gMediaPrefs"), "fitToScreen"));
+            Field<Control>(again, "gcMediaCtrl").Controls.OfType<Button>().Single(b => b.Text == "Fit").PerformClick();
+            again.Close();
         }
 
         [Fact]

@@ -875,7 +875,7 @@ namespace PhotoProjectApp
 					topicString = "ScriptsII";
 					break;
 				
-				case "Intensive Cleanse":
+				case "Intensive cleanse":
 					topicString = "ScriptsII";
 					break;
 

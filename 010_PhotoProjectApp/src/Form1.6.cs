@@ -562,10 +562,11 @@ namespace PhotoProjectApp
                 {
                     gMediaPrefs = new mediaPlayerPrefs();
                     // Media player settings are stored separately from the main application
-                    // preferences, as a binary file under local application data.
+                    // preferences, as a SOAP (XML) file under local application data: the
+                    // preference manager always writes SOAP, so it is read back as XML.
                     gMediaPrefMan = new PreferenceManager(gMediaPrefs, @"\TRCSoft\Imaging\MPlayerPrefs", this);
                     gMediaPrefMan.FileLocation = StoreLocation.UserAppFolder;
-                    gMediaPrefMan.Format = StorageFormat.Binary;
+                    gMediaPrefMan.Format = StorageFormat.XML;
                     gMediaPrefMan.InstanceReconcilliationMode = InstanceReconcillationMethod.IgnoreAndOverwrite;
                     // read preferences
                     gMediaPrefs = (mediaPlayerPrefs)gMediaPrefMan.ReadPreferenceData();

@@ -229,7 +229,7 @@ namespace PhotoProjectApp
             {   this.Cursor = Cursors.WaitCursor;
                 gBigBoardColorSpace.RestoreLumina(gBigBoardImgWnd.Bitmap); 
                 try
-                {   Clipboard.SetImage(gBigBoardImgWnd.Bitmap);
+                {   Clipboard.SetImage(Utility.MakeBitmapCopy(gBigBoardImgWnd.Bitmap));
                 }
                 catch
                 {
