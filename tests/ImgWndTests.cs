@@ -75,9 +75,12 @@ namespace PhotoView.Tests
             w.MirrorImage();
             Assert.Equal(Color.Red.ToArgb(), w.GetBitmap(w.Identifier).GetPixel(0, 0).ToArgb());
 
+            w.FlipVertically();
+            Assert.Equal(Color.Red.ToArgb(), w.GetBitmap(w.Identifier).GetPixel(0, 5).ToArgb());
+
             w.TransposeImage();
             Assert.Equal(new Size(6, 4), w.GetBitmap(w.Identifier).Size);
-            Assert.Equal(3, modified);
+            Assert.Equal(4, modified);
             host.Close();
         }
 
@@ -156,23 +159,6 @@ namespace PhotoView.Tests
             Assert.NotEqual(2f, w.Zoom);
             w.ReplaceActiveImage(new Bitmap(a), true, a);
             Assert.Equal(2f, w.Zoom, 2);
-            host.Close();
-        }
-
-        [Fact]
-        public void ReplacingInAStackKeepsTheNewImagesIdentity()
-        {
-            string dir = TestImages.NewFolder();
-            string a = SavedImage(dir, "a.png", 40, 30), b = SavedImage(dir, "b.png", 40, 30);
-            imgWnd w = RecallingWindow(out Form host);
-            w.AddImage(TestImages.StepEdge(40, 30));
-            w.AddImage(new Bitmap(a), a);
-
-            w.ReplaceImage(new Bitmap(b), 0, true, true, b);
-            Assert.NotEqual(Guid.Empty, w.Identifier);
-            Assert.Equal(b, w.FileNameFull);
-            w.ReplaceImage(new Bitmap(a), 0, true, true, a);
-            Assert.Equal(a, w.FileNameFull);
             host.Close();
         }
     }

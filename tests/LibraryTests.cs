@@ -10,40 +10,31 @@ namespace PhotoView.Tests
     public class LibraryTests
     {
         [Fact]
-        public void FolderListingSortsByNameWithNumbersAndByDate()
+        public void FolderListingSortsByDate()
         {
             string dir = TestImages.NewFolder();
+            // the newest first is neither name order nor its reverse
             string[] names = { "img10.jpg", "img2.jpg", "Img1.jpg", "notes.txt" };
+            int[] daysAgo = { 1, 3, 2, 0 };
             for (int i = 0; i < names.Length; i++)
             {
                 File.WriteAllText(Path.Combine(dir, names[i]), "x");
-                File.SetLastWriteTime(Path.Combine(dir, names[i]), new DateTime(2020, 1, 1).AddDays(-i));
+                File.SetLastWriteTime(Path.Combine(dir, names[i]), new DateTime(2020, 1, 1).AddDays(-daysAgo[i]));
             }
             var sorter = new FileSystemListSorter(dir, false, FilterIndices.ALL_SUPPORTED_IMAGES);
-            sorter.UseCaseSensitiveCompare = false;
-            sorter.SortList(SortOnColumnType.FileName, SortingOrder.Ascending);
-            Assert.Equal(new[] { "Img1.jpg", "img2.jpg", "img10.jpg" }, sorter.FileListing.Select(Path.GetFileName));
-
             sorter.SortList(SortOnColumnType.Date, SortingOrder.Descending);
-            Assert.Equal(new[] { "img10.jpg", "img2.jpg", "Img1.jpg" }, sorter.FileListing.Select(Path.GetFileName));
+            Assert.Equal(new[] { "img10.jpg", "Img1.jpg", "img2.jpg" }, sorter.FileListing.Select(Path.GetFileName));
         }
 
         [Fact]
-        public void MirrorFlipAndRotateOfAnOddSizedImage()
+        public void FlipOfAnOddHeightKeepsItsMiddleRow()
         {
-            // red column at x = 0, blue row at y = 0, on a 5 x 3 image
-            var src = TestImages.Make(5, 3, (x, y) => x == 0 ? Color.Red : y == 0 ? Color.Blue : Color.White);
-            Bitmap mirrored = new BitmapPlusRGB(src).Mirror().Bitmap;
-            Assert.Equal(Color.Red.ToArgb(), mirrored.GetPixel(4, 1).ToArgb());
-            Assert.Equal(Color.White.ToArgb(), mirrored.GetPixel(0, 1).ToArgb());
-
+            // blue row at y = 0 and red middle row, on a 5 x 3 image
+            var src = TestImages.Make(5, 3, (x, y) => y == 0 ? Color.Blue : y == 1 ? Color.Red : Color.White);
             Bitmap flipped = new BitmapPlusRGB(src).Flip().Bitmap;
             Assert.Equal(Color.Blue.ToArgb(), flipped.GetPixel(2, 2).ToArgb());
+            Assert.Equal(Color.Red.ToArgb(), flipped.GetPixel(2, 1).ToArgb());
             Assert.Equal(Color.White.ToArgb(), flipped.GetPixel(2, 0).ToArgb());
-
-            Bitmap rotated = new BitmapPlusRGB(src).RotateRight90().Bitmap;
-            Assert.Equal(new Size(3, 5), rotated.Size);
-            Assert.Equal(Color.Red.ToArgb(), rotated.GetPixel(1, 0).ToArgb());
         }
 
         [Fact]

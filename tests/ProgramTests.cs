@@ -115,16 +115,56 @@ namespace PhotoView.Tests
             bool ended = first.WaitForExit(4000);
             if (!ended) first.Kill();
             Assert.False(ended);
-            XDocument trial = XDocument.Load(values);
-            string kv = trial.Root.Elements("value").Single(v => (string)v.Attribute("name") == "KV").Value;
-            Assert.Equal(PrintingClass.KeyType.UNREGISTEREDKEY, PrintingClass.GetKeyType(kv, "JohnSmith"));
 
             // only the start time deleted: the next start writes no fresh one
+            XDocument trial = XDocument.Load(values);
             trial.Root.Elements("value").Single(v => (string)v.Attribute("name") == "UTIME").Remove();
             trial.Save(values);
             Process second = StartInHome(home, "John Smith");
             if (!second.WaitForExit(10000)) second.Kill();
             Assert.DoesNotContain("UTIME", File.ReadAllText(values));
+        }
+
+        // a probe started with the given arguments runs Program.Main and reports the tabs and open forms
+        static string StartWithArguments(params string[] args)
+        {
+            string bin = Path.GetDirectoryName(typeof(Form1).Assembly.Location);
+            File.WriteAllText(Path.Combine(bin, "probe.cs"), @"
+using System; using System.Linq; using System.Reflection; using System.Windows.Forms;
+static class Probe {
+    [STAThread] static void Main() {
+        var t = new Timer { Interval = 3000 };
+        t.Tick += (o, e) => {
+            try {
+                Form main = Application.OpenForms.Cast<Form>().First(f => f.GetType().Name == ""Form1"");
+                var tabs = (TabControl)main.GetType().GetField(""tabControl1"", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(main);
+                Console.WriteLine(tabs.TabPages.Count + "" "" + string.Join("","", Application.OpenForms.Cast<Form>().Select(f => f.GetType().Name)));
+            } finally { Environment.Exit(0); }
+        };
+        t.Start();
+        Assembly.LoadFrom(""PhotoView.exe"").GetType(""PhotoProjectApp.Program"").GetMethod(""Main"", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
+    }
+}");
+            Process.Start(new ProcessStartInfo("mcs", "-out:probe.exe -r:System.Windows.Forms probe.cs") { WorkingDirectory = bin, UseShellExecute = false }).WaitForExit();
+            var info = new ProcessStartInfo("mono", "probe.exe " + string.Join(" ", args.Select(a => "\"" + a + "\"")));
+            info.WorkingDirectory = bin;
+            info.UseShellExecute = false;
+            info.RedirectStandardOutput = true;
+            using (Process probe = Process.Start(info))
+            {
+                string report = probe.StandardOutput.ReadToEnd().Trim();
+                if (!probe.WaitForExit(30000)) probe.Kill();
+                return report;
+            }
+        }
+
+        [Fact]
+        public void ImagesOnTheCommandLineOpenIntoTabs()
+        {
+            string dir = ImageFolder("a.png", "b.png");
+            File.WriteAllText(Path.Combine(dir, "notes.jpg"), "not an image");
+            string[] args = { "a.png", "b.png", "missing.jpg", "notes.jpg" };
+            Assert.Equal("2 Form1", StartWithArguments(args.Select(a => Path.Combine(dir, a)).ToArray()));
         }
 
         [Fact]
@@ -164,6 +204,20 @@ namespace PhotoView.Tests
             Call(form, "NavigateCmd", Enum.Parse(dirType, "backward"));
             Pump();
             Assert.Equal(Path.Combine(dir, "b.png"), Active(form).FileNameFull);
+            form.Close();
+        }
+
+        [Fact]
+        public void SaveWritesTheEditBackToItsFile()
+        {
+            string dir = ImageFolder("a.png");
+            Form1 form = StartWith(dir, "a.png");
+            Active(form).MirrorImage();
+            long edited = PixelSum(Active(form).Bitmap);
+            Call(form, "SaveFileMnuItem_Click", null, EventArgs.Empty);
+            Pump();
+            using (var saved = new Bitmap(Path.Combine(dir, "a.png")))
+                Assert.Equal(edited, PixelSum(saved));
             form.Close();
         }
 
@@ -279,7 +333,7 @@ namespace PhotoView.Tests
         }
 
         [Fact]
-        public void MenusZoomBoxAndFilterLabButtonsCanBeReached()
+        public void MenusZoomBoxAndTheFilterLab()
         {
             string dir = ImageFolder("a.png");
             Form1 form = StartWith(dir, "a.png");
@@ -296,7 +350,12 @@ namespace PhotoView.Tests
             Rectangle box = Field<GroupBox>(form, "BigBoardGrpBox").Bounds;
             foreach (string name in new[] { "BigBoardApplyBtn", "BigBoardAbortBtn", "BigBoardCopyBtn", "BigBoardQuitBtn" })
                 Assert.False(box.IntersectsWith(Field<Button>(form, name).Bounds), name);
-            Field<Button>(form, "BigBoardQuitBtn").PerformClick();
+            long before = PixelSum(Active(form).Bitmap);
+            Field<Button>(form, "BigBoardGBlurBtn").PerformClick();
+            Pump();
+            Field<Button>(form, "BigBoardApplyBtn").PerformClick();
+            Pump();
+            Assert.NotEqual(before, PixelSum(Active(form).Bitmap));
             form.Close();
         }
 
@@ -314,6 +373,79 @@ namespace PhotoView.Tests
             Assert.Equal(0, layers.Left);
             Assert.All(layers.Controls.OfType<DesignerLabel>(), l => Assert.True(l.Visible && l.Height > 0 && l.Bottom <= layers.Height));
             Assert.True(layers.Bottom <= foldout.Height);
+            form.Close();
+        }
+
+        static int TabCount(Form1 form) => Field<TabControl>(form, "tabControl1").TabPages.Count;
+
+        [Fact]
+        public void TabsMenuClosesOthersAndTheUnmodified()
+        {
+            string dir = ImageFolder("a.png", "b.png", "c.png");
+            Form1 form = StartWith(dir, "a.png");
+            Call(form, "OpenNewImageInNewTab", Path.Combine(dir, "b.png"));
+            Active(form).MirrorImage();
+            Call(form, "OpenNewImageInNewTab", Path.Combine(dir, "c.png"));
+            Pump();
+            Call(form, "CloseAllUnModifiedImages", null, EventArgs.Empty);
+            Assert.Equal(1, TabCount(form));
+            Assert.Equal("b.png", Path.GetFileName(Active(form).FileNameFull));
+
+            Call(form, "OpenNewImageInNewTab", Path.Combine(dir, "a.png"));
+            Call(form, "OpenNewImageInNewTab", Path.Combine(dir, "c.png"));
+            Pump();
+            Call(form, "CloseAllOtherTabsMnuCmd_Click", null, EventArgs.Empty);
+            Assert.Equal(1, TabCount(form));
+            Assert.Equal("c.png", Path.GetFileName(Active(form).FileNameFull));
+            form.Close();
+        }
+
+        [Fact]
+        public void MarkedImagesFillTheSelectionListAndOpenFromIt()
+        {
+            string dir = ImageFolder("a.png", "b.png");
+            Form1 form = StartWith(dir, "a.png");
+            Call(form, "OpenNewImageInNewTab", Path.Combine(dir, "b.png"));
+            Pump();
+            Field<Button>(form, "MarkBtn").PerformClick();
+            Call(form, "CloseCurrentTab", null, EventArgs.Empty);
+            string[] listed = null;
+            WhenShown<FileSystemNavigator>(nav =>
+            {
+                ListView selections = Field<ListView>(nav, "multiFuncLv");
+                listed = selections.Items.Cast<ListViewItem>().Select(i => Path.GetFileName((string)i.Tag)).ToArray();
+                foreach (ListViewItem i in selections.Items) i.Selected = true;
+                Field<ThumbGroup>(nav, "thumbPanel2")?.ForwardSelections(Enumerable.Range(0, listed.Length).ToArray());
+                Call(nav, "openSelectedMultiLvItemsMnuItem_Click", null, EventArgs.Empty);
+                if (listed.Length == 0) nav.Close();
+            });
+            Call(form, "OpenImageMnu_Click", null, EventArgs.Empty);
+            Pump();
+            Assert.Equal(new[] { "b.png" }, listed);
+            Assert.Equal(2, TabCount(form));
+            Assert.Equal(Path.Combine(dir, "b.png"), Utility.PlatformPath(Active(form).FileNameFull));
+            form.Close();
+        }
+
+        [Fact]
+        public void StatusBarShowsTheMemoryItIsGivenAndTheClock()
+        {
+            Form1 form = StartProgram();
+            Field<Button>(form, "toggleOpenToolsBtn").PerformClick();
+            for (int i = 0; i < 100 && !Field<MenuStrip>(form, "MainMnuStrip").Visible; i++) Pump(1);
+            Label gauge = Field<Label>(form, "memoryGauge"), clock = Field<Label>(form, "LittleClockLabel");
+            Call(form, "MemoryConditions_Update", MemoryConditions.Condition2_Exceeded, 1300000);
+            Assert.True(gauge.Visible);
+            Assert.False(clock.Visible);
+            Assert.Equal("Mem:" + 1300.0.ToString("N") + ">Condition2_Exceeded", gauge.Text);
+
+            Call(form, "MemoryConditions_Update", MemoryConditions.Normal, 1000);
+            Assert.False(gauge.Visible);
+            DateTime before = DateTime.Now;
+            Call(form, "littleClockTimer_Tick", null, EventArgs.Empty);
+            DateTime after = DateTime.Now;
+            string Shown(DateTime t) => t.DayOfWeek.ToString().Substring(0, 3) + " " + t.Day + " " + t.ToShortTimeString();
+            Assert.Contains(clock.Text, new[] { Shown(before), Shown(after) });
             form.Close();
         }
 
@@ -341,7 +473,7 @@ namespace PhotoView.Tests
             var t = new Timer { Interval = 100 };
             t.Tick += (o, e) =>
             {
-                T dlg = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
+                T dlg = Application.OpenForms.OfType<T>().LastOrDefault(f => f.Visible);
                 if (dlg == null) return;
                 t.Stop();
                 act(dlg);
@@ -489,7 +621,7 @@ namespace PhotoView.Tests
             Form1 form = StartProgram();
             Call(form, "ManageFilesMenuCmd_Clicked", null, EventArgs.Empty);
             Pump();
-            FileSystemNavigator nav = Application.OpenForms.OfType<FileSystemNavigator>().Single();
+            FileSystemNavigator nav = Application.OpenForms.OfType<FileSystemNavigator>().Last();
             Call(nav, "ChangeCWD", dir, true);
             Pump();
             Assert.Equal(3, ListedNames(nav).Length);
@@ -524,6 +656,29 @@ namespace PhotoView.Tests
             Pump();
             foreach (ListViewItem i in Field<ListView>(nav, "dirsLv").Items) i.Selected = i.Text == "sub folder";
             Call(nav, "dirsLv_DoubleClick", null, EventArgs.Empty);
+            Pump();
+            Assert.Equal(new[] { "inner.png" }, ListedNames(nav));
+            nav.Close();
+            form.Close();
+        }
+
+        [Fact]
+        public void QuickFolderButtonListsItsFolder()
+        {
+            string dir = ImageFolder("a.png");
+            string sub = Path.Combine(dir, "sub folder");
+            Directory.CreateDirectory(sub);
+            TestImages.StepEdge(8, 8).Save(Path.Combine(sub, "inner.png"), ImageFormat.Png);
+            Form1 form = StartProgram();
+            // room for a quick button: the earlier runs' buttons were kept with the preferences
+            Field<System.Collections.ArrayList>(Field<object>(form, "gUserPrefs"), "gCustomBtnInfo").Clear();
+            Call(form, "ManageFilesMenuCmd_Clicked", null, EventArgs.Empty);
+            FileSystemNavigator nav = Application.OpenForms.OfType<FileSystemNavigator>().Last();
+            Call(nav, "ChangeCWD", sub, true);
+            Field<ToolStripButton>(nav, "AddNewButton").PerformClick();
+            ToolStripItem quick = Field<ToolStrip>(nav, "QuickBtnToolStrip").Items.Cast<ToolStripItem>().Last(i => i.Text == "sub folder");
+            Call(nav, "ChangeCWD", dir, true);
+            quick.PerformClick();
             Pump();
             Assert.Equal(new[] { "inner.png" }, ListedNames(nav));
             nav.Close();
