@@ -457,13 +457,7 @@ namespace PhotoProjectApp
 
             Clipboard.Clear();
 
-            // in thumbnail view the thumbnails hold the selection (see SelectedFilesCount)
-            ICollection selectedIndices = filesLv.SelectedIndices;
-            if (gThumbViewMode)
-            {
-                selectedIndices = thumbPanel.GetSelectedIndices();
-            }
-            foreach (int idx in selectedIndices)
+            foreach (int idx in SelectedFileIndices())
             {
                 fileDropList.Add((string)filesLv.Items[idx].Tag);
                 // Items are greyed and given image index 1 to mark them as cut until they are
@@ -514,13 +508,7 @@ namespace PhotoProjectApp
 
             Clipboard.Clear();
 
-            // in thumbnail view the thumbnails hold the selection (see SelectedFilesCount)
-            ICollection selectedIndices = filesLv.SelectedIndices;
-            if (gThumbViewMode)
-            {
-                selectedIndices = thumbPanel.GetSelectedIndices();
-            }
-            foreach (int idx in selectedIndices)
+            foreach (int idx in SelectedFileIndices())
             {
                 fileDropList.Add((string)filesLv.Items[idx].Tag);
             }

@@ -777,6 +777,17 @@ namespace PhotoProjectApp
             return filesLv.SelectedItems.Count;
         }
 
+        /// <summary>
+        /// The indices of the files selected in the view shown; in thumbnail view the thumbnail
+        /// panel's, for the reason SelectedFilesCount gives.
+        /// </summary>
+        private System.Collections.ICollection SelectedFileIndices()
+        {
+            if (gThumbViewMode)
+                return thumbPanel.GetSelectedIndices();
+            return filesLv.SelectedIndices;
+        }
+
         private int[] GetFileLvSelectionIndexes()
         {
             int[] selectedIndices = new int[] { -1 };
