@@ -254,7 +254,7 @@ namespace PhotoProjectApp
 
             // The thumbnail panels are disposed and two collection passes run before the form
             // closes, so their image resources are released at once.
-            if (gThumbViewMode)
+            if (gThumbViewMode && thumbPanel != null)
             {
                 thumbPanel.Dispose();
                 GC.Collect();
