@@ -670,8 +670,6 @@ static class Probe {
             Directory.CreateDirectory(sub);
             TestImages.StepEdge(8, 8).Save(Path.Combine(sub, "inner.png"), ImageFormat.Png);
             Form1 form = StartProgram();
-            // room for a quick button: the earlier runs' buttons were kept with the preferences
-            Field<System.Collections.ArrayList>(Field<object>(form, "gUserPrefs"), "gCustomBtnInfo").Clear();
             Call(form, "ManageFilesMenuCmd_Clicked", null, EventArgs.Empty);
             FileSystemNavigator nav = Application.OpenForms.OfType<FileSystemNavigator>().Last();
             Call(nav, "ChangeCWD", sub, true);
