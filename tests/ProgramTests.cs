@@ -658,6 +658,15 @@ static class Probe {
             Call(nav, "dirsLv_DoubleClick", null, EventArgs.Empty);
             Pump();
             Assert.Equal(new[] { "inner.png" }, ListedNames(nav));
+
+            // at My Computer the first drive row enters that drive's root, whatever its name's form
+            Call(nav, "MyComputerBtn_Click", null, EventArgs.Empty);
+            Pump();
+            ListView dirs = Field<ListView>(nav, "dirsLv");
+            dirs.Items[0].Selected = true;
+            Call(nav, "dirsLv_DoubleClick", null, EventArgs.Empty);
+            Pump();
+            Assert.Equal(DriveInfo.GetDrives()[0].Name, Field<string>(nav, "gCWD"));
             nav.Close();
             form.Close();
         }

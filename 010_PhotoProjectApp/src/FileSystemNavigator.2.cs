@@ -309,16 +309,18 @@ namespace PhotoProjectApp
             string end = "   ";
             string rt3 = (this.dirsLv.SelectedItems[0].Text) + end;
             string newDir = "";
-            // Drive rows are shown as "C:\ ( LABEL ) ", so only the first three characters are a
-            // usable root path.
-            if ((rt3[1] == ':') && (rt3[2] == '\\'))
+            // Drive rows are shown as the drive's name, then " ( LABEL ) " when it is ready, so the
+            // text before " ( " is the drive's root: "C:\" on Windows, a mount point such as "/"
+            // under Mono. At My Computer every row left is a drive row, whatever form its name has.
+            string drive = s.Split(new string[] { " ( " }, StringSplitOptions.None)[0];
+            if (((rt3[1] == ':') && (rt3[2] == '\\')) || (gCWD.CompareTo("") == 0) || (gCWD.CompareTo("My Computer") == 0))
             {
-                DriveInfo di = new DriveInfo(rt3.Substring(0, 3));
+                DriveInfo di = new DriveInfo(drive);
                 bool bIsReady = di.IsReady;
 
                 if (bIsReady)
                 {
-                    newDir = rt3.Substring(0, 3);
+                    newDir = drive;
                     ChangeCWD(newDir, true);
                 }
                 return;
