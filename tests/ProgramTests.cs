@@ -666,7 +666,14 @@ static class Probe {
             dirs.Items[0].Selected = true;
             Call(nav, "dirsLv_DoubleClick", null, EventArgs.Empty);
             Pump();
-            Assert.Equal(DriveInfo.GetDrives()[0].Name, Field<string>(nav, "gCWD"));
+            string root = DriveInfo.GetDrives()[0].Name;
+            Assert.Equal(root, Field<string>(nav, "gCWD"));
+            // and from the root into the top folder that holds the images
+            string top = dir.Substring(root.Length).Split(Path.DirectorySeparatorChar)[0];
+            foreach (ListViewItem i in dirs.Items) i.Selected = i.Text == top;
+            Call(nav, "dirsLv_DoubleClick", null, EventArgs.Empty);
+            Pump();
+            Assert.Equal(Path.Combine(root, top), Field<string>(nav, "gCWD"));
             nav.Close();
             form.Close();
         }

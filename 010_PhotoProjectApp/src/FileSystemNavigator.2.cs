@@ -345,10 +345,10 @@ namespace PhotoProjectApp
                 }
             }
 
-            // A drive root already ends in a backslash, so no separator is added; "C:\" + "Pics"
-            // gives "C:\Pics", while "C:\A" + "Pics" gives "C:\A\Pics".
-            if ((rootPath.Length == 3) && (rootPath.Substring(1, 1).CompareTo(":") == 0)
-                && (rootPath.Substring(2, 1).CompareTo("\\") == 0))
+            // A drive root already ends in its separator, so no separator is added; "C:\" + "Pics"
+            // gives "C:\Pics" and "/" + "tmp" gives "/tmp", while "C:\A" + "Pics" gives "C:\A\Pics".
+            if (((rootPath.Length == 3) && (rootPath.Substring(1, 1).CompareTo(":") == 0)
+                && (rootPath.Substring(2, 1).CompareTo("\\") == 0)) || rootPath.EndsWith(Path.DirectorySeparatorChar.ToString()))
                 sb.Append(rootPath + subFolder);
             else
                 sb.Append(rootPath + "\\" + subFolder);
