@@ -596,12 +596,12 @@ namespace MyLibrary {
                     Application.DoEvents();
                 }
                 // The caller receives a copy. currentImage itself is disposed right after the
-                // callback.
+                // callback, unless it is still the source bitmap.
                 Bitmap resultImage = Utility.MakeBitmapCopy(currentImage);
 
 				imageOut = resultImage;
                 if (ImageReadyCallBack != null) ImageReadyCallBack.Invoke(imageOut);
-                currentImage.Dispose();
+                if (!object.ReferenceEquals(currentImage, gSourceBitmap)) currentImage.Dispose();
 
 					System.GC.Collect();
 					System.GC.WaitForPendingFinalizers();
@@ -982,11 +982,13 @@ namespace MyLibrary {
         /// <summary>
         /// Writes currentImage into a folder named after the source file, as
         /// "&lt;dir&gt;\&lt;name&gt;\NN-&lt;StepName&gt;.png". The step number is zero-padded to
-        /// two digits, so step 3 becomes "03". This relies on gSourceImgFullPathName pointing to a
-        /// real path.
+        /// two digits, so step 3 becomes "03". This relies on gSourceImgFullPathName, or in batch
+        /// mode the current entry of imageFiles, pointing to a real path.
         /// </summary>
         internal void SaveScriptStep(BatchStep s) {
             string fileName = gSourceImgFullPathName;
+            if (fileName == null && imageFiles != null)
+                fileName = imageFiles[s.CurrentFileNo];
             StringBuilder strBuild = new StringBuilder();
             strBuild.Append(Path.GetDirectoryName(fileName));
             string justName = Path.GetFileNameWithoutExtension(fileName);
