@@ -60,8 +60,7 @@ namespace MyLibrary
             while (s1[len1] != '\0')
             {
                 len1++;
-                // Strings of 128 chars or more are capped here and then reported equal to anything
-                // non-empty by the checks below.
+                // The count stops at 128 chars; below only whether a string is empty is used.
                 if (len1 >= 128) break;
             }
             int len2 = 0;
@@ -79,14 +78,10 @@ namespace MyLibrary
                 return 0;
             }
 
-            if (len1 >= 128) return 0;
-
             if (len2 == 0)
             {
                 return 1;
             }
-
-            if (len2 >= 128) return 0;
 
             // Reset so the first-char result above does not carry into the scan.
             dontcompare = false;
@@ -98,12 +93,6 @@ namespace MyLibrary
             for (int i = 0; ; i++)
             {
                 // we add the tests for null terminated very early
-                if (i > 128)
-                {
-                    found = true;  // force the check early
-                    break;
-                }
-
                 // end1 marks that either string ended; end2 that both ended together, meaning
                 // equal up to the end.
                 if (*s1 == '\0') end1 = true;
@@ -138,7 +127,7 @@ namespace MyLibrary
                 }
             }
 
-            // Equal text with no digit run, or a scan past 128 steps, counts as equal.
+            // Equal text with no digit run counts as equal.
             if (found || end2) return 0;
 
             // regular ascii compare to find out if a difference exists
@@ -253,8 +242,8 @@ namespace MyLibrary
 
             s1 -= len;
 
-            // Remainders of 128 chars or more overflow this buffer.
-            char[] buf = new char[128];
+            // Sized to hold the whole remainder plus its terminator.
+            char[] buf = new char[len + 1];
 
             for (int i = 0; i < len; i++) { buf[i] = *s1++; }
             buf[len] = (char)0;
@@ -280,7 +269,7 @@ namespace MyLibrary
                 return 0;
             }
 
-            char[] buf2b = new char[128];
+            char[] buf2b = new char[len3 + 1];
             for (int i = 0; i < len3; i++) { buf2b[i] = *s2++; }
             buf2b[len3] = (char)0;
 
