@@ -50,7 +50,7 @@ namespace MyLibrary
 			qsObject.SortDirection = direction == SortingOrder.Ascending ? SortingOrder.Ascending : SortingOrder.Descending;
 			// Each column needs its comparer set here; without one, Sort throws on the first
 			// compare.
-			if (onColumn == SortOnColumnType.FileName) { qsObject.SetComparator = new QuickSort<FileInfoDataClass>.Comparator(CompareFileInfoFileNames); }
+			if (onColumn == SortOnColumnType.FileName || onColumn == SortOnColumnType.None) { qsObject.SetComparator = new QuickSort<FileInfoDataClass>.Comparator(CompareFileInfoFileNames); }
 			else if (onColumn == SortOnColumnType.Date) { qsObject.SetComparator = new QuickSort<FileInfoDataClass>.Comparator(CompareFileInfoDates); }
 			else if (onColumn == SortOnColumnType.FileSize) { qsObject.SetComparator = new QuickSort<FileInfoDataClass>.Comparator(CompareFileInfoSizes); }
 			else if (onColumn == SortOnColumnType.FileType) { qsObject.SetComparator = new QuickSort<FileInfoDataClass>.Comparator(CompareFileInfoTypes); }
