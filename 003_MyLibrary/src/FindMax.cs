@@ -40,8 +40,8 @@ namespace MyLibrary
 			}
 			gMax = Max;
 			gMin = Min;
-			// Returns the same array unchanged; the results are kept only in private fields.
-			return List;
+			// Returns the results as { max, min }; they are also kept in private fields.
+			return new T [] { gMax, gMin };
 		}
 		public int DoCompare (T item1, T item2)
 		{
