@@ -34,6 +34,7 @@ namespace MyLibrary
                 // Setting the bitmap immediately refreshes all cached sizes, so the fields
                 // describe the new image once this returns.
                 this.thisBitmap = value;
+                this.bmIsNull = (value == null);
                 this.GatherBitmapInfo();
             }
             get
@@ -363,8 +364,8 @@ namespace MyLibrary
         /// </summary>
         protected internal void GatherBitmapInfo()
         {
-            // bmIsNull starts out true and nothing shown sets it false, so this method leaves
-            // every size field at zero until a subclass clears the flag.
+            // bmIsNull starts out true and is cleared when a bitmap is assigned through the Bitmap
+            // property, so this method leaves every size field at zero until then.
             if (bmIsNull) return;
 
             this.imgHeightPxls = thisBitmap.Height;
