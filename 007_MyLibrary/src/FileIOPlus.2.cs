@@ -326,6 +326,7 @@ namespace MyLibrary
         {
             StringBuilder destFileName = new StringBuilder(destinationPath);
             gAbortCurrentOperation = false;
+            gErrCount = 0;
             foreach (string filePath in moveFileList) {
                 if (gAbortCurrentOperation) {
                     return;
@@ -389,6 +390,13 @@ namespace MyLibrary
                                 coStuff.dest = destFileName.ToString();
                                 coStuff.bytes = dest.Length; // from the completed copy...
                                 FileCopiedOK(this, coStuff);
+                            }
+                            if (FileMovedOK != null) {
+                                FileMovedOKInfo mvStuff = new FileMovedOKInfo();
+                                mvStuff.src = filePath;
+                                mvStuff.dest = destFileName.ToString();
+                                mvStuff.bytes = dest.Length; // from the completed move...
+                                FileMovedOK(this, mvStuff);
                             }
                         }
                     }
@@ -506,11 +514,13 @@ namespace MyLibrary
 
         public void CopyFileList(ArrayList copyFileList, string destinationDir, bool createCopyForDups) {
             gAbortCurrentOperation = false;
+            gErrCount = 0;
             StringBuilder destFileName = new StringBuilder(destinationDir);
             foreach (string filePath in copyFileList) {
                 if (gAbortCurrentOperation) {
                     return;
                 }
+                try {
                 FileInfo src = new FileInfo(filePath);
                 long srcLength = src.Length;
                 string driveLetter = Path.GetPathRoot(destinationDir);
@@ -523,14 +533,13 @@ namespace MyLibrary
                         cpFailed.errorMessage = "Not enough disk space available.";
                         cpFailed.methodName = "CopyFileList(ArrayList copyFileList, String destinationPath)";
                         FileCopyFailed(this, cpFailed);
-                        gErrCount++;
-                        if (gErrCount > gMaxErrors) {
-                            break; // just abort, error count is too high
-                        }
-                        continue; // ignore that one and do more...
                     }
+                    gErrCount++;
+                    if (gErrCount > gMaxErrors) {
+                        break; // just abort, error count is too high
+                    }
+                    continue; // ignore that one and do more...
                 }
-                try {
                     string filenameOnly = Path.GetFileName(filePath);
                     destFileName = new StringBuilder(destinationDir);
                     destFileName.Append("\\");
@@ -714,7 +723,7 @@ namespace MyLibrary
             string dirLocHalf = Path.GetDirectoryName(destThatISDuplicatePath);
             string fileNameHalf = Path.GetFileName(destThatISDuplicatePath);
             string dotExtension = Path.GetExtension(fileNameHalf);
-            string alteredFileName = fileNameHalf.Replace(dotExtension, "");
+            string alteredFileName = Path.GetFileNameWithoutExtension(fileNameHalf);
             StringBuilder newFileName =
                 new StringBuilder(dirLocHalf + '\\' + alteredFileName + dupMarker.ToString() + dotExtension);
             while (File.Exists(newFileName.ToString()) && attemptCount < 100) {
