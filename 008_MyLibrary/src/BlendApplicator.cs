@@ -10,7 +10,7 @@ namespace MyLibrary {
 		private BitmapPlusRGB imgB;
 
 		/// <summary>
-		/// A blend amount outside 0..1 makes the constructor return early, leaving imgATranslucence
+		/// A blend amount outside 0..1 is ignored, leaving imgATranslucence
 		/// at 0, so the output equals imgB.
 		/// </summary>
 		public BlendApplicator(BitmapPlusRGB source, BitmapPlusRGB BlendWith, float howMuchBlending, ProcessState state) : base(source, state) {
@@ -18,7 +18,7 @@ namespace MyLibrary {
 			imgB = BlendWith;
 			rgbOut = new BitmapPlusRGB(new Bitmap(rgbIn.Width, rgbIn.Height, rgbIn.PixelFormat));
 			this.state = state;
-			if (howMuchBlending < 0 || howMuchBlending > 1) { return; } imgATranslucence = howMuchBlending;
+			if (howMuchBlending >= 0 && howMuchBlending <= 1) { imgATranslucence = howMuchBlending; }
 			// imgB is resampled to the source size so that the same byte offsets address the same
 			// pixel in both images.
 			if ((rgbIn.SizeBytes != imgB.SizeBytes) || rgbIn.Width != imgB.Width) {
