@@ -586,22 +586,26 @@ namespace MyLibrary
             int bitmapHeight = gSrcBMap.Height;
             while (pX < bitmapWidth)  // end of row
             {
-                // The gamma table writes back into the source row, so contrast reads the
+                // The gamma table writes into local copies of the pixel, so contrast reads the
                 // gamma-corrected value. This order must be kept.
+                byte c0 = *srcRow;
+                byte c1 = *(srcRow + 1);
+                byte c2 = *(srcRow + 2);
                 if (bNeedsGamma == true)
                 {   // Gamma first...
-                    *srcRow = gGammaTable[*srcRow];
-                    *(srcRow + 1) = gGammaTable[*(srcRow + 1)];
-                    *(srcRow + 2) = gGammaTable[*(srcRow + 2)];
+                    c0 = gGammaTable[c0];
+                    c1 = gGammaTable[c1];
+                    c2 = gGammaTable[c2];
                 }
 
                 // The contrast branch and the copy branch each advance both pointers by exactly 3.
                 // Only one of them runs per pixel.
                 if (bNeedsContrastBright == true)
                 {
-                    *dstRow++ = gContrastBrightnessTable[*srcRow++];
-                    *dstRow++ = gContrastBrightnessTable[*srcRow++];
-                    *dstRow++ = gContrastBrightnessTable[*srcRow++];
+                    *dstRow++ = gContrastBrightnessTable[c0];
+                    *dstRow++ = gContrastBrightnessTable[c1];
+                    *dstRow++ = gContrastBrightnessTable[c2];
+                    srcRow += 3;
 
                 }
 
@@ -609,9 +613,10 @@ namespace MyLibrary
                 // Gamma Only...
                 if (bNeedsContrastBright == false)
                 {
-                    *dstRow++ = *srcRow++;
-                    *dstRow++ = *srcRow++;
-                    *dstRow++ = *srcRow++;
+                    *dstRow++ = c0;
+                    *dstRow++ = c1;
+                    *dstRow++ = c2;
+                    srcRow += 3;
                 }
 
                 pX++;  // one pixel at a time!
