@@ -293,8 +293,8 @@ namespace MyLibrary
                     r = *src++;
                     YUVStruct temp = this.pixel_RgbToYuv(r, g, b);
                     *dst++ = (byte)temp.Y;
-                    *dst++ = (byte)temp.U;
-                    *dst++ = (byte)temp.V;
+                    *dst++ = (byte)Math.Min(255, Math.Max(0, temp.U));
+                    *dst++ = (byte)Math.Min(255, Math.Max(0, temp.V));
 
                 }
             }
@@ -376,7 +376,7 @@ namespace MyLibrary
                         // This is an integer luma with weights in thousandths shifted by 1024
                         // instead of 1000. The result tops out below 256: white gives 255*1000 >>
                         // 10 = 249, so the index cannot overflow.
-                        int temp = (color.r*114 + color.g*587 + color.b*299) >> 10;
+                        int temp = (color.r*299 + color.g*587 + color.b*114) >> 10;
                         histogram[temp]++;
                     }
                     else
@@ -603,7 +603,7 @@ namespace MyLibrary
                     pixel.b = *ptr1++;
                     pixel.g = *ptr1++;
                     pixel.r = *ptr1++;
-                    int temp = (pixel.r * 114 + pixel.g * 587 + pixel.b * 299) >> 10;
+                    int temp = (pixel.r * 299 + pixel.g * 587 + pixel.b * 114) >> 10;
                     histogram[temp]++;
                 }
             }
@@ -1212,9 +1212,9 @@ namespace MyLibrary
         public AveBrightnessRanges CalculateLuminaRangeAverages(int[] histogram, ImageBrightRangePointsSimple sTable)
         {
             
-            int valueHi = 0;
-            int valueLo = 0;
-            int valueMid = 0;
+            long valueHi = 0;
+            long valueLo = 0;
+            long valueMid = 0;
             int countHi = 0;
             int countLo = 0;
             int countMid = 0;
@@ -1227,19 +1227,19 @@ namespace MyLibrary
                     // Bins are weighted by i + 1, so each average is one above the mean Y. For
                     // example, a layer whose pixels are all Y=10 averages 11. Stored and target
                     // averages are both built this way, so the extra 1 cancels in the offsets.
-                    valueLo += histogram[i] * (i + 1);
+                    valueLo += (long)histogram[i] * (i + 1);
                     countLo += histogram[i];
                 }
                 else
                 {
                     if (i <= sTable.hi)
                     {
-                        valueMid += histogram[i] * (i + 1);
+                        valueMid += (long)histogram[i] * (i + 1);
                         countMid += histogram[i];
                     }
                     else
                     {
-                        valueHi += histogram[i] * (i + 1);
+                        valueHi += (long)histogram[i] * (i + 1);
                         countHi += histogram[i];
                     }
                 }
@@ -1276,7 +1276,7 @@ namespace MyLibrary
         /// <returns>The average image</returns>
         public AveBrightnessRanges CalculateLuminaRangeAverages(int[] histogram, ImageBrightRangePointDetailed sTable)
         {
-            int valueVHi = 0, valueHi = 0, valueM3=0, valueM2=0, valueM1=0, valueM0=0, valueLo = 0;
+            long valueVHi = 0, valueHi = 0, valueM3=0, valueM2=0, valueM1=0, valueM0=0, valueLo = 0;
             int countVHi = 0, countHi = 0, countM3 = 0, countM2 = 0, countM1 = 0, countM0 = 0,countLo = 0;
             AveBrightnessRanges res = new AveBrightnessRanges();
             res.tType = LTableType.HighDetailTable;
@@ -1286,47 +1286,47 @@ namespace MyLibrary
                 // in the next layer up.
                 if (i < sTable.low2)
                 {
-                    valueLo += histogram[i] * (i + 1);
+                    valueLo += (long)histogram[i] * (i + 1);
                     countLo += histogram[i];
                 }
                 else
                 {
                     if (i < sTable.mid1)
                     {
-                        valueM0 += histogram[i] * (i + 1);
+                        valueM0 += (long)histogram[i] * (i + 1);
                         countM0 += histogram[i];
                     }
                     else
                     {
                         if (i < sTable.mid2)
                         {
-                            valueM1 += histogram[i] * (i + 1);
+                            valueM1 += (long)histogram[i] * (i + 1);
                             countM1 += histogram[i];
                         }
                         else
                         {
                             if (i < sTable.mid3)
                             {
-                                valueM2 += histogram[i] * (i + 1);
+                                valueM2 += (long)histogram[i] * (i + 1);
                                 countM2 += histogram[i];
                             }
                             else
                             {
                                 if (i < sTable.hi1)
                                 {
-                                    valueM3 += histogram[i] * (i + 1);
+                                    valueM3 += (long)histogram[i] * (i + 1);
                                     countM3 += histogram[i];
                                 }
                                 else
                                 {
                                     if (i < sTable.vHigh)
                                         {
-                                        valueHi += histogram[i] * (i + 1);
+                                        valueHi += (long)histogram[i] * (i + 1);
                                         countHi += histogram[i];
                                     }
                                     else
                                     {
-                                        valueVHi += histogram[i] * (i + 1);
+                                        valueVHi += (long)histogram[i] * (i + 1);
                                         countVHi += histogram[i];
                                     }
                                 }
