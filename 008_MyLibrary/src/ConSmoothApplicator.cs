@@ -148,6 +148,11 @@ namespace MyLibrary {
 					itOut += 3;
 					scanBeginX += 3;
 					x += 2;
+					if (x == srcWidth) {	//skipped pixel is the last of the row, give it the pixel just written
+						*(itOut - 3) = *(itOut - 6);
+						*(itOut - 2) = *(itOut - 5);
+						*(itOut - 1) = *(itOut - 4);
+					}
 				} else {
 					++x;
 				}
