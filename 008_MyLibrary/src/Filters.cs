@@ -232,6 +232,9 @@ namespace MyLibrary
                     if (_size < 3) _size = 3;
                     _size |= 1; // force odd numbered - normalize
 
+                    _kernel = new int[_size, _size];
+                    _middleCell = _size >> 1;
+
                     Fill();
 
                     MiddleCell = lastMiddleCell;
