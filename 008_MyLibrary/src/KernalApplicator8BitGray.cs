@@ -83,6 +83,12 @@ namespace MyLibrary
             set
             {
                 kernel = value;
+                this.MakeLocalKernel();
+                kDiv = kernel.RenormFactor;
+                if (kDiv == 0)
+                    kDiv = 1;
+                kSize = kernel.Size;
+                kRadius = kSize >> 1;
             }
         }
         private void MakeLocalKernel()
@@ -291,6 +297,9 @@ namespace MyLibrary
                     GrayScaleOut[t_arrPos - 1] = (Byte)(((float)GrayScaleOut[t_arrPos] + (float)newPix) / 2f);
 
                     x += 2;
+                    // An even width would otherwise step past the last column.
+                    if (x == bitmapBase_dim.Width)
+                        x = bitmapBase_dim.Width - 1;
                 }
                 else
                 {
