@@ -337,7 +337,7 @@ namespace MyLibrary
                 // With optimisation on, every other pixel is skipped: the pixel just written and
                 // the one two places back are averaged into the skipped middle one. x > 1 keeps
                 // pNew - 9 inside the row.
-                if (_applyOptimize && (x > 1))
+                if (_applyOptimize && (x > 1) && ((x & 1) == 0))
                 {
                     int avgB, avgG, avgR;
                     byte* pAvg = pNew - 9;
@@ -351,9 +351,16 @@ namespace MyLibrary
 
                     // Steps over the pixel left for the next iteration, since both pointers were
                     // only advanced by one pixel above.
-                    pNew += 3;
-                    pOld += 3;
-                    x += 2;
+                    if (x + 2 < srcWidth)
+                    {
+                        pNew += 3;
+                        pOld += 3;
+                        x += 2;
+                    }
+                    else
+                    {
+                        x += 1;
+                    }
                 }
                 else
                 {
