@@ -126,9 +126,19 @@ namespace MyLibrary
 		public KernelBase Kernel
 		{
 			get{ return kernel; }
-			// Setting this does not rebuild the local copy in k or update kSize and kDiv; only
-			// Reset does that.
-			set{ kernel = value; }
+			// Setting this rebuilds the local copy in k and updates kSize and kDiv, as Reset
+			// does.
+			set
+			{
+				kernel = value;
+				MakeLocalKernel();
+				kDiv = kernel.RenormFactor;
+				if( kDiv == 0 )
+					kDiv = 1;
+				kSize		= kernel.Size;
+				kBytesAcross = nBytes * kSize;
+				kRadius		= kSize >> 1;
+			}
 		}
 
 		/// <summary>
@@ -397,11 +407,16 @@ namespace MyLibrary
 					*prevPtr++ = (byte)(((float)(*(dstPtr-2))+(float)py)/2f);
 					*prevPtr++ = (byte)(((float)(*(dstPtr-1))+(float)pz)/2f);
 					// fast forward destination and source to keep everything aligned
-					dstPtr+=3;
-					// Both pointers move together so the columns stay in alignment after the skip.
-					srcPtr+=3; 
-					// knock back adjustment
-					x+=2;
+					if( x + 2 < srcWidth )
+					{
+						dstPtr+=3;
+						// Both pointers move together so the columns stay in alignment after the skip.
+						srcPtr+=3; 
+						// knock back adjustment
+						x+=2;
+					}
+					else
+						x++;
 				}
 				else
 					x++;
@@ -411,7 +426,7 @@ namespace MyLibrary
 				else
 					grayPixel = 0;
 				
-				// The >= test is needed because x+=2 can step past srcWidth.
+				// The >= test also guards the end of the row after the x+=2 step.
 				if( x >= srcWidth )
 				{
 					state.DataCounts.Counters["X"] = 0;
