@@ -115,9 +115,9 @@ namespace MyLibrary
 				if( state.DataCounts.Counters["Y"] == 0 )
 					return retVal;
 			
-				// Returns the most recently finished line, Y-1. That line is read from the input
-				// bitmap, not the output.
-				retVal = rgbIn.GetScanLine(state.DataCounts.Counters["Y"] - 1);
+				// Returns the most recently finished line, Y-1. That line is read from the output
+				// bitmap.
+				retVal = rgbOut.GetScanLine(state.DataCounts.Counters["Y"] - 1);
 				return retVal;
 			}
 		}
