@@ -15,7 +15,7 @@ namespace MyLibrary {
 			get { return brushSize; }
 			// The brush is clamped to 2..21. An even size puts the centre to the right of middle,
 			// because brushCenter = size / 2.
-			set { brushSize = Math.Max(2, Math.Min(21, value)); }
+			set { brushSize = Math.Max(2, Math.Min(21, value)); kBytesAcross = 3 * brushSize; }
 		}
 		protected int kBytesAcross;
 
