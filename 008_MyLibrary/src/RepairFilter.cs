@@ -86,7 +86,7 @@ namespace MyLibrary {
 					XDenom = rightDataPoint - 2 * dataPoint + leftDataPoint;
 					YDenom = nextDataPoint - 2 * dataPoint + prevDataPoint;
 					//Cross-derivative
-					Xnum = ((float)*(nextIndexPtr + 1)) + ((float)*(prevIndexPtr - 1)) - ((float)*(nextIndexPtr - 1)) - ((float)*(prevIndexPtr + 1));
+					Xnum = ((float)*(nextIndexPtr + 3)) + ((float)*(prevIndexPtr - 3)) - ((float)*(nextIndexPtr - 3)) - ((float)*(prevIndexPtr + 3));
 					Ynum = Xnum / 4;
 					laplace = (1 + Ygrad * Ygrad) * XDenom - Xgrad * Ygrad * Ynum + (1 + Xgrad * Xgrad) * YDenom;
 					// Denominator is at least 1, so division by zero cannot occur.
