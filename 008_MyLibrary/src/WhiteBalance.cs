@@ -26,8 +26,8 @@ namespace MyLibrary {
 			int yMax = rgbIn.Height; int xMax = rgbIn.Width;
 			int bpp = rgbIn.BytesPerPixel;
 			byte* p = null;
-			int x = 0, y, avgR, avgG, avgB;
-			avgG = y = avgR = avgB = x;
+			int x = 0, y; long avgR, avgG, avgB;
+			avgG = avgR = avgB = y = x;
 			int pixCnt = 0;
 			for (int i = 0; i < yMax; i++) {
 				p = rgbIn.p_Y_Ptr(i);
