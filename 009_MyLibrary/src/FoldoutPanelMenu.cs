@@ -81,8 +81,8 @@ namespace MyLibrary
             p1.Font = gActivationButtonFont;
             p1.Margin = new Padding(0, 5, 0, 5);
             // Items and ItemText are paired by index. ItemText must have at least Items.Length
-            // entries, or indexing throws. An empty Items array later breaks IsUnfolded and the
-            // unfold logic, which read labels[0].
+            // entries, or indexing throws. An empty Items array later breaks IsUnfolded, which
+            // reads labels[0].
             DesignerLabel[] labs = new DesignerLabel[Items.Length];
             for (int i = 0; i < Items.Length; i++)
             {
@@ -231,7 +231,7 @@ namespace MyLibrary
                         Control cc = gCurrActivatingButton;
                         Panel pp = (Panel)cc.Parent;
                         TagField ttf = (TagField)pp.Tag;
-                        if (ttf.labels[0].Height != 0)
+                        if (ttf.labels.Length > 0 && ttf.labels[0].Height != 0)
                         {
                             foreach (DesignerLabel l in ttf.labels)
                             {
