@@ -245,7 +245,7 @@ namespace PhotoProjectApp
                 System.Math.Abs(16 - gFinalSize.Height));
             // The per-step motion is cut down to whole pixels. 150 pixels over 20 steps moves 7
             // per tick.
-            gMotionIncrement = new Point((int)((float)distanceToTravel.X / (float)AnimationSteps),
+            gMotionIncrement = new Point(System.Math.Max(distanceToTravel.X > 0 ? 1 : 0, (int)((float)distanceToTravel.X / (float)AnimationSteps)),
                 (int)((float)distanceToTravel.Y / (float)AnimationSteps));
             gResizeIncrement = new SizeF((float)deltaSize.Width / (float)AnimationSteps,
                 (float)deltaSize.Height / (float)AnimationSteps);
