@@ -202,8 +202,11 @@ namespace PhotoProjectApp
             }
 
             int selectedCt = SelectedFilesCount();
-            // Zero selected items pass this test, so the SelectedItems[0] access below assumes at
-            // least one selection.
+            // With no selection there is nothing to rename; more than one selection is refused.
+            if (selectedCt == 0)
+            {
+                return;
+            }
             if (selectedCt > 1)
             {
                 MessageBox.Show("Cannot rename more than one file simulteaneously... \n\nPlease select one file at a time for renaming",
@@ -261,7 +264,7 @@ namespace PhotoProjectApp
 
             //special case: converting between file types...
             //do this before attempting just to change the name if the new name has a different extension
-            if (fileNameInputExt.CompareTo(oldFileExt.ToLower()) != 0)  //if changed
+            if (fileNameInputExt.ToLower().CompareTo(oldFileExt.ToLower()) != 0)  //if changed
             {
 
                 //test the fileNameInputExt and the oldFileExt and see if both are convertible image types;
@@ -315,7 +318,15 @@ namespace PhotoProjectApp
                         // name differs, since such a move would target the same file.
                         if (newFilePath.ToLower().CompareTo(newInputFullFilePath.ToLower()) != 0)
                         {
-                            System.IO.File.Move(newFilePath, newInputFullFilePath);
+                            try
+                            {
+                                System.IO.File.Move(newFilePath, newInputFullFilePath);
+                            }
+                            catch (Exception fex)
+                            {
+                                MessageBox.Show("An error occurred attempting to rename the file:\n" + fex.Message, "Error renaming file", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                                return;
+                            }
                         }
                         if (gThumbViewMode)
                         {
