@@ -76,11 +76,14 @@ namespace PhotoProjectApp
                 {
                     if (useRecycleBin)
                     {
-                        // Each file goes to the recycle bin separately; failures here are not
-                        // caught, unlike the File.Delete branch below, which ignores any file it
-                        // cannot delete.
-                        VBExtendedIO EIO = new VBExtendedIO();
-                        EIO.DeleteFileToRecycleBin(fileList[q]);
+                        // Each file goes to the recycle bin separately; like the File.Delete
+                        // branch below, any file it cannot delete is ignored.
+                        try
+                        {
+                            VBExtendedIO EIO = new VBExtendedIO();
+                            EIO.DeleteFileToRecycleBin(fileList[q]);
+                        }
+                        catch { }
                         
                     }
                     else
@@ -733,16 +736,24 @@ namespace PhotoProjectApp
                 GC.Collect();
             }
             // The thumbnail list is rebuilt with the same sorter settings as
-            // GetFilesAndSortListView, so thumbnail index i matches filesLv row i; but filesLv
-            // also drops hidden and system files, which this listing does not, so the two can
-            // differ.
+            // GetFilesAndSortListView, so thumbnail index i matches filesLv row i; hidden and
+            // system files are dropped here in the same way as filesLv drops them.
             FileSystemListSorter sorter =
                 new FileSystemListSorter(gCWD, gRecurseIntoSubFolders,
                 (FilterIndices)FilterCombo.SelectedIndex);
             sorter.UseCaseSensitiveCompare = gCaseSensitiveFileNameSorts;
             sorter.SortList(gFilerPrefsStatic.defaultFileColumnToSort,
                 gFilerPrefsStatic.defaultFileSortingOrder);
-            string[] fileListing = sorter.FileListing;
+            List<string> shownFiles = new List<string>();
+            foreach (string filename in sorter.FileListing)
+            {
+                if (gFilerPrefsStatic.gShowAllFiles ||
+                    (File.GetAttributes(filename) & (FileAttributes.Hidden | FileAttributes.System)) == 0)
+                {
+                    shownFiles.Add(filename);
+                }
+            }
+            string[] fileListing = shownFiles.ToArray();
 
             thumbPanel = new ThumbGroup(fileListing, gFilerPrefsStatic.ThumbnailSize, 
                 this.DirFilesSpliter.Panel2.Size);
