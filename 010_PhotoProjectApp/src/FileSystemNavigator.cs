@@ -512,10 +512,9 @@ namespace PhotoProjectApp
             set
             {
                 gFilerPrefsStatic = value;
-                // Only Open reads the open directory here; ManageFiles starts in the saved save
-                // directory, although the getter of FilerPreferences writes ManageFiles back to
-                // the open directory.
-                if (SetFilerMode == FilerMode.Open)
+                // Open and ManageFiles read the open directory here, matching the getter of
+                // FilerPreferences, which writes both back to the open directory.
+                if (SetFilerMode == FilerMode.Open || SetFilerMode == FilerMode.ManageFiles)
                     gCWD = gFilerPrefsStatic.gOpenDirectoryName;
                 else
                     gCWD = gFilerPrefsStatic.gSaveDirectoryName;
@@ -631,8 +630,7 @@ namespace PhotoProjectApp
                     else
                     {
                         // gCWD already came from gOpenDirectoryName in the FilerPrefsStatic setter
-                        // for Open; for ManageFiles this replaces the save directory just checked
-                        // with the open directory, which is not itself checked for existence.
+                        // for Open and ManageFiles, so this repeats the value just checked.
                         gCWD = gFilerPrefsStatic.gOpenDirectoryName;
                         gFilerPrefs.gNavigationHistory.AddItem(gCWD, true);
                     }
@@ -732,11 +730,9 @@ namespace PhotoProjectApp
                     if (str.CompareTo(drivePath) == 0)
                     {
                         gCurrentDriveIsReadOnly = true;
-                        // The && binds tighter than ||, so in Save mode the button is always
-                        // disabled on a read-only drive, while in SaveAllToFolder it is disabled
-                        // only if it was enabled; when it was already disabled in SaveAllToFolder,
-                        // and in Open or ManageFiles, the else branch enables it.
-                        if (gFilerMode == FilerMode.Save || (gFilerMode == FilerMode.SaveAllToFolder) && OpenSaveBtn.Enabled)
+                        // In Save and SaveAllToFolder the button is always disabled on a read-only
+                        // drive; in Open or ManageFiles the else branch enables it.
+                        if (gFilerMode == FilerMode.Save || gFilerMode == FilerMode.SaveAllToFolder)
                             OpenSaveBtn.Enabled = false;
                         else
                             OpenSaveBtn.Enabled = true;
