@@ -645,18 +645,17 @@ namespace PhotoProjectApp
                return "";
 
            string urlTrimmed = "";
-           string urlUpper = urlProvided.ToLower();
 
            int location = urlProvided.IndexOf("http");
            int lLocation = urlProvided.LastIndexOf("http");
 
            // When there is only one "http", the whole text is kept.
            if (lLocation != location)
-              urlTrimmed = urlUpper.Substring(lLocation);
+              urlTrimmed = urlProvided.Substring(lLocation);
            else
-              urlTrimmed = urlUpper;
+              urlTrimmed = urlProvided;
 
-           location = urlTrimmed.IndexOf("&link=");
+           location = urlTrimmed.IndexOf("&link=", StringComparison.OrdinalIgnoreCase);
            if(location != -1)
                urlTrimmed = urlTrimmed.Remove(location);
 
@@ -689,7 +688,7 @@ namespace PhotoProjectApp
             if (address.Equals("about:blank"))
                 return;
 
-            if (!(address.StartsWith("http://")) && !(address.StartsWith("file:///")))
+            if (!(address.StartsWith("http://")) && !(address.StartsWith("https://")) && !(address.StartsWith("file:///")))
                 address = "http://" + address;
            
             try
