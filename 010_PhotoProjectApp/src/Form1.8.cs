@@ -137,10 +137,11 @@ namespace PhotoProjectApp
             if (zSize == Size.Empty)
                 return;
             Bitmap origBMP = imgWnd.Bitmap;
-            // The new bitmap is made at the zoomed size in the source pixel format, so the draw
-            // below does the resampling. For example, an 800x600 image shown at zoom 0.5 gives a
-            // 400x300 bitmap.
-            Bitmap resampledBMP = new Bitmap(zSize.Width, zSize.Height, origBMP.PixelFormat);
+            // The new bitmap is made at the zoomed size in the source pixel format (32-bit ARGB for
+            // an indexed source), so the draw below does the resampling. For example, an 800x600
+            // image shown at zoom 0.5 gives a 400x300 bitmap.
+            Bitmap resampledBMP = new Bitmap(zSize.Width, zSize.Height,
+                (origBMP.PixelFormat & System.Drawing.Imaging.PixelFormat.Indexed) != 0 ? System.Drawing.Imaging.PixelFormat.Format32bppArgb : origBMP.PixelFormat);
             Graphics ZoomGraphics = Graphics.FromImage(resampledBMP);
             Rectangle destRect = new Rectangle(0, 0, zSize.Width, zSize.Height);
             Rectangle srcRect = new Rectangle(0, 0, origBMP.Width, origBMP.Height);
