@@ -79,13 +79,17 @@ namespace PhotoProjectApp
 			if (!gFileListReady)
                 return;
 			gAbortSlideShow = false;
-			//create a new timer, and start it
+			//stop any earlier timer, then create a new timer, and start it
+			if (gSlideShowTimer != null){
+				gSlideShowTimer.Stop();
+				gSlideShowTimer.Dispose();
+			}
 			gSlideShowTimer = new Timer();
 			// Truncates to whole milliseconds, e.g. 0.06 s gives 60 ms; the SecsEachImage floor
 			// keeps this above zero.
 			gSlideShowTimer.Interval = (int) (gSecsEachImage * 1000.0);
-			// Each call creates a fresh timer and handler, so calling again without stopping
-			// leaves the earlier timer ticking too.
+			// Each call creates a fresh timer and handler; any earlier timer is stopped and
+			// disposed first.
 			gSlideShowTimer.Tick += new EventHandler(ShowNextImage);
 			//
 			//must start before exiting WinForm
@@ -186,7 +190,7 @@ namespace PhotoProjectApp
                 // A timer tick arriving sooner than one interval after a manual step is dropped,
                 // so the user's choice stays on screen a full interval; manual steps are never
                 // throttled.
-                if (t.TotalMilliseconds < gSlideShowTimer.Interval && !(resetTimer)) {
+                if (!(resetTimer) && t.TotalMilliseconds < gSlideShowTimer.Interval) {
                     return;
                 }//if
             }//if
@@ -253,13 +257,14 @@ namespace PhotoProjectApp
 			if (!gFileListReady)
                 return;
 		    // The cursor sits one past the picture on screen, so stepping back two reaches the
-		    // previous one; from 0, -2 wraps to Length-2, and from 1, -1 wraps to Length-1.
+		    // previous one; from 0, -2 wraps to Length-2 (or 0 with a single picture), and from 1,
+		    // -1 wraps to Length-1.
 		    gFileCursor = gFileCursor - 2;
 			if (gFileCursor < 0){
 				if (gFileCursor == -1){
 					gFileCursor = gFileList.Length-1;
 				}else if (gFileCursor == -2){
-					gFileCursor = gFileList.Length-2;
+					gFileCursor = (gFileList.Length > 1) ? gFileList.Length-2 : 0;
 			    }
 			}
 			// Unlike the forward step, there is no existence check here, so a missing file throws.
@@ -422,7 +427,7 @@ namespace PhotoProjectApp
             }//else
             //----------
             //Done!
-            gFileListReady = true;
+            gFileListReady = (gFileList != null && gFileList.Length > 0);
 	    }//CreateFileList
         
         /// <summary>
