@@ -29,7 +29,8 @@ namespace PhotoProjectApp
         }
         private static void LogException(System.Threading.ThreadExceptionEventArgs e)
         {
-
+            System.Diagnostics.Trace.WriteLine(e.Exception.ToString());
+            MessageBox.Show(e.Exception.ToString(), "Unhandled error", MessageBoxButtons.OK, MessageBoxIcon.Error);
         }
     }
     [Serializable()]
