@@ -115,11 +115,13 @@ namespace ImgWindow
         }
         
         /// <summary>
-        /// Each show flag is only ever set to true by this method, except in the case where both
-        /// are cleared.
+        /// Both show flags are cleared at the start, and afterwards each is only ever set to true
+        /// by this method, except in the case where both are cleared.
         /// </summary>
         private void ComputeWhichScrollsShow()
         {
+            bHShows = bVShows = false;
+            hShowsReason = vShowsReason = ShowReason.NonYetFound;
             int margWidth, margHeight;
             // For example a 500 wide container with margins 10 and 10 leaves 480 for the item.
             margWidth = container.Width - (margins[0] + margins[2]);
