@@ -166,10 +166,15 @@ namespace ImgWindow
       //uses 2 double buffering and color blending to effect fading image transitions
       float startT = 0.99f;  //1% transparent
 
-      // Fading needs a drawable surface, so a view smaller than 32 pixels returns before the old
-      // image is closed. In that case the old image stays and newBitmap is not added.
+      // Fading needs a drawable surface, so a view smaller than 32 pixels swaps the old image for
+      // newBitmap directly, without a fade.
       if (viewWindow.Size == Size.Empty || viewWindow.Size.Width < 32 || viewWindow.Size.Height < 32)
       {
+        CloseImageNoEvent(imageIndex, disposeOldBitmap);
+        if (File.Exists(newImagePathName))
+          AddImage(newBitmap, newImagePathName);
+        else
+          AddImage(newBitmap);
         return; //can't transition, minimized.
       }
 
@@ -504,6 +509,7 @@ namespace ImgWindow
         newImgItem.view.TravelDown = canvasHeight;
       }
 
+      if (disposeOldBitmap) (imageLst[imageIndex].wrap as MyLibrary.BitmapPlus).Bitmap.Dispose();
       this.imageLst[imageIndex] = newImgItem;
 
       // Attach delegates
