@@ -405,7 +405,8 @@ namespace ImgWindow
 				currentContext	 = BufferedGraphicsManager.Current;
 				// A fresh buffer is allocated for each paint and disposed after Render, so nothing
 				// stays tied to an old client size.
-				myBuffer		 = currentContext.Allocate(viewWindow.CreateGraphics(),viewWindow.ClientRectangle);
+				Graphics viewGraphics = viewWindow.CreateGraphics();
+				myBuffer		 = currentContext.Allocate(viewGraphics,viewWindow.ClientRectangle);
 				
 				myBuffer.Graphics.Clear(gBackGroundClr);
 
@@ -447,6 +448,7 @@ namespace ImgWindow
 
 				myBuffer.Render(); 
 				myBuffer.Dispose();
+				viewGraphics.Dispose();
 			}
 		}
 
@@ -608,9 +610,9 @@ namespace ImgWindow
                 imageLst[imgIndex].view.TravelUp     = 0;
                 imageLst[imgIndex].view.TravelRight  = 0;
                 imageLst[imgIndex].view.TravelDown   = 0;
-                imageLst[topImage].view.Location     = new Point(0, 0);
+                imageLst[imgIndex].view.Location     = new Point(0, 0);
 
-                imageLst[topImage].vModeFlags.bViewModeFixed = true;
+                imageLst[imgIndex].vModeFlags.bViewModeFixed = true;
             }
 
             imageLst[imgIndex].view.Location         = new Point(0, 0);
