@@ -302,7 +302,7 @@ public partial class imgWnd : UserControl
 					reorderImageList(i);
 					AdjustScrollBars();
 					this.sPanel.PerformLayout();
-    				imageLst[i].view.StartDragging(e.Location);
+    				imageLst[topImage].view.StartDragging(e.Location);
 					viewWindow.Invalidate();
     			    return ;
     			}
@@ -496,11 +496,17 @@ public partial class imgWnd : UserControl
     				gBitmapSelectionRectangle.Height--;
     			}
     		}
-    		// Negative origins are clamped to zero, but the width and height are left unchanged.
+    		// Negative origins are clamped to zero, and the width and height shrink by the same amount.
     		if (gBitmapSelectionRectangle.X < 0)
+    		{
+    			gBitmapSelectionRectangle.Width += gBitmapSelectionRectangle.X;
     			gBitmapSelectionRectangle.X = 0;
+    		}
     		if (gBitmapSelectionRectangle.Y < 0)
+    		{
+    			gBitmapSelectionRectangle.Height += gBitmapSelectionRectangle.Y;
     			gBitmapSelectionRectangle.Y = 0;
+    		}
     		imageLst[topImage].bitmapSelectionRectangle = gBitmapSelectionRectangle;
     		imageLst[topImage].selectionExists = true;
     		if (selectionCtrlPanel.Visible)
@@ -703,6 +709,8 @@ public partial class imgWnd : UserControl
 			int diffX = (int) rectangleYUD.Value - imageLst[0].bitmapSelectionRectangle.Y;
 			imageLst[0].bitmapSelectionRectangle.Y = (int) rectangleYUD.Value;
 			imageLst[0].bitmapSelectionRectangle.Height-=diffX;
+			if (imageLst[0].bitmapSelectionRectangle.Height < (int) rectangleHeightUD.Minimum)
+				imageLst[0].bitmapSelectionRectangle.Height = (int) rectangleHeightUD.Minimum;
 			rectangleHeightUD.Maximum = imageLst[0].wrap.Bitmap.Height - imageLst[0].bitmapSelectionRectangle.Y;
 			rectangleHeightUD.Value = imageLst[0].bitmapSelectionRectangle.Height;
 			viewWindow.Invalidate();
@@ -722,6 +730,8 @@ public partial class imgWnd : UserControl
     		int diffX = (int) rectangleXUD.Value - imageLst[0].bitmapSelectionRectangle.X;
     		imageLst[0].bitmapSelectionRectangle.X = (int) rectangleXUD.Value;
     		imageLst[0].bitmapSelectionRectangle.Width-=diffX;
+    		if (imageLst[0].bitmapSelectionRectangle.Width < (int) rectangleWidthUD.Minimum)
+    			imageLst[0].bitmapSelectionRectangle.Width = (int) rectangleWidthUD.Minimum;
     		rectangleWidthUD.Maximum = imageLst[0].wrap.Bitmap.Width - imageLst[0].bitmapSelectionRectangle.X;
     		rectangleWidthUD.Value = imageLst[0].bitmapSelectionRectangle.Width;
 			viewWindow.Invalidate();
