@@ -793,6 +793,7 @@ namespace ImgWindow
         {
             Keys keyCode;
 
+            if (imageCount == 0) return;
             // While a selection exists the arrow keys edit the selection on image 0 rather than
             // panning.
             if (imageLst[0].selectionExists)
