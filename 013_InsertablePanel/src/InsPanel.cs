@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 
@@ -35,6 +36,7 @@ namespace InsertablePanel
         protected Size gSizeBeforeTheaterMode = new Size(900, 625);
         private bool gNoResizeMediaWindow;
         private bool gTotalFullScreen;
+        private List<Control> gHiddenForFullScreen = new List<Control>();
         //  public Events
         public event EventHandler FullScreenTearDownEvent;
 
@@ -233,8 +235,9 @@ namespace InsertablePanel
                 
                 foreach (Control c in gMainForm.Controls)
                 {
-                    if (c != this && c != gMediaDisplayPanel && c != gBackgroundContainer)
+                    if (c != this && c != gMediaDisplayPanel && c != gBackgroundContainer && c.Visible)
                     {
+                        gHiddenForFullScreen.Add(c);
                         c.Hide();
                     }
                 }
@@ -333,15 +336,15 @@ namespace InsertablePanel
                 if (this.Visible)
                     Hide();
 
-                // Every form control except the media panel is shown again, including ones that
-                // were already hidden before full screen started.
+                // Only the form controls hidden when full screen started are shown again.
                 foreach (Control c in gMainForm.Controls)
                 {
-                    if (c != gMediaDisplayPanel)
+                    if (c != gMediaDisplayPanel && gHiddenForFullScreen.Contains(c))
                     {
                         c.Show();
                     }
                 }
+                gHiddenForFullScreen.Clear();
                 this.Show();
 
                 this.Dock = PanelDirection;
@@ -409,7 +412,7 @@ namespace InsertablePanel
         }
         /// <summary>
         /// Only controls in the top or left half push the media down or right; controls at the
-        /// bottom or right reduce the free size but do not change the offset. This check includes
+        /// bottom or right reduce the free size but do not change the offset. This check skips
         /// hidden controls.
         /// </summary>
         private Point AdjustLocationForOtherControls(Point BeforeAdjustment)
@@ -423,7 +426,7 @@ namespace InsertablePanel
 
             foreach (Control c in gBackgroundContainer.Controls)
             {
-                if (c != gMediaDisplayPanel)
+                if (c != gMediaDisplayPanel && c.Visible)
                 {
                     double width_ratio = (double)((double)c.Width / (double)gBackgroundContainer.ClientSize.Width);
                     double height_ratio = (double)((double)c.Height / (double)gBackgroundContainer.ClientSize.Height);
