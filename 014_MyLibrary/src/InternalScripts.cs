@@ -2588,7 +2588,8 @@ namespace MyLibrary
             }
             string guidA = System.Guid.NewGuid().ToString();
             step.Passes = 1;
-            if(sharpLevel == Sharpness.SubPixelPlusPullLight)
+            if(sharpLevel == Sharpness.SubPixelPlusPullLight ||
+                sharpLevel == Sharpness.OncePlusPullLight)
             {
                 step.KeepOutput = true;
                 step.StepPetName = guidA;
@@ -2625,9 +2626,8 @@ namespace MyLibrary
                 batch.AddStep(step);
             }
 
-            // Both PlusPullLight levels blend the kept sharpen output back. KeepOutput was only
-            // set for SubPixelPlusPullLight, so for OncePlusPullLight the Blend names a GUID that
-            // no step stored.
+            // Both PlusPullLight levels blend the kept sharpen output back. KeepOutput is set for
+            // both levels, so the Blend always names a GUID that a step stored.
             if(sharpLevel == Sharpness.SubPixelPlusPullLight ||
                 sharpLevel == Sharpness.OncePlusPullLight)
             {
