@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 
 namespace MyLibrary
@@ -30,6 +31,10 @@ namespace MyLibrary
         /// of the percent of time the processor is in use.</summary>
         PerformanceCounter _pc = new PerformanceCounter();
 
+        /// <summary>One performance counter per processor number, kept so that each
+        /// keeps its own previous reading.</summary>
+        Dictionary<int, PerformanceCounter> _cpuCounters = new Dictionary<int, PerformanceCounter>();
+
         /// <summary>Return the current processor load for this machine.
         /// Does not require periodic calls.  The parameter is the processor
         /// to query.  Here, this function will return a value between 0.0 and 100.0</summary>
@@ -37,14 +42,20 @@ namespace MyLibrary
         /// <returns>a float value between 0.0 and 100.0</returns>
         public float CPULoadRealTime(int cpu_no)
         {
-            _pc.CategoryName = "Processor";
-            _pc.CounterName = "% Processor Time";
-            // Instance names for this category are the processor numbers as text, so cpu_no 2
-            // selects instance "2".
-            _pc.InstanceName = cpu_no.ToString();    // first is 0
-            // NextValue on a rate counter is computed from two readings, so the first call after
-            // the instance changes gives 0 and later calls give the load since the previous call.
-            return _pc.NextValue();
+            PerformanceCounter pc;
+            if (!_cpuCounters.TryGetValue(cpu_no, out pc))
+            {
+                pc = new PerformanceCounter();
+                pc.CategoryName = "Processor";
+                pc.CounterName = "% Processor Time";
+                // Instance names for this category are the processor numbers as text, so cpu_no 2
+                // selects instance "2".
+                pc.InstanceName = cpu_no.ToString();    // first is 0
+                _cpuCounters[cpu_no] = pc;
+            }
+            // NextValue on a rate counter is computed from two readings, so the first call for
+            // a processor gives 0 and later calls give the load since the previous call.
+            return pc.NextValue();
         } //CPULoadRealTime()
 
         /// <summary>Return the current processor load for this machine.
