@@ -430,6 +430,17 @@ namespace MyLibrary
                 // anchor 5 and click 2 selects rows 2 to 4 and adds 3 to the count.
                 this.gLastSelectionWasARange = true;
                 // selected item is the one to start selecting
+                if (this.gLastSimplySelectedItem == -1)
+                {
+                    for (int i = 0; i < gCollectionSize; i++)
+                    {
+                        if (this.gIndiceTable[i])
+                        {
+                            this.gLastSimplySelectedItem = i;
+                            break;
+                        }
+                    }
+                }
                 if (this.gLastSimplySelectedItem > index)
                 {
                     // selected is up
@@ -545,6 +556,7 @@ namespace MyLibrary
                             if (this.gIndiceTable[i] == true)
                             {
                                 gIndiceTable[i] = false;
+                                this.gSelectionCount--;
 
                                 if (this.selChange != null)
                                     this.selChange(i, false);
@@ -559,6 +571,7 @@ namespace MyLibrary
                                 if (gIndiceTable[i] == true)
                                 {
                                     gIndiceTable[i] = false;
+                                    this.gSelectionCount--;
 
                                     if (this.selChange != null)
                                         this.selChange(i, false);
@@ -659,7 +672,7 @@ namespace MyLibrary
                             this.gLastSelectionWasARange = true;
 
                             // set current selection count
-                            this.gSelectionCount = anchorIndex - index;
+                            this.gSelectionCount = anchorIndex - index + 1;
                         }
                         else if (!isAnchorUpwards)
                         {
@@ -717,7 +730,7 @@ namespace MyLibrary
                             this.gLastSelectionWasARange = true;
 
                             // set current selection count
-                            this.gSelectionCount = index - anchorIndex;
+                            this.gSelectionCount = index - anchorIndex + 1;
                         }
                     }
                 }
