@@ -42,6 +42,7 @@ namespace MyLibrary {
         private bool gShiftKeyDown = false, gCtrlKeyDown = false;
         private bool gAllThumbsPainted = false;
         private bool gPageWorkerBusy = false, gMainWorkerBusy = false;
+        private readonly object gThumbsLock = new object();
 
         public event ThumbGroupThumbDoubleClicked OnThumbGroupThumbDoubleClicked {
             add { ThumbGroup_ThumbDoubleClicked += value; }
@@ -144,8 +145,8 @@ namespace MyLibrary {
         /// <summary>
         /// Marks the given indices as selected without raising any selection events. An index
         /// outside the array aborts the loop, leaving the entries before it marked and the
-        /// selection computer and display not updated. The count is set to the list length even in
-        /// that case.
+        /// selection computer and display not updated. The count is set from the selected flags even
+        /// in that case.
         /// </summary>
         public void ForwardSelections(int[] list) {
             this.gSelectedItemsCount = list.Length;
@@ -157,6 +158,11 @@ namespace MyLibrary {
 
             } catch (IndexOutOfRangeException) {
                 return;
+            } finally {
+                this.gSelectedItemsCount = 0;
+                for (int i = 0; i < this.gThumbsArr.Length; ++i) {
+                    if (this.gThumbsArr[i].selected) this.gSelectedItemsCount++;
+                }
             }
             if (this.selComputer != null)
                 this.selComputer.SelectedItemIndexes = list;
@@ -390,7 +396,13 @@ namespace MyLibrary {
 
                 // All thumb controls and the scroll bar are dropped here and rebuilt by
                 // MakeThumbs, because a new size can change both the column and row counts.
+                Control[] oldControls = new Control[this.Controls.Count];
+                this.Controls.CopyTo(oldControls, 0);
                 this.Controls.Clear();   // destroy old thumbs & reassign
+                // Clear only detaches them, so they are disposed here; the cached thumbnail
+                // bitmaps stay with the records.
+                foreach (Control c in oldControls)
+                    c.Dispose();
                         
                 // NOTE--array index values ourside gnum images mast match cntrls, so don't change this:...
                 try {
@@ -443,13 +455,15 @@ namespace MyLibrary {
         }
 
         /// <summary>
-        /// Creates one Thumb per cell, from startImageNum until the page of columns × rows is full
+        /// Creates one Thumb per cell, from startImageNum (or earlier, so that a full page of cells
+        /// exists when the list allows) until the page of columns × rows is full
         /// or the files run out. Thumbs start hidden and are only shown at the end, so partial
         /// layout is not drawn.
         /// </summary>
         private void MakeThumbs(int startImageNum) {
             gScrollBarNeeded = false;
-            int index = startImageNum;
+            int firstMade = Math.Min(startImageNum, Math.Max(0, this.gNumImages - this.gNumColumns * this.gNumRows));
+            int index = firstMade;
             int rowNum = 0;
             int columnNum = 0;
 
@@ -507,6 +521,9 @@ namespace MyLibrary {
                     c.Refresh();
                 }
             }
+
+            if (firstMade != startImageNum)
+                ScrollThumbs(startImageNum, false);
         }
 
         private void ThumbGroup_MouseHover(object sender, EventArgs e) {
@@ -695,6 +712,7 @@ namespace MyLibrary {
         /// retries it on later passes.
         /// </summary>
         public void GetOneThumbNail(int x) {
+            lock (gThumbsLock)
             try {
                 if (gThumbsArr[x].thumbImage == null) {                         // if we aren't already showing it..
                     string ext = System.IO.Path.GetExtension(gThumbsArr[x].path);
@@ -821,15 +839,18 @@ namespace MyLibrary {
                 }
 
                 int i;
+                bool builtAny = false;
                 for (i = lastCellBuilt; i < gNumImages; ++i) {
-                    if (this.gThumbsArr[i].thumbImage == null) {
+                    lock (gThumbsLock) if (i < gNumImages && this.gThumbsArr[i].thumbImage == null) {
                         GetOneThumbNail(i);
+                        if (this.gThumbsArr[i].thumbImage != null) builtAny = true;
                     }
                     if (BackgroundThumbFinisher.CancellationPending || startFrom != this.gUpperLeftCornerImageIndex) break;
                 }
 
                 if (BackgroundThumbFinisher.CancellationPending) break;
 
+                lock (gThumbsLock) {
                 bool allFinished = false;       // true while thumbs remain to build (else break out of while loop)
                 if (gNumImages <= 0) break;
 
@@ -850,6 +871,14 @@ namespace MyLibrary {
                 }              
                 
                 if (!allFinished) break;
+
+                // A full pass from the first missing thumb that built nothing leaves only thumbs
+                // that cannot be built, so the loop ends.
+                int firstMissing = 0;
+                while (firstMissing < gNumImages && gThumbsArr[firstMissing].thumbImage != null) ++firstMissing;
+                if (!builtAny && i >= gNumImages && lastCellBuilt <= firstMissing) break;
+                lastStartingPos = firstMissing;
+                }
             } // while true
 
             // Set however the loop ends, including on cancellation. The refresh timer reads it to
@@ -916,6 +945,7 @@ namespace MyLibrary {
         }
 
         public void RemoveItem(int index) {
+            lock (gThumbsLock) {
             // Keeps the selected count in step before the record is discarded.
             if (this.gThumbsArr[index].selected) this.gSelectedItemsCount--;
 
@@ -935,6 +965,7 @@ namespace MyLibrary {
             // record out of range.
             System.Array.Copy(this.gThumbsArr, tmp, this.gThumbsArr.Length - 1);
             this.gThumbsArr = tmp;
+            }
         }
 
         public void RenameItem(int index, string newPathName ) {
@@ -966,6 +997,7 @@ namespace MyLibrary {
             }
             // Incremented before the resize so the new array length and the copy length both come
             // from the new count.
+            lock (gThumbsLock) {
             gNumImages++;          // change before lkg for new
             t.thumbImage = null;
 
@@ -974,6 +1006,7 @@ namespace MyLibrary {
             gThumbsArr = tmp;
 
             this.gThumbsArr[gNumImages - 1] = t;
+            }
 
             // and refresh
             GetOneThumbNail(gNumImages - 1);
