@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.IO;
 using System.Security.Permissions;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Runtime.Serialization.Formatters.Soap;
@@ -19,7 +20,7 @@ namespace fenbeVio
 	/// is a base class for serialization and requires no extra work).  Any public fields that you add to your derived class
 	/// will be serialized and deserialized when you write and read your preferences.
 	/// <br/><br/>
-	/// Preference settings are always written as a SOAP file; they can be read back as SOAP (XML) or Binary data.<br/>
+	/// Preference settings are always written as a SOAP file and are always read back as SOAP.<br/>
 	/// Preference settings files are written either to a file in your current startup
 	/// folder or to a subfolder, named after the app, of the user's local application data folder.<br/><br/>
 	/// Writing will fail especially if you run the targeted app in a Windows Environment where
@@ -214,7 +215,6 @@ namespace fenbeVio
 		{
 			string path ="";
 			SoapFormatter deSoap=null;
-			BinaryFormatter binarydeSoap=null;
 			FileStream dataInStream;
 
 			if(gStorageFormat != StorageFormat.AsRegistryData)
@@ -222,7 +222,6 @@ namespace fenbeVio
 				path = GetStorageFolder() + @"\" + gStorageFileName;
 			}
 			deSoap = new SoapFormatter();
-			binarydeSoap = new BinaryFormatter();
 
 			if (!File.Exists(path))
 			{
@@ -236,10 +235,7 @@ namespace fenbeVio
 			    dataInStream = new FileStream(path,FileMode.Open);
 				try
 				{
-					if(gStorageFormat ==  StorageFormat.XML)
-						gPreferenceData = (UserDefinedPersistantClass) deSoap.Deserialize(dataInStream);
-					else
-						gPreferenceData = (UserDefinedPersistantClass) binarydeSoap.Deserialize(dataInStream);
+					gPreferenceData = (UserDefinedPersistantClass) deSoap.Deserialize(dataInStream);
 				}
 				catch
 				{
@@ -295,8 +291,8 @@ namespace fenbeVio
 			int Instancelen = thisInstanceSettings.Count;
 			int Origlen = originallyReadSettings.Count;
 			int winner;
-			int max = UpdateCountlen > Instancelen ? UpdateCountlen : Instancelen;
-            winner = max > Origlen ? max : Origlen;
+			int max = UpdateCountlen < Instancelen ? UpdateCountlen : Instancelen;
+            winner = max < Origlen ? max : Origlen;
             
             for(i=0; i < winner; i++)
             {
@@ -436,7 +432,8 @@ namespace fenbeVio
     /// Extended Data Source Class Example that keeps a dictionary of string name/value pairs, which can store any number
     /// of string values you want. It is derived from UserDefinedPersistantClass.
     /// </summary>
-    public class PreferenceDataKeyPairs : UserDefinedPersistantClass
+    [Serializable()]
+    public class PreferenceDataKeyPairs : UserDefinedPersistantClass, ISerializable
     {
         private Dictionary<String, String> preferenceDataTbl;
         #region Constructors
@@ -444,11 +441,28 @@ namespace fenbeVio
         {
             preferenceDataTbl = new Dictionary<string, string>();
         }
+        protected PreferenceDataKeyPairs(SerializationInfo info, StreamingContext context)
+        {
+            string[] keys = (string[])info.GetValue("keys", typeof(string[]));
+            string[] values = (string[])info.GetValue("values", typeof(string[]));
+            preferenceDataTbl = new Dictionary<string, string>();
+            for (int i = 0; i < keys.Length; i++)
+                preferenceDataTbl.Add(keys[i], values[i]);
+        }
         #endregion
         #region methods
         public void AddPreferenceData(String fieldName, String fieldValue)
         {
             preferenceDataTbl.Add(fieldName, fieldValue);
+        }
+        public void GetObjectData(SerializationInfo info, StreamingContext context)
+        {
+            string[] keys = new string[preferenceDataTbl.Count];
+            string[] values = new string[preferenceDataTbl.Count];
+            preferenceDataTbl.Keys.CopyTo(keys, 0);
+            preferenceDataTbl.Values.CopyTo(values, 0);
+            info.AddValue("keys", keys);
+            info.AddValue("values", values);
         }
         #endregion
         
