@@ -112,7 +112,7 @@ namespace MyLibrary
 			// loops through all clients. if found, sets it to null and moves the later clients down
 			for (int xx = 0; xx < _numClients; xx++)
 			{
-				if (Clientel[xx].Subscriber.Equals(client))
+				if (Clientel[xx].Subscriber != null && Clientel[xx].Subscriber.Equals(client))
 				{
 					found = true;
 					Clientel[xx].Subscriber = null;
