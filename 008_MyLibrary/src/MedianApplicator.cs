@@ -205,6 +205,11 @@ public class MedianApplicator : ModelProcessor {
                     pOut += 3;
                     p_in += 3;
                     x += 2;
+                    if (x == srcWidth) {   //skipped pixel is the last of the row, give it the pixel just written
+                        *(pOut - 3) = *(pOut - 6);
+                        *(pOut - 2) = *(pOut - 5);
+                        *(pOut - 1) = *(pOut - 4);
+                    }
                 }
                 else x++;
             } else x++;
