@@ -77,11 +77,18 @@ namespace MyLibrary
             set
             {
                 kernel = value;
+                this.MakeLocalKernel();
+                kDiv = kernel.RenormFactor;
+                if (kDiv == 0)
+                    kDiv = 1;
+                kSize = kernel.Size;
+                kBytesAcross = nBytes * kSize;
+                kRadius = kSize >> 1;
             }
         }
         /// <summary>
-        /// Copies the kernel weights into a local array; later changes to the Kernel property are
-        /// not seen until Reset rebuilds this copy.
+        /// Copies the kernel weights into a local array; setting the Kernel property or Reset
+        /// rebuilds this copy.
         /// </summary>
         private void MakeLocalKernel()
         {
