@@ -222,7 +222,8 @@ namespace ImgWindow
       currentContext = BufferedGraphicsManager.Current;
       // An off-screen buffer sized to the client area, so that each frame is composed fully before
       // Render shows it and the fade does not flicker.
-      myBuffer = currentContext.Allocate(viewWindow.CreateGraphics(), viewWindow.ClientRectangle);
+      Graphics viewGraphics = viewWindow.CreateGraphics();
+      myBuffer = currentContext.Allocate(viewGraphics, viewWindow.ClientRectangle);
       myBuffer.Graphics.InterpolationMode = InterpolationMode.NearestNeighbor; //speed
 
       // Runs (int)gFadeEffectTransitionFrames passes, so the fractional part of the setting is
@@ -260,6 +261,7 @@ namespace ImgWindow
         fadingInCM.Matrix33 = 1f - startT;
       }
       myBuffer.Dispose();
+      viewGraphics.Dispose();
       imgAtrib.Dispose();
       fadeInBitmap.Dispose();
       fadeOutBitmap.Dispose();
