@@ -98,6 +98,30 @@ namespace PhotoView.Tests
         }
 
         [Fact]
+        public void AJobThatLeavesTheImageAsItIsKeepsTheCallersBitmap()
+        {
+            // as keeping the brightness runs its closing job: one step that changes nothing
+            var source = TestImages.Make(8, 4, (x, y) => Color.Gray);
+            var batch = ScriptBatch(source);
+            batch.AddStep(new BatchStep(StepType.NoOp));
+            Assert.True(batch.ExecuteScript());
+            Assert.Equal(Color.Gray.ToArgb(), source.GetPixel(7, 3).ToArgb());
+        }
+
+        [Fact]
+        public void OptimisedFiltersFillTheLastColumnOfAnEvenWidthImage()
+        {
+            var grey = TestImages.Make(8, 4, (x, y) => Color.FromArgb(120, 120, 120));
+            foreach (StepType type in new[] { StepType.Mean, StepType.Median, StepType.Erode })
+            {
+                var step = new BatchStep(type);
+                step.FilterSize = 3;
+                step.OptimizeForSpeed = true;
+                Assert.InRange(RunStep(grey, step).GetPixel(7, 2).G, 110, 130);
+            }
+        }
+
+        [Fact]
         public void DeBrightenDarkensAndToGrayScaleBrightens()
         {
             var src = TestImages.Make(12, 8, (x, y) => Color.FromArgb(120, 120, 120));

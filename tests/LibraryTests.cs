@@ -63,6 +63,14 @@ namespace PhotoView.Tests
             Assert.Equal(FileIOPlus.FileCopyMoveResult.CopyMoveSuccessful, io.MoveSingleFile(b, to, false));
             Assert.False(File.Exists(b));
             Assert.True(File.Exists(Path.Combine(to, "b.jpg")));
+
+            // a list holding a file that has gone, as the navigator copies one: the rest is copied
+            string copies = TestImages.NewFolder();
+            io.MaxErrors = 6;
+            Assert.Equal(FileIOPlus.SetSourceFileResult.SomeFilesOK,
+                io.SetSourceFileList(new System.Collections.ArrayList { Path.Combine(from, "gone.jpg"), a }));
+            io.CopyFileList(copies, false);
+            Assert.True(File.Exists(Path.Combine(copies, "a.jpg")));
         }
 
         [Fact]

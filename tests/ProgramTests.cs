@@ -547,6 +547,16 @@ static class Probe {
             }
             Assert.Equal(3, shown.Count);
             Call(form, "SlideShowAutoStartCmd");   // the start/stop toggle ends the show
+
+            // a folder with one picture: stepping back stays on it
+            string one = ImageFolder("only.png");
+            Call(form, "OpenNewImageInNewTab", Path.Combine(one, "only.png"));
+            Pump();
+            Call(form, "slideShowCfg_Click", null, EventArgs.Empty);
+            Call(form, "startSlideShowBtn_Click", null, EventArgs.Empty);
+            Call(form, "NavigateCmd", Form1.DirectoryNavigationDir.backward);
+            Assert.Equal("only.png", Path.GetFileName(Active(form).FileNameFull));
+            Call(form, "SlideShowAutoStartCmd");
             form.Close();
         }
 

@@ -58,6 +58,16 @@ namespace PhotoView.Tests
             Click(thumbs[1]);
             Assert.Equal(new[] { 1 }, group.GetSelectedIndices());
             Assert.Equal(new[] { "0+", "0-", "1+" }, events);
+
+            // a picture that cannot be read: the page builder still comes to an end
+            string bad = Path.Combine(dir, "bad.jpg");
+            File.WriteAllText(bad, "not a picture");
+            var withBad = new ThumbGroup(new[] { files[0], bad }, new Size(100, 100), new Size(400, 300));
+            FieldInfo painted = typeof(ThumbGroup).GetField("gAllThumbsPainted", BindingFlags.NonPublic | BindingFlags.Instance);
+            for (int i = 0; i < 100 && !(bool)painted.GetValue(withBad); i++)
+                System.Threading.Thread.Sleep(50);
+            Assert.True((bool)painted.GetValue(withBad));
+            withBad.CancelThumbBuilding();
         }
     }
 }
