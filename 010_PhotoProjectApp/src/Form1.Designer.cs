@@ -1,5 +1,5 @@
 // The main window's controls: the ones its pieces declare and use, with the names, nesting,
-// ranges and event wiring that the pieces rely on. InitStartupAssembly (Form1.3.cs) then moves
+// ranges and event wiring that the pieces rely on. InitStartupAssembly (Form1.LayoutAndViewCommands.cs) then moves
 // the main panels into their start-up places.
 namespace PhotoProjectApp {
     partial class Form1 {
