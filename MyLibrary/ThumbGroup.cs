@@ -851,26 +851,24 @@ namespace MyLibrary {
                 if (BackgroundThumbFinisher.CancellationPending) break;
 
                 lock (gThumbsLock) {
-                bool allFinished = false;       // true while thumbs remain to build (else break out of while loop)
+                bool workRemains = false;       // true while thumbs remain to build (else break out of while loop)
                 if (gNumImages <= 0) break;
 
                 // After a pass reaches the end of the list, the whole array is scanned for any
-                // thumb still missing; that index becomes the next starting point. The flag is
-                // named the opposite of its meaning: true means work remains, and false ends the
-                // loop.
+                // thumb still missing; that index becomes the next starting point.
                 if (gThumbsArr[gNumImages - 1].thumbImage != null) {
                     for (int j = 0; j < gNumImages; ++j ) {
-                        if (gThumbsArr[j].thumbImage == null) { allFinished = true; lastStartingPos = j; break; }
+                        if (gThumbsArr[j].thumbImage == null) { workRemains = true; lastStartingPos = j; break; }
                     }
                 } else {
                     // The last thumb is still missing, for example because its file could not be
                     // read, so another pass is forced.
                     if (gThumbsArr[gNumImages - 1].thumbImage == null) {
-                        allFinished = true;
+                        workRemains = true;
                     }
                 }              
                 
-                if (!allFinished) break;
+                if (!workRemains) break;
 
                 // A full pass from the first missing thumb that built nothing leaves only thumbs
                 // that cannot be built, so the loop ends.
