@@ -729,10 +729,10 @@ namespace MyLibrary {
                             Icon winIcon = Icon.ExtractAssociatedIcon(gThumbsArr[x].path);      // try for it
                             Bitmap bmp = winIcon.ToBitmap();
 
-                            // Non-image files get a white tile, 30 pixels shorter than the cell,
+                            // Non-image files get a white tile, the label area shorter than the cell,
                             // with the shell icon centred and lifted 20 pixels to leave room for
                             // the label.
-                            Bitmap imgThumb = new Bitmap(this.gThumbnailSizeActual.Width, this.gThumbnailSizeActual.Height - 30, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
+                            Bitmap imgThumb = new Bitmap(this.gThumbnailSizeActual.Width, this.gThumbnailSizeActual.Height - Thumb.LabelAreaHeight, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
                             Graphics gg = Graphics.FromImage(imgThumb);
                             gg.FillRectangle(Brushes.White, 0, 0, gThumbnailSizeActual.Width, gThumbnailSizeActual.Height);
 
@@ -761,7 +761,7 @@ namespace MyLibrary {
                         gThumbsArr[x].imgDims = srcImg.Size;
 
                         // correct for caption--in Thumb.cs button's draw rect loads label into square below button
-                        // with text & it's border the square needs to be height + Thumb.LabelAreaHeightPix to look good
+                        // with text & it's border the square needs to be height + Thumb.LabelAreaHeight to look good
                         Size szNewBtnImgSize = new Size(gThumbnailSizeActual.Width, gThumbnailSizeActual.Height - Thumb.LabelAreaHeight);
                         // Fits the source image's aspect ratio into the cell less the label area.
                         // For example, a 4000×3000 photo in a 160×120 area keeps its 4:3 shape.
