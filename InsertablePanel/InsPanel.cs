@@ -393,8 +393,8 @@ namespace InsertablePanel
             {
                 if (c != gMediaDisplayPanel && c.Visible)
                 {
-                    double width_ratio = (double)((double)c.Width / (double)gBackgroundContainer.ClientSize.Width);
-                    double height_ratio = (double)((double)c.Height / (double)gBackgroundContainer.ClientSize.Height);
+                    double width_ratio = (double)c.Width / gBackgroundContainer.ClientSize.Width;
+                    double height_ratio = (double)c.Height / gBackgroundContainer.ClientSize.Height;
 
                     if (width_ratio >= 0.50)
                     {
@@ -428,8 +428,8 @@ namespace InsertablePanel
             {
                 if (c != gMediaDisplayPanel && c.Visible)
                 {
-                    double width_ratio = (double)((double)c.Width / (double)gBackgroundContainer.ClientSize.Width);
-                    double height_ratio = (double)((double)c.Height / (double)gBackgroundContainer.ClientSize.Height);
+                    double width_ratio = (double)c.Width / gBackgroundContainer.ClientSize.Width;
+                    double height_ratio = (double)c.Height / gBackgroundContainer.ClientSize.Height;
 
                     if (c.Location.Y < center_height && width_ratio >= 0.50)
                     {

@@ -980,25 +980,25 @@ namespace MyLibrary
         {
           // Only the flags selected by bitIndex survive. The chain below leaves bitTest2 non-zero
           // exactly when any selected bit is set.
-          bitTest = (byte)((byte)bitIndex & arr[iBack, iPos, 4]);
+          bitTest = (byte)(bitIndex & arr[iBack, iPos, 4]);
           bitTest2 = 0;
           if (bitTest > 0)
           {
-            bitTest2 = (byte)((byte)bitTest & 0x01);
+            bitTest2 = (byte)(bitTest & 0x01);
             if (bitTest2 == 0)
-              bitTest2 = (byte)((byte)bitTest & 0x02);
+              bitTest2 = (byte)(bitTest & 0x02);
             if (bitTest2 == 0)
-              bitTest2 = (byte)((byte)bitTest & 0x04);
+              bitTest2 = (byte)(bitTest & 0x04);
             if (bitTest2 == 0)
-              bitTest2 = (byte)((byte)bitTest & 0x08);
+              bitTest2 = (byte)(bitTest & 0x08);
             if (bitTest2 == 0)
-              bitTest2 = (byte)((byte)bitTest & 0x10);
+              bitTest2 = (byte)(bitTest & 0x10);
             if (bitTest2 == 0)
-              bitTest2 = (byte)((byte)bitTest & 0x20);
+              bitTest2 = (byte)(bitTest & 0x20);
             if (bitTest2 == 0)
-              bitTest2 = (byte)((byte)bitTest & 0x40);
+              bitTest2 = (byte)(bitTest & 0x40);
             if (bitTest2 == 0)
-              bitTest2 = (byte)((byte)bitTest & 0x80);
+              bitTest2 = (byte)(bitTest & 0x80);
           }
         }
         if ( Zero || (bitTest2 != 0))

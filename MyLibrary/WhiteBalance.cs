@@ -55,9 +55,9 @@ namespace MyLibrary {
 			// With fewer than 250 qualifying pixels the adjustments stay at 0, and the output is a
 			// straight copy.
 			if (pixCnt < 250) { return; }
-			float realB = (float)((float)avgB / pixCnt);
-			float realG = (float)((float)avgG / pixCnt);
-			float realR = (float)((float)avgR / pixCnt);
+			float realB = (float)avgB / pixCnt;
+			float realG = (float)avgG / pixCnt;
+			float realR = (float)avgR / pixCnt;
 			float avg = (realB + realG + realR) / 3f;
 			//assume our targetval is "avg"
 			int b = (int)Math.Floor(avg - realB);//our pixels have the target minus our realAdj
