@@ -97,7 +97,7 @@ namespace MyLibrary
 		}
 
 		/// <summary>
-		/// Allows access to source image so that progresive rendering may continue 
+		/// Allows access to the finished output lines so that progresive rendering may continue 
 		/// even after rendering is stopped.
 		/// </summary>
 		public virtual byte[] FinishedScanLine
