@@ -85,7 +85,7 @@ namespace MyLibrary
 
             // Reset so the first-char result above does not carry into the scan.
             dontcompare = false;
-            bool end1 = false, end2 = false, found = false;
+            bool end1 = false, end2 = false;
 
             // We will test for the string size once while doing the main
             // compare to significantly improve the speed of the
@@ -128,7 +128,7 @@ namespace MyLibrary
             }
 
             // Equal text with no digit run counts as equal.
-            if (found || end2) return 0;
+            if (end2) return 0;
 
             // regular ascii compare to find out if a difference exists
             if (!dontcompare)

@@ -149,8 +149,6 @@ namespace MyLibrary {
         /// in that case.
         /// </summary>
         public void ForwardSelections(int[] list) {
-            this.gSelectedItemsCount = list.Length;
-
             try {
                 for (int i = 0; i < list.Length; ++i) {
                     this.gThumbsArr[list[i]].selected = true;

@@ -5,7 +5,6 @@ using System.IO;
 using System.Security.Permissions;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters;
-using System.Runtime.Serialization.Formatters.Binary;
 using System.Runtime.Serialization.Formatters.Soap;
 using System.Windows.Forms;
 
