@@ -608,7 +608,7 @@ namespace MyLibrary
       float w_ratio, h_ratio;
       float atx_; float aty_;
       int width;
-      float w_diff, h_diff; int xx, yy;
+      float w_diff, h_diff; int xx, yy, yyNext, xxStep;
       byte B = 0; byte R = 0; byte G = 0;
       byte* p00 = null, p01 = null, p10 = null, p11 = null;
       byte blueLeft = 0, greenLeft = 0, redLeft = 0;
@@ -623,26 +623,25 @@ namespace MyLibrary
         this.Lock(ImageLockMode.ReadOnly);
       BitmapPlusRGB bmpNew = new BitmapPlusRGB(new Bitmap(newWidth, newHeight, pixel_format));
       bmpNew.Lock(ImageLockMode.ReadWrite);
-      // The last destination row is never written and keeps whatever the new Bitmap held.
-      for (int i = 0; i < (newHeight - 1); i++)
+      for (int i = 0; i < newHeight; i++)
       {
         aty_ = i * h_ratio;
         yy = (int)aty_;
         h_diff = aty_ - yy;
-        // Rows whose sample falls on the last source row are skipped, because yy + 1 would lie
-        // outside the image.
-        if (yy >= (imgHeightPxls - 1))
-          continue;
+        // On the last source row, and in the last source column, the pixel itself stands in for
+        // the neighbour that would lie outside the image.
+        yyNext = (yy < imgHeightPxls - 1) ? yy + 1 : yy;
         for (int j = 0; j < width; j++)
         {
           atx_ = j * w_ratio;
           xx = (int)atx_;
           w_diff = atx_ - xx;
+          xxStep = (xx < imgWidthPxls - 1) ? 3 : 0;
 
           p00 = pxyPtr(xx, yy);       // top left pixel
-          p01 = p00 + 3;              // top right pixel
-          p10 = pxyPtr(xx, yy + 1);   // bottom left pixel
-          p11 = p10 + 3;              // bottom right pixel
+          p01 = p00 + xxStep;         // top right pixel
+          p10 = pxyPtr(xx, yyNext);   // bottom left pixel
+          p11 = p10 + xxStep;         // bottom right pixel
 
           // Each channel is blended vertically first, on the left and right columns, then
           // horizontally. Example: h_diff 0.25 with top 100 and bottom 200 gives 125. The byte

@@ -38,6 +38,16 @@ namespace PhotoView.Tests
         }
 
         [Fact]
+        public void BilinearUpscaleFillsTheLastRowAndColumn()
+        {
+            var grey = Color.FromArgb(100, 100, 100);
+            Bitmap big = new BitmapPlusRGB(TestImages.Make(3, 3, (x, y) => grey)).BilinearResample(6, 6).Bitmap;
+            for (int y = 0; y < 6; y++)
+                for (int x = 0; x < 6; x++)
+                    Assert.Equal(grey.ToArgb(), big.GetPixel(x, y).ToArgb());
+        }
+
+        [Fact]
         public void TrialKeysReadBackAsTrialKeysWhateverTheMillisecond()
         {
             // GenerateKey seeds from the clock's millisecond: a second and more of calls meets every seed
