@@ -1023,9 +1023,10 @@ namespace MyLibrary
         {
           if (asInverse)
           {
-            *p++ = 0xff;
-            *p++ = 0xff;
-            *p++ = 0xff;
+            for (int i = 1; i < 4; i++)
+            {
+              *p++ = arr[iBack, iPos, i];
+            }
           }
           else
           {
@@ -1110,19 +1111,19 @@ namespace MyLibrary
         {
           sBit |= 0x40;
         }
-        // A strongly saturated red, green or blue pixel gets 0xff ORed in, which sets all eight
-        // flag bits, including every band bit and the skin bit.
+        // A strongly saturated red, green or blue pixel gets 0x80, the one flag bit that neither
+        // the bands nor the skin test set.
         if (rgb.Red > 170 && rgb.Blue < 85 && rgb.Green < 85)
         {
-          sBit |= 0xff; // R
+          sBit |= 0x80; // R
         }
         else if (rgb.Blue > 170 && rgb.Green < 85 && rgb.Red < 85)
         {
-          sBit |= 0xff; // B
+          sBit |= 0x80; // B
         }
         else if (rgb.Green > 170 && rgb.Red < 85 && rgb.Blue < 85)
         {
-          sBit |= 0xff; // G
+          sBit |= 0x80; // G
         }
 
         arrInfo[iY, iX, 0] =0;

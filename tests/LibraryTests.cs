@@ -48,6 +48,19 @@ namespace PhotoView.Tests
         }
 
         [Fact]
+        public void SkinBandMarksNoSaturatedBlueAndItsInverseShowsTheRest()
+        {
+            Color skin = Color.FromArgb(200, 150, 100), blue = Color.FromArgb(0, 0, 255), grey = Color.FromArgb(120, 120, 120);
+            var bmp = new BitmapPlusRGB(TestImages.Make(3, 1, (x, y) => x == 0 ? skin : x == 1 ? blue : grey));
+            byte[,,] flags = bmp.Get5ByteInfoArr(bmp);
+            Assert.Equal(0, flags[0, 1, 4] & 0x40);
+            Bitmap inverse = bmp.Convert5ByteToWrapedBM(flags, 0x40, true).Bitmap;
+            Assert.Equal(Color.White.ToArgb(), inverse.GetPixel(0, 0).ToArgb());
+            Assert.Equal(blue.ToArgb(), inverse.GetPixel(1, 0).ToArgb());
+            Assert.Equal(grey.ToArgb(), inverse.GetPixel(2, 0).ToArgb());
+        }
+
+        [Fact]
         public void TrialKeysReadBackAsTrialKeysWhateverTheMillisecond()
         {
             // GenerateKey seeds from the clock's millisecond: a second and more of calls meets every seed
