@@ -987,19 +987,19 @@ namespace MyLibrary
             // calculate the offsets
             if (gImgBrightRangeAverages.tType == LTableType.Simple3Way)
             {
-                lowOffset = target.aveLowLumina - gImgBrightRangeAverages.aveLowLumina;
-                midOffset = target.aveMidLumina - gImgBrightRangeAverages.aveMidLumina;
-                highOffset = target.aveHiLumina - gImgBrightRangeAverages.aveHiLumina;
+                lowOffset = LayerOffset(target.aveLowLumina, gImgBrightRangeAverages.aveLowLumina);
+                midOffset = LayerOffset(target.aveMidLumina, gImgBrightRangeAverages.aveMidLumina);
+                highOffset = LayerOffset(target.aveHiLumina, gImgBrightRangeAverages.aveHiLumina);
             }
             else
             {
-                lowOffset = target.aveVLowLumina - gImgBrightRangeAverages.aveVLowLumina;
-                midOffset = target.aveLow2Lumina - gImgBrightRangeAverages.aveLow2Lumina;
-                highOffset = target.aveMid1Lumina - gImgBrightRangeAverages.aveMid1Lumina;
-                midRange2Offset=target.aveMid2Lumina-gImgBrightRangeAverages.aveMid2Lumina;
-                midRange3Offset=target.aveMid3Lumina-gImgBrightRangeAverages.aveMid3Lumina;
-                hi1Offset=target.aveHi1Lumina-gImgBrightRangeAverages.aveHi1Lumina;
-                vHighOffset=target.aveVHiLumina-gImgBrightRangeAverages.aveVHiLumina;
+                lowOffset = LayerOffset(target.aveVLowLumina, gImgBrightRangeAverages.aveVLowLumina);
+                midOffset = LayerOffset(target.aveLow2Lumina, gImgBrightRangeAverages.aveLow2Lumina);
+                highOffset = LayerOffset(target.aveMid1Lumina, gImgBrightRangeAverages.aveMid1Lumina);
+                midRange2Offset=LayerOffset(target.aveMid2Lumina, gImgBrightRangeAverages.aveMid2Lumina);
+                midRange3Offset=LayerOffset(target.aveMid3Lumina, gImgBrightRangeAverages.aveMid3Lumina);
+                hi1Offset=LayerOffset(target.aveHi1Lumina, gImgBrightRangeAverages.aveHi1Lumina);
+                vHighOffset=LayerOffset(target.aveVHiLumina, gImgBrightRangeAverages.aveVHiLumina);
             }
 
             // reverse the offset direction
@@ -1103,6 +1103,17 @@ namespace MyLibrary
 
 
         #region Restore Lumina Support Functions
+
+        /// <summary>
+        /// The offset of one layer, target minus stored. A layer that is empty in either image
+        /// averages 0 (the bins are weighted by Y + 1), and so gives no offset.
+        /// </summary>
+        private double LayerOffset(double targetAverage, double storedAverage)
+        {
+            if (targetAverage == 0 || storedAverage == 0)
+                return 0;
+            return targetAverage - storedAverage;
+        }
 
         /// <summary>
         /// Use to set the brightness ranges
@@ -1245,25 +1256,11 @@ namespace MyLibrary
                 }
 
             }
-            // If any one layer is empty, none of the averages is computed. Each becomes 1 when its
-            // layer has pixels and 0 when it does not, so offsets in that case compare flags, not
-            // brightness.
-            if (countLo != 0 && countMid != 0 && countHi != 0)
-            {
-                res.aveLowLumina = (double)valueLo / (double)countLo;
-                res.aveMidLumina = (double)valueMid / (double)countMid;
-                res.aveHiLumina = (double)valueHi / (double)countHi;
-            }
-            else
-            {
-                bool flg1 = (countLo > 0);
-                // Convert.ToInt32 of a bool gives 1 or 0, so Max with 0 changes nothing.
-                res.aveLowLumina = Math.Max(0, System.Convert.ToInt32(flg1));
-                flg1 = (countMid > 0);
-                res.aveMidLumina = Math.Max(0, System.Convert.ToInt32(flg1));
-                flg1 = (countHi > 0);
-                res.aveHiLumina = Math.Max(0, System.Convert.ToInt32(flg1));
-            }
+            // Each layer is averaged on its own; an empty layer averages 0, as in the detailed
+            // table, and RestoreLumina gives it no offset.
+            res.aveLowLumina = (double)valueLo / (double)Math.Max(countLo, 1);
+            res.aveMidLumina = (double)valueMid / (double)Math.Max(countMid, 1);
+            res.aveHiLumina = (double)valueHi / (double)Math.Max(countHi, 1);
             return res;
         }
 

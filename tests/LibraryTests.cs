@@ -61,6 +61,20 @@ namespace PhotoView.Tests
         }
 
         [Fact]
+        public void RestoredLuminaMovesBackToTheStoredAverages()
+        {
+            var cs = new ColorSpace();
+            cs.StoreLuminaTable(TestImages.Make(8, 8, (x, y) => Color.FromArgb(100, 100, 100)), ColorSpace.LTableType.Simple3Way);
+            Bitmap back = cs.RestoreLumina(TestImages.Make(8, 8, (x, y) => Color.FromArgb(140, 140, 140)));
+            Assert.InRange(back.GetPixel(3, 3).G, 98, 102);
+
+            // a layer that the current image has left empty gives no offset
+            cs.StoreLuminaTable(TestImages.Make(8, 8, (x, y) => x < 4 ? Color.FromArgb(30, 30, 30) : Color.FromArgb(200, 200, 200)), ColorSpace.LTableType.HighDetailTable);
+            back = cs.RestoreLumina(TestImages.Make(8, 8, (x, y) => x < 4 ? Color.FromArgb(60, 60, 60) : Color.FromArgb(200, 200, 200)));
+            Assert.InRange(back.GetPixel(1, 3).G, 58, 62);
+        }
+
+        [Fact]
         public void TrialKeysReadBackAsTrialKeysWhateverTheMillisecond()
         {
             // GenerateKey seeds from the clock's millisecond: a second and more of calls meets every seed
