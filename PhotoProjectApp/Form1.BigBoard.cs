@@ -227,9 +227,9 @@ namespace PhotoProjectApp
         {   // restore lumina then copy the image to the clipboard
             if (gBigBoardImgWnd.ImageCount != 0)
             {   this.Cursor = Cursors.WaitCursor;
-                gBigBoardColorSpace.RestoreLumina(gBigBoardImgWnd.Bitmap); 
+                Bitmap restored = gBigBoardColorSpace.RestoreLumina(gBigBoardImgWnd.Bitmap); 
                 try
-                {   Clipboard.SetImage(Utility.MakeBitmapCopy(gBigBoardImgWnd.Bitmap));
+                {   Clipboard.SetImage(Utility.MakeBitmapCopy(restored));
                 }
                 catch
                 {
