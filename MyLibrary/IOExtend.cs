@@ -186,7 +186,7 @@ namespace MyLibrary
 			String ext = Path.GetExtension (fileNameFull);
 			// Replace removes every occurrence of the extension text, so "a.jpg.x.jpg" loses both
 			// ".jpg" parts.
-			fileName = fileName.Replace (ext, "");
+			if (ext != "") { fileName = fileName.Replace (ext, ""); }
 
 			if (toImageType == Utility.ImageFileType.Jpg) { ext = ".jpg"; }
 			else if (toImageType == Utility.ImageFileType.Png) { ext = ".png"; }
@@ -254,7 +254,8 @@ namespace MyLibrary
 		public String MakeNonOverwritingFName (String origPath)
 		{
 			String extension = Path.GetExtension (origPath);
-			String newPath1 = origPath.Replace (extension, "");
+			String newPath1 = origPath;
+			if (extension != "") { newPath1 = origPath.Replace (extension, ""); }
 
 			int pathLength = newPath1.Length;
 			int lastMangleLoc = 0;
@@ -328,7 +329,7 @@ namespace MyLibrary
 			updatedPath = npName.ToString ();
 			while (File.Exists (updatedPath))
 			{
-				updatedPath = updatedPath.Replace (extension, "");
+				if (extension != "") { updatedPath = updatedPath.Replace (extension, ""); }
 				lastMangleLoc = updatedPath.LastIndexOf ("_");
 				// Removes the current counter after the last '_'; e.g. "_9" becomes "_10".
 				updatedPath = updatedPath.Remove (lastMangleLoc + 1, nameSize.ToString ().Length);

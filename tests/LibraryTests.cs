@@ -123,6 +123,22 @@ namespace PhotoView.Tests
                 File.WriteAllText(next, "x");
             }
             Assert.Equal(11, Directory.GetFiles(dir).Length);
+
+            // names without an extension
+            string bare = Path.Combine(dir, "notes");
+            for (int i = 0; i < 2; i++)
+                File.WriteAllText(io.MakeNonOverwritingFName(bare), "x");
+            Assert.Equal(2, Directory.GetFiles(dir, "notes-t*").Length);
+        }
+
+        [Fact]
+        public void AnImageWithoutAnExtensionConverts()
+        {
+            string path = Path.Combine(TestImages.NewFolder(), "scan");
+            TestImages.StepEdge(8, 8).Save(path, System.Drawing.Imaging.ImageFormat.Bmp);
+            Assert.True(new IOExtend().ConvertDiskImage(path, Utility.ImageFileType.Png, 90));
+            using (Image img = Image.FromFile(path + ".png"))
+                Assert.Equal(System.Drawing.Imaging.ImageFormat.Png.Guid, img.RawFormat.Guid);
         }
     }
 }
