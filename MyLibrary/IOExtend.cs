@@ -351,10 +351,11 @@ namespace MyLibrary
 			if (File.Exists (mangledPath) == false) { return ""; }    //mangled path can be passed in that doesn't exist...
 			//pull path
 			String mPathNoExt = Path.GetFileNameWithoutExtension (mangledPath);
-			if (mangledPath.Contains ("-t") == false) { return mangledPath; }
+			if (mPathNoExt.Contains ("-t") == false) { return mangledPath; }
 			//Check to make sure this is valid...
 			//Mangled path will have original path first, -t#####-#--  sometimes -t###### (if seconds are zero)
-			int mangledLoc = mangledPath.IndexOf("-t");
+			// The stamp is looked for in the file name, not in the folders above it.
+			int mangledLoc = mangledPath.IndexOf("-t", mangledPath.Length - Path.GetFileName (mangledPath).Length);
 			char[] mangledArr = mangledPath.ToCharArray ();
 			// A .NET string holds no terminating '\0', so these checks only stop on an embedded
 			// null character.

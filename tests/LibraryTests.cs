@@ -124,6 +124,15 @@ namespace PhotoView.Tests
             }
             Assert.Equal(11, Directory.GetFiles(dir).Length);
 
+            // a stamped name in a folder whose own name holds "-t" leads back to its original
+            string trip = Path.Combine(dir, "day-trip");
+            Directory.CreateDirectory(trip);
+            string original = Path.Combine(trip, "pic.jpg");
+            File.WriteAllText(original, "x");
+            string stamped = io.MakeNonOverwritingFName(original);
+            File.WriteAllText(stamped, "x");
+            Assert.Equal(original, IOExtend.GetOriginalFileName(stamped));
+
             // names without an extension
             string bare = Path.Combine(dir, "notes");
             for (int i = 0; i < 2; i++)
