@@ -201,6 +201,14 @@ namespace MyLibrary
 			// The converted file goes next to the source; an existing file of that name is
 			// overwritten.
 			String filePath = Path.GetDirectoryName (fileNameFull) + "\\" + fileName;
+			// A file that already bears the type's own name is not converted: the save would go
+			// into the file that the source bitmap still holds, and the caller deletes the source.
+			if (String.Compare (Utility.PlatformPath (filePath), Utility.PlatformPath (fileNameFull), true) == 0)
+			{
+				bm.Dispose ();
+				tBm.Dispose ();
+				return false;
+			}
 			ioe.SaveImage (tBm, filePath, toImageType, saveQuality);
 
 			// The source bitmap holds a lock on the file until disposed.

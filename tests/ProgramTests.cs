@@ -612,6 +612,10 @@ static class Probe {
                     Call(nav, "PasteFILES_OR_FOLDERS_MnuItem_Click", null, EventArgs.Empty);
                     Pump(50);
                     pasted = ListedNames(nav);
+                    // a new extension of the same type is a plain rename
+                    SelectOnly(nav, "c.jpg");
+                    WhenShown<RenameFileDialogForm>(dlg => { dlg.textBox1.Text = "c.jpeg"; dlg.DialogResult = DialogResult.OK; });
+                    Call(nav, "Rename_FILE_filesLvMenu_Click", null, EventArgs.Empty);
                 }
                 catch (Exception e) { thrown = e; }
                 nav.Close();
@@ -621,6 +625,8 @@ static class Probe {
             using (Image img = Image.FromFile(Path.Combine(dir, "c.jpg")))
                 Assert.Equal(ImageFormat.Jpeg.Guid, img.RawFormat.Guid);
             Assert.Equal(new[] { "a.png", "c.jpg" }, pasted.OrderBy(n => n));
+            Assert.True(File.Exists(Path.Combine(dir, "sub", "c.jpeg")));
+            Assert.False(File.Exists(Path.Combine(dir, "sub", "c.jpg")));
             form.Close();
         }
 
