@@ -290,7 +290,7 @@ namespace PhotoProjectApp
             tp = gTabControl.TabPages[gTabControl.SelectedIndex];
 
             // A page without a Tag leaves iPageInfo null. Leaving single-window mode still works,
-            // but entering it is then skipped.
+            // but entering it is then skipped, and the tabs stay shown.
             if (tp.Tag != null)
                 iPageInfo = (ImageTabPageInfo)tp.Tag;
             // Else, this will allow us to exit single-window mode and
@@ -323,13 +323,13 @@ namespace PhotoProjectApp
             // If we were in multi-window mode, switch to single-window mode.
             else if (gTabControlState == TabControlState.MultiTabMode)
             {
-                // Hide the multi-tab controller.
-                gTabControl.Visible = false;
-                gTabControl.Enabled = false;
-
                 // And bring out with the image window currently displayed.
                 if (tp != null && (iPageInfo != null))
                 {
+                    // Hide the multi-tab controller.
+                    gTabControl.Visible = false;
+                    gTabControl.Enabled = false;
+
                     gImgWndUnAttached = iPageInfo.imgwnd;
 
                     tp.Controls.Remove(iPageInfo.imgwnd);

@@ -184,7 +184,12 @@ namespace PhotoProjectApp
             Object tp = gTabControl.TabPages[gTabControl.SelectedIndex].Tag;
             TabPage curPage = gTabControl.TabPages[gTabControl.SelectedIndex];
 
-            // Non-image tabs, such as those whose Tag holds some other object, are left unnamed.
+            // Non-image tabs, such as those whose Tag holds some other object or none, are left
+            // unnamed.
+            if (tp == null)
+            {
+                return;
+            }
             Type ptype = tp.GetType();
             if (ptype.ToString().Contains("ImageTabPageInfo"))
             {

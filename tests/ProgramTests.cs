@@ -379,6 +379,26 @@ static class Probe {
         static int TabCount(Form1 form) => Field<TabControl>(form, "tabControl1").TabPages.Count;
 
         [Fact]
+        public void TabsHideAndComeBack()
+        {
+            string dir = ImageFolder("a.png");
+            Form1 form = StartWith(dir, "a.png");
+            TabControl tabs = Field<TabControl>(form, "tabControl1");
+            Call(form, "hideTabsLabel_Click", null, EventArgs.Empty);
+            Assert.False(tabs.Visible);
+            Call(form, "hideTabsLabel_Click", null, EventArgs.Empty);
+            Assert.True(tabs.Visible);
+
+            // on a page that holds no image the tabs stay, and its label is left alone
+            tabs.TabPages.Add(new TabPage("empty"));
+            tabs.SelectedIndex = 1;
+            Call(form, "UpdateTabPageLabel", Path.Combine(dir, "a.png"));
+            Call(form, "hideTabsLabel_Click", null, EventArgs.Empty);
+            Assert.True(tabs.Visible);
+            form.Close();
+        }
+
+        [Fact]
         public void TabsMenuClosesOthersAndTheUnmodified()
         {
             string dir = ImageFolder("a.png", "b.png", "c.png");
