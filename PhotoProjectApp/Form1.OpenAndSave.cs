@@ -40,12 +40,15 @@ namespace PhotoProjectApp {
                 var heightChg = (widthChg * (heightTemp));
                 // Setting Value raises NewHeightUD_ValueChanged, which returns at once while the
                 // flag is set. A result outside the control's Minimum or Maximum makes the Value
-                // setter throw.
-                this.NewHeightUD.Value = ((decimal)oldHeight + (decimal)heightChg);
-                // Pending messages are pumped before the flag is cleared, so events queued by the
-                // change above are still ignored.
-                Application.DoEvents();
-                this.gResampleUDownsEventResponseOff = false;
+                // setter throw, and the flag is cleared all the same.
+                try {
+                    this.NewHeightUD.Value = ((decimal)oldHeight + (decimal)heightChg);
+                    // Pending messages are pumped before the flag is cleared, so events queued by
+                    // the change above are still ignored.
+                    Application.DoEvents();
+                } finally {
+                    this.gResampleUDownsEventResponseOff = false;
+                }
             }
         }
 
@@ -74,9 +77,12 @@ namespace PhotoProjectApp {
                 // 400x300 image with height set to 360 gives a change of 60, so width becomes 400
                 // + 60 * 1.333 = 480.
                 double widthChg = heightChg * (widthTemp);
-                this.NewWidthUD.Value = ((decimal)oldWidth + (decimal)widthChg);
-                Application.DoEvents();
-                this.gResampleUDownsEventResponseOff = false;
+                try {
+                    this.NewWidthUD.Value = ((decimal)oldWidth + (decimal)widthChg);
+                    Application.DoEvents();
+                } finally {
+                    this.gResampleUDownsEventResponseOff = false;
+                }
             }
         }
 

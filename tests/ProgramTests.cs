@@ -475,6 +475,11 @@ static class Probe {
             string dir = ImageFolder("a.png");
             Form1 form = StartWith(dir, "a.png");
             Call(form, "setDefaultSizing_Click", null, EventArgs.Empty);
+            // a height whose width is past the box's limit, then a width: the height follows again
+            Field<CheckBox>(form, "MaintainAspectRationCheckBox").Checked = true;
+            Assert.ThrowsAny<ArgumentException>(() => Field<NumericUpDown>(form, "NewHeightUD").Value = 199999);
+            Field<NumericUpDown>(form, "NewWidthUD").Value = 40;
+            Assert.Equal(30, Field<NumericUpDown>(form, "NewHeightUD").Value);
             Field<NumericUpDown>(form, "NewWidthUD").Value = 32;
             Field<NumericUpDown>(form, "NewHeightUD").Value = 24;
             Call(form, "applySizeBtn_Click", null, EventArgs.Empty);
