@@ -246,20 +246,20 @@ namespace PhotoProjectApp
 						break;
 					}
 					SS_LastFilter.Text = "Undo Some %";
-					// The popped undo item supplies the blend source. On success it is pushed back
-					// below, and DoPostProcessing then pushes the current image, so undo history
-					// keeps both states.
+					// The popped undo item supplies the blend source. It is pushed back below, also
+					// after an abort, and on success DoPostProcessing then pushes the current
+					// image, so undo history keeps both states.
 					Bitmap prevImg = this.gUndoRedoStacks.PopUndoStackItem(imageKey).prevImage;				
 					mp = new BlendApplicator(new BitmapPlusRGB(prevImg),this.gBPlus,bs.fFilterPower, pState);
 					rit = new Reiterator(new OneIteration(mp.ProcessScanLine),bs.CyclesPerTimeSlice,pState,new AbortProc(mp.Abort));
 					DoImageProc(rit, null, mp, pState);
+					ImageUndoRedoStack.StackItem si = new ImageUndoRedoStack.StackItem();
+					si.fileName = ActiveImageWindow().FileNameFull;
+					si.id = ActiveImageWindow().Identifier;
+					si.prevImage = prevImg;
+					this.gUndoRedoStacks.PushUndoStackItemByRedoHandler(si);
 					if(!gAbortFilter)
 					{
-						ImageUndoRedoStack.StackItem si = new ImageUndoRedoStack.StackItem();
-						si.fileName = ActiveImageWindow().FileNameFull;
-						si.id = ActiveImageWindow().Identifier;
-						si.prevImage = prevImg;
-						this.gUndoRedoStacks.PushUndoStackItem(si);
 						DoPostProcessing(mp.FinishedImage.Bitmap, imageKey, fName, currentImgControl, processBitmap);
 					}
 					break;

@@ -239,6 +239,13 @@ static class Probe {
             Call(form, "redoBtn_Click", null, EventArgs.Empty);
             Pump();
             Assert.Equal(filtered, PixelSum(Active(form).Bitmap));
+
+            // an aborted blend with the last edit leaves that edit to undo
+            typeof(Form1).GetField("gAbortFilter", Any).SetValue(form, true);
+            Call(form, "DoCompositeWithLastEdit_Click", EventArgs.Empty);
+            Call(form, "undoBtn_Click", null, EventArgs.Empty);
+            Pump();
+            Assert.Equal(original, PixelSum(Active(form).Bitmap));
             form.Close();
         }
 
