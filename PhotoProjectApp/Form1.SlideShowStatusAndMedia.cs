@@ -987,6 +987,12 @@ namespace PhotoProjectApp
 
             // Undo-Redo setup
             ImgWindow.imgWnd imgOne = this.ActiveImageWindow();
+            // With no image window open there is nothing to change; the configurator still goes.
+            if (imgOne == null)
+            {
+                gConfigurator.Dispose();
+                return;
+            }
             ImageUndoRedoStack.StackItem si = new ImageUndoRedoStack.StackItem();
             si.bSavedToDisk = false;
             si.editNumber = 0;

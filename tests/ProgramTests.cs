@@ -322,14 +322,21 @@ static class Probe {
         [Fact]
         public void ColorLabAppliesItsSliders()
         {
+            // accepted with no image open, it changes nothing and closes
+            Form1 form = StartProgram();
+            Call(form, "ClrConfigurator_Click", null, EventArgs.Empty);
+            AcceptButton(Field<ClrConfigurator>(form, "gConfigurator")).PerformClick();
+            Pump();
+
             string dir = ImageFolder("a.png");
-            Form1 form = StartWith(dir, "a.png");
+            Call(form, "OpenNewImageInNewTab", Path.Combine(dir, "a.png"));
+            Pump();
             Color before = Active(form).Bitmap.GetPixel(10, 10);
             Call(form, "ClrConfigurator_Click", null, EventArgs.Empty);
             var lab = Field<ClrConfigurator>(form, "gConfigurator");
             lab.Controls.Find("Red", true).OfType<TrackBar>().Single().Value = 60;
             // Accept shows in the LAB as it opens, without scrolling
-            Button accept = lab.Controls.Cast<Control>().SelectMany(c => c.Controls.OfType<Button>()).Single(b => b.Text == "Accept");
+            Button accept = AcceptButton(lab);
             Assert.True(lab.ClientRectangle.Contains(lab.RectangleToClient(accept.RectangleToScreen(accept.ClientRectangle))));
             accept.PerformClick();
             Pump();
@@ -338,6 +345,9 @@ static class Probe {
             Assert.InRange(after.B - before.B, -2, 2);
             form.Close();
         }
+
+        static Button AcceptButton(ClrConfigurator lab) =>
+            lab.Controls.Cast<Control>().SelectMany(c => c.Controls.OfType<Button>()).Single(b => b.Text == "Accept");
 
         [Fact]
         public void MenusZoomBoxAndTheFilterLab()
