@@ -69,6 +69,8 @@ namespace PhotoProjectApp
             BigBoardQuitBtn.Click += new EventHandler(GoHomeFromBigBoard_Click);    
             BigBoardUndoSomeUD.Enabled = false;
             BigBoardUndoSomeBtn.Enabled = false;
+            // The filter buttons work on the board's image, so without a photo they stay off.
+            BigBoardGrpBox.Enabled = (activeImgWnd != null) && (activeImgWnd.ImageCount != 0);
             ControlBox = false;
         // show board controls panel
             BigBoardPanel.Visible = true;
@@ -452,6 +454,7 @@ namespace PhotoProjectApp
             // yet.
             g.DrawLine(gPreviewPen, new Point(1, y + 2),
                 new Point(gPreviewImage.Width - 1, y + 2)); 
+            g.Dispose();
             BitmapPlusRGB previewRGB = new BitmapPlusRGB(gPreviewImage);
             previewRGB.Lock(ImageLockMode.ReadWrite);
             // Copies the quota rows just above the current Y, from y0 = Y - quota up to Y - 1.
@@ -505,7 +508,11 @@ namespace PhotoProjectApp
                     // Smart sharpen runs outside the Reiterator loop. On abort it skips
                     // post-processing and leaves the window as it is.
                     Bitmap bp = PerformSmartSharp(bs,b);
-                    if (gAbortFilter) break;
+                    if (gAbortFilter)
+                    {   // Clears the abort flag so the next filter starts normally.
+                        gAbortFilter = false;
+                        break;
+                    }
                     DoBigBoardPostProcessing(bp, imageKey, fName, activeImgWnd, b);        
                     break;    
                 }       

@@ -368,12 +368,23 @@ static class Probe {
             foreach (string name in new[] { "BigBoardApplyBtn", "BigBoardAbortBtn", "BigBoardCopyBtn", "BigBoardQuitBtn" })
                 Assert.False(box.IntersectsWith(Field<Button>(form, name).Bounds), name);
             long before = PixelSum(Active(form).Bitmap);
+            // an aborted smart sharpen leaves the next filter to run
+            typeof(Form1).GetField("gAbortFilter", Any).SetValue(form, true);
+            Call(form, "BigBoardSmartSharpBtn_Click", null, EventArgs.Empty);
             Field<Button>(form, "BigBoardGBlurBtn").PerformClick();
             Pump();
             Field<Button>(form, "BigBoardApplyBtn").PerformClick();
             Pump();
             Assert.NotEqual(before, PixelSum(Active(form).Bitmap));
             form.Close();
+
+            // opened with no photo, the lab's filters stay off
+            Form1 empty = StartProgram();
+            Call(empty, "BigBoard_Click", null, EventArgs.Empty);
+            Pump();
+            Field<Button>(empty, "BigBoardMedianBtn").PerformClick();
+            Field<Button>(empty, "BigBoardQuitBtn").PerformClick();
+            empty.Close();
         }
 
         [Fact]
