@@ -632,11 +632,11 @@ namespace ImgWindow
 		/// </remarks>
 		private void CanvasViewChanged(int changeX, int changeY)
 		{
-			// Entry 0 is skipped; the remaining viewports follow the canvas by the same change in
-			// X and Y.
+			// The canvas, which has already moved, is skipped; the remaining viewports follow it
+			// by the same change in X and Y.
 			for (int counter = 0; counter < imageCount; counter++)
             {
-				if (counter != 0)
+				if (!imageLst[counter].vModeFlags.bSubViewModeCanvas)
 				{
 					ImageItem ii				= imageLst[counter];//.............pointer
 					imageLst[counter].view.vpLocation = new System.Drawing.Point(ii.view.vpLocation.X + changeX, ii.view.vpLocation.Y + changeY);

@@ -103,6 +103,24 @@ namespace PhotoView.Tests
         }
 
         [Fact]
+        public void ImagesOnACanvasFollowItsMoves()
+        {
+            imgWnd w = Window(out Form host);
+            w.AddImage(TestImages.StepEdge(200, 150));
+            w.AddMode(imgWnd.SubViewMode.Canvas);
+            // the new image goes on top, at index 0, and the canvas to index 1
+            w.AddImage(TestImages.StepEdge(60, 40));
+            Array items = (Array)typeof(imgWnd).GetField("imageLst", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(w);
+            Viewport2D View(int i) => (Viewport2D)items.GetValue(i).GetType().GetField("view", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(items.GetValue(i));
+            Point other = View(0).vpLocation, canvas = View(1).vpLocation;
+            // the canvas has moved by (5, 3); the window hears of it
+            typeof(imgWnd).GetMethod("CanvasViewChanged", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(w, new object[] { 5, 3 });
+            Assert.Equal(new Point(other.X + 5, other.Y + 3), View(0).vpLocation);
+            Assert.Equal(canvas, View(1).vpLocation);
+            host.Close();
+        }
+
+        [Fact]
         public void ScrollBarEventsMoveTheViewByTheBarsChange()
         {
             imgWnd w = Window(out Form host);
