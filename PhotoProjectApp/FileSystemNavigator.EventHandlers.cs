@@ -787,9 +787,8 @@ namespace PhotoProjectApp
 
         private void SelectAllMnuItem_Click(object sender, EventArgs e)
         {
-            // In thumbnail mode the panel's select-all runs only when it already has a selection;
-            // otherwise the code falls through to the details list.
-            if (gThumbViewMode && thumbPanel != null && thumbPanel.SelectedItemsCount > 0)
+            // In thumbnail mode the panel selects all; otherwise the details list does.
+            if (gThumbViewMode && thumbPanel != null)
             {
                 thumbPanel.SelectAll(true);
             }

@@ -656,6 +656,10 @@ static class Probe {
             {
                 try
                 {
+                    // Select All with nothing selected yet selects every thumbnail
+                    Field<ThumbGroup>(nav, "thumbPanel").SelectNone(true);
+                    Call(nav, "SelectAllMnuItem_Click", null, EventArgs.Empty);
+                    Assert.Equal(3, Field<ThumbGroup>(nav, "thumbPanel").SelectedItemsCount);
                     SelectOnly(nav, "c.png");
                     WhenShown<RenameFileDialogForm>(dlg => { dlg.textBox1.Text = "c.jpg"; dlg.DialogResult = DialogResult.OK; });
                     Call(nav, "Rename_FILE_filesLvMenu_Click", null, EventArgs.Empty);
