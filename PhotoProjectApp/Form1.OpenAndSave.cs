@@ -404,6 +404,7 @@ namespace PhotoProjectApp {
                 return;
 
             string origName = "";
+            StringBuilder unsavedNames = new StringBuilder();
             imgWnd workingImageWindow = ActiveImageWindow();
             if(workingImageWindow == null) {
                 return;
@@ -468,14 +469,20 @@ namespace PhotoProjectApp {
                             img_wndw.IsModified = false;
                             this.UpdateTabPageLabel(origName);
                             gUserPrefs.gMROpenedFiles.AddItem(img_wndw.FileNameFull, true);
-                            // Any failure in saving one image is ignored and the loop goes on with
-                            // the next tab.
                             this.RecentFilesMenuItems_DoUpdate();
-                        } catch { }
+                        } catch {
+                            // An image that fails to save keeps its own file name, and the loop
+                            // goes on with the next tab; the unsaved names are reported at the end.
+                            img_wndw.FileNameFull = fName;
+                            unsavedNames.Append("\n" + fName);
+                        }
                     }
                 }
             }
             UpdateStatusBarInfo(workingImageWindow);
+            if(unsavedNames.Length > 0) {
+                MessageBox.Show("Cannot save to " + this.gUserPrefsStatic.gFilerPrefsStatic.gSaveDirectoryName + ":" + unsavedNames.ToString() + "\n\nThese images were not saved.", "Save all to folder", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+            }
         }
 
         private void ReopenFileMnuCmd(object sender, EventArgs e) {

@@ -558,6 +558,31 @@ static class Probe {
         }
 
         [Fact]
+        public void SaveAllToFolderSavesEveryTabAndReportsTheOneThatFails()
+        {
+            string dir = ImageFolder("a.png", "b.png");
+            string target = TestImages.NewFolder();
+            // a folder under a.png's name: a.png can't be saved there
+            Directory.CreateDirectory(Path.Combine(target, "a.png"));
+            Form1 form = StartWith(dir, "a.png");
+            Call(form, "OpenNewImageInNewTab", Path.Combine(dir, "b.png"));
+            Pump();
+            WhenShown<FileSystemNavigator>(nav =>
+            {
+                Call(nav, "ChangeCWD", target, true);
+                Field<Button>(nav, "OpenSaveBtn").PerformClick();
+            });
+            Call(form, "SaveAllToSingleFolder_Click", null, EventArgs.Empty);
+            Pump(50);
+            Assert.True(File.Exists(Path.Combine(target, "b.png")));
+            Assert.Equal(new[] { "Save all to folder" }, UnexpectedBoxes);
+            UnexpectedBoxes.Clear();
+            var tabs = Field<TabControl>(form, "tabControl1").TabPages.Cast<TabPage>();
+            Assert.Contains(Path.Combine(dir, "a.png"), tabs.Select(p => p.Tag).OfType<ImageTabPageInfo>().Select(i => i.imgwnd.FileNameFull));
+            form.Close();
+        }
+
+        [Fact]
         public void MediaPlayerButtonsReachTheirHandlers()
         {
             Form1 form = StartProgram();
